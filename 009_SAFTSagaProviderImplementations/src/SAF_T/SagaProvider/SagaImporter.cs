@@ -1,0 +1,69 @@
+using SAF_T.Core;
+using SAF_T.DataModel;
+using SAF_T.DataModel.ViewModels;
+using SAF_T.SagaProvider.Implementations;
+using SAF_T.SagaProvider.Interfaces;
+using System;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+
+namespace SAF_T.SagaProvider
+{
+    /// <summary>
+    /// Runs every IWriter in this assembly over the Saga exports, one after another, and reports
+    /// progress from 0 to about 90 through the callback.
+    /// </summary>
+    public class SagaImporter
+    {
+        public void ImportData(XMLHeaderVM HeaderInfo, Func<string, int, int> UpdateProgress)
+        {
+            try
+            {
+                UpdateProgress("Se citesc fisierele exportate din Saga...", 0);
+                var currProgress = 0;
+                // Reflection discovery means a new IWriter class joins the import with no
+                // registration, and the run order is whatever order the types come back in.
+                var myType = Assembly.GetExecutingAssembly().GetTypes().Where(mytype => mytype.GetInterfaces().Contains(typeof(IWriter)));
+                // Integer division spreads 90 points across the writers: with 7 writers each step
+                // is 12, so progress stops at 84 and not 90.
+                int steps = 90 / myType.Count();
+                foreach (var type in myType)
+                {
+                    try
+                    {
+                        // Header is skipped because its output is not produced by this loop.
+                        if (type.Name == "Header") continue;
+                        // dynamic lets each generic BaseWriter<T> chain LoadData, MapData, FixData
+                        // and WriteDataToExcel without a shared non-generic signature.
+                        dynamic objWriter = Activator.CreateInstance(type);
+                        if (!Helper.ShouldSkipNode(type.Name, HeaderInfo.HeaderComment, HeaderInfo.RegistrationNumber)) { UpdateProgress($"Procesare {type.Name}...", currProgress); }
+                        dynamic dataSet = objWriter.LoadData(HeaderInfo);
+                        dynamic stuff = objWriter.MapData(HeaderInfo, dataSet);
+                        stuff = objWriter.FixData(HeaderInfo, stuff);
+                        objWriter.WriteDataToExcel(HeaderInfo, stuff);
+                        currProgress += steps;
+                        if (!Helper.ShouldSkipNode(type.Name, HeaderInfo.HeaderComment, "")) { UpdateProgress($"Procesare {type.Name}...", currProgress); }
+                    }
+                    catch (Exception ex)
+                    {
+                        // A failing writer only records an error, and the remaining writers still
+                        // run.
+                        HeaderInfo.AddErrorMessage(ex, type);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                HeaderInfo.AddErrorMessage(ex, typeof(SagaImporter));
+                UpdateProgress($"A aparut o eroare la importarea datelor din Saga!", 100);
+            }
+            finally
+            {
+                // The tax table is cleared on every exit path, so the next import does not see
+                // stale entries.
+                TaxTable.ClearTaxTable();
+            }
+        }
+    }
+}

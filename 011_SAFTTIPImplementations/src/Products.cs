@@ -1,0 +1,25 @@
+using System.Data;
+using Newtonsoft.Json.Linq;
+using SAF_T.Core;
+using SAF_T.DataModel;
+using SAF_T.FlatModels;
+using SAF_T.TIP.Implementations.Base;
+using SAF_T.TIP.Interfaces;
+using Syncfusion.Compression;
+using Syncfusion.XlsIO;
+
+namespace SAF_T.TIP.Implementations
+{
+    public class Products : BaseWriter<FlatProduct>, ITipWriter
+    {
+        /// <summary>
+        /// Product data is never produced; only the skip check is evaluated, and null is always
+        /// returned.
+        /// </summary>
+        public override DataSet LoadData(XMLHeaderVM headerInfo)
+        {
+            var ddd = Helper.ShouldSkipNode(GetType().Name, headerInfo.HeaderComment, "");
+            return null;
+        }
+    }
+}

@@ -1,0 +1,164 @@
+using SAF_T.DataModel;
+using SAF_T.FlatModels;
+using SAF_T.TIP.Implementations.Base;
+using SAF_T.TIP.Interfaces;
+
+using Syncfusion.XlsIO;
+
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+
+namespace SAF_T.TIP.Implementations
+{
+    /// <summary>
+    /// Builds the supplier sheet from the aggregated "Suppliers" ledger export, one output row per
+    /// ledger row that passes IsLegitSupplierRow.
+    /// </summary>
+    public class Suppliers : BaseWriter<FlatSupplier>, ITipWriter
+    {
+        public const int baseColumnIndex = 0;
+
+        public override DataSet LoadData(XMLHeaderVM headerInfo)
+        {
+            List<string> accountList = new List<string>() { "Suppliers" };
+            // A skip decided from the class name and header comment yields a null DataSet, not an
+            // empty one.
+            if (Core.Helper.ShouldSkipNode(GetType().Name, headerInfo.HeaderComment, ""))
+            {
+                return null;
+            }
+
+            string msg = Helper.CheckMandatoryFileExists(headerInfo.PathToTipClientDirectory, accountList, headerInfo.ExcelType, this);
+
+            if (!string.IsNullOrEmpty(msg))
+            {
+                headerInfo.AddStatusMessage(msg, DataModel.ViewModels.ErrorType.Error);
+                return null;
+            }
+
+            // CopyToDataTable throws when the filter leaves no rows, so an export with no valid
+            // supplier lines fails here rather than producing an empty sheet.
+            DataTable jurnalAchiziriAgregat = GeneralLedgerEntries.GetData(headerInfo, new ExcelEngine().Excel, "Suppliers", true, 0, null)
+                                                                  .AsEnumerable()
+                                                                  .Where(r => IsLegitSupplierRow(r))
+                                                                  .CopyToDataTable();
+            DataTable agregatTable = new DataTable();
+
+            agregatTable.Columns.Add("RegistrationNumber", jurnalAchiziriAgregat.Columns[3].DataType);
+            agregatTable.Columns.Add("Name", jurnalAchiziriAgregat.Columns[2].DataType);
+            agregatTable.Columns.Add("City", jurnalAchiziriAgregat.Columns[4].DataType);
+            agregatTable.Columns.Add("Country", jurnalAchiziriAgregat.Columns[5].DataType);
+            agregatTable.Columns.Add("AccountID", jurnalAchiziriAgregat.Columns[1].DataType);
+
+            agregatTable.Columns.Add("OpeningDebitBalance", typeof(double));
+            agregatTable.Columns.Add("OpeningCreditBalance", typeof(double));
+            agregatTable.Columns.Add("ClosingDebitBalance", typeof(double));
+            agregatTable.Columns.Add("ClosingCreditBalance", typeof(double));
+            // Account prefix carried forward: a row with an empty first column inherits the last
+            // non-empty one, and rows before any such value use "401".
+            string contSystemRollOver = "401";
+
+            foreach (DataRow row in jurnalAchiziriAgregat.Rows)
+            {
+                if (!string.IsNullOrEmpty(row[0].ToString()))
+                {
+                    contSystemRollOver = row[0].ToString();
+                    // Strips the "Intercompany" marker, including its misspelled form, so only the
+                    // account number remains.
+                    contSystemRollOver = contSystemRollOver.Replace("Intercompany", "").Replace("Interompnay", "").Trim();
+                }
+
+                DataRow newRow = agregatTable.NewRow();
+
+                newRow["RegistrationNumber"] = row[3];
+                newRow["Name"] = row[2];
+                newRow["City"] = row[4];
+
+                // Substring throws if the registration number is shorter than two characters;
+                // IsLegitSupplierRow only rejects empty ones.
+                string country = row[3].ToString().Substring(0, 2);
+                // A prefix containing a digit is read as a bare domestic code, so the country
+                // becomes "RO"; two letters are kept as the country.
+                if (char.IsDigit(country[0]) || char.IsDigit(country[1]))
+                    country = "RO";
+
+                newRow["Country"] = country;
+                newRow["AccountID"] = Helper.ConvertAccountToRomanianAccountType(contSystemRollOver) + row[1]?.ToString();
+
+                //Special case where supplier or client is not detected  in nomenclator we should use 'Intercompany' as name
+                if (newRow["Name"].ToString().Contains("(blank)"))
+                    newRow["Name"] = "Intercompany";
+                var opening = row[7].Equals(DBNull.Value) ? 0 : Convert.ToDouble(row[7]);
+                var closing = row[10].Equals(DBNull.Value) ? 0 : Convert.ToDouble(row[10]);
+                // Source balances are negated, so a negative source value becomes a positive
+                // credit balance, e.g. -1500 becomes 1500.
+                opening *= -1;
+                closing *= -1;
+
+                // With both credit-side balances zero, any non-zero value in columns 6 or 9 means
+                // the side cannot be decided; all four balances are left null and a warning is
+                // logged.
+                if(opening == 0 && closing == 0)
+                {
+                    var openingDebTurn = row[6].Equals(DBNull.Value) ? 0 : Convert.ToDouble(row[6]);
+                    var closingingDebTurn = row[9].Equals(DBNull.Value) ? 0 : Convert.ToDouble(row[9]);
+                    if (openingDebTurn != 0 || closingingDebTurn != 0)
+                    {
+                        //set everything to null
+                        newRow["OpeningDebitBalance"] = DBNull.Value;
+                        newRow["ClosingDebitBalance"] = DBNull.Value;
+                        newRow["OpeningCreditBalance"] = DBNull.Value;
+                        newRow["ClosingCreditBalance"] = DBNull.Value;
+
+                        headerInfo.AddStatusMessage($"Suppliers: Unable to detect OpeningDebit/OpeningCredit! Please review the conversion results for the entry with registration number: {newRow["RegistrationNumber"]} ! ", DataModel.ViewModels.ErrorType.Warning);
+
+                        agregatTable.Rows.Add(newRow);
+                        continue;
+                    }
+                }
+
+                // Debit balances are always written as zero; suppliers are reported on the credit
+                // side only.
+                newRow["OpeningDebitBalance"] = 0;
+                newRow["ClosingDebitBalance"] = 0;
+
+                // Values within 0.001 of zero are written as 0, e.g. 0.0004 becomes 0.
+                newRow["OpeningCreditBalance"] = (opening < 0.001 && opening > -0.001) ? 0 : opening;                
+                newRow["ClosingCreditBalance"] = (closing < 0.001 && closing > -0.001) ? 0 : closing;
+
+
+                agregatTable.Rows.Add(newRow);
+            }
+
+            DataSet ds = new DataSet
+            {
+                Tables = { agregatTable }
+            };
+            return ds;
+        }
+
+        public override List<FlatSupplier> FixData(XMLHeaderVM headerInfo, List<FlatSupplier> models)
+        {
+            foreach (FlatSupplier row in models)
+            {
+                row.Country = Helper.ConvertLongCountryToShortCountry(row.Country);
+                // The country is shortened first because both ID encodings depend on it.
+                row.SupplierID = Helper.EncodeCompanyID(row.SupplierID, row.Country);
+                row.RegistrationNumber = Helper.EncodeCompanyID(row.RegistrationNumber, row.Country);
+                row.AccountID = Helper.EncodeAccountID(row.AccountID);
+            }
+            return models;
+        }
+
+        /// <summary>
+        /// Rejects blank registration numbers, a repeated header line and placeholder account
+        /// "xxx".
+        /// </summary>
+        public static bool IsLegitSupplierRow(DataRow row)
+        {
+            return !string.IsNullOrEmpty(row[3].ToString()) && row[3].ToString() != "VAT registration number" && row[1].ToString() != "xxx";
+        }
+    }
+}
