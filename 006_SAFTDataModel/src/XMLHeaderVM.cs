@@ -881,15 +881,16 @@ namespace SAF_T.DataModel
         /// <returns></returns>
         public System.Collections.Generic.List<ViewModels.ErrorModel> GetSortedErrorsByPriority()
         {
-            // Builds a new list grouped by severity: Error, then Validation, then Information,
-            // then Consistency. Insertion order is kept within each group, and AllErrors itself is
+            // Builds a new list grouped by severity: Error, then Validation, then Warning, then
+            // Information, then Consistency. Insertion order is kept within each group, and AllErrors itself is
             // not changed. For example, [Information a, Error b, Validation c, Error d] gives [b,
             // d, c, a].
             System.Collections.Generic.List<ViewModels.ErrorModel> listToReturn = new System.Collections.Generic.List<ViewModels.ErrorModel>();
             listToReturn.AddRange(AllErrors.Where(e => e.ErrorType == ViewModels.ErrorType.Error));
             listToReturn.AddRange(AllErrors.Where(e => e.ErrorType == ViewModels.ErrorType.Validation));
+            listToReturn.AddRange(AllErrors.Where(e => e.ErrorType == ViewModels.ErrorType.Warning));
             listToReturn.AddRange(AllErrors.Where(e => e.ErrorType == ViewModels.ErrorType.Information));
-            // Success entries are always left out, since none of the four passes selects them.
+            // Success entries are always left out, since none of the five passes selects them.
             listToReturn.AddRange(AllErrors.Where(e => e.ErrorType == ViewModels.ErrorType.Consistency));
             // An empty result becomes a single Success entry with a fixed message, so callers
             // always get at least one item. This also happens when AllErrors holds only Success
@@ -928,6 +929,23 @@ namespace SAF_T.DataModel
         }
 
         /// <summary>
+        /// Adds the error message of an exception that has no originator, and raises the ExceptionCatchedEvent.
+        /// </summary>
+        /// <param name="exception">The exception.</param>
+        public void AddErrorMessage(System.Exception exception)
+        {
+            ViewModels.ErrorModel em = new ViewModels.ErrorModel() { ErrorType = ViewModels.ErrorType.Error, ErrorMessage = exception.Message, Exception = exception };
+            AllErrors.Add(em);
+            ExceptionCatchedEvent?.Invoke(em, null);
+        }
+
+        /// <summary>
+        /// Adds a new error message.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        public void AddStatusMessage(string message) => AddStatusMessage(message, ViewModels.ErrorType.Error);
+
+        /// <summary>
         /// Adds a new message.
         /// </summary>
         /// <param name="message">The message.</param>
@@ -962,20 +980,20 @@ namespace SAF_T.DataModel
         /// Adds a new message, identifing also the type of the class that created the message.
         /// </summary>
         /// <param name="message">The message.</param>
-        /// <param name="messageType">Type of the message.</param>
-        /// <param name="OriginatorType">Type of the originator - like a class name.</param>
-        public void AddStatusMessage(string message, ViewModels.ErrorType messageType, string OriginatorType)
+        /// <param name="type">Type of the message.</param>
+        /// <param name="xmlNode">The originator - like a class or XML node name.</param>
+        public void AddStatusMessage(string message, ViewModels.ErrorType type, string xmlNode)
         {
             // A null or empty originator gives the bare message. This overload joins with "-" and
             // no spaces, so "Reader" and "done" give "Reader-done", while the Type overload gives
             // "Reader - done".
-            if (!string.IsNullOrEmpty(OriginatorType))
+            if (!string.IsNullOrEmpty(xmlNode))
             {
-                AllErrors.Add(new ViewModels.ErrorModel() { ErrorType = messageType, ErrorMessage = OriginatorType + "-" + message });
+                AllErrors.Add(new ViewModels.ErrorModel() { ErrorType = type, ErrorMessage = xmlNode + "-" + message });
             }
             else
             {
-                AllErrors.Add(new ViewModels.ErrorModel() { ErrorType = messageType, ErrorMessage = message });
+                AllErrors.Add(new ViewModels.ErrorModel() { ErrorType = type, ErrorMessage = message });
             }
         }
         #endregion

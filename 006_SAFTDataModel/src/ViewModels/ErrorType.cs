@@ -15,6 +15,14 @@ namespace SAF_T.DataModel.ViewModels
         Validation,
         Error,
         Success,
-        Consistency
+        Consistency,
+        Warning,
+        /// <summary>
+        /// Other names that callers use for the kinds above.
+        /// </summary>
+        Info = Information,
+        INFO = Information,
+        warning = Warning,
+        ExportError = Error
     }
 }

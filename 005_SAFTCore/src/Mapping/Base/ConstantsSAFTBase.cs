@@ -1,0 +1,6 @@
+namespace SAF_T.Core.Mapping.Base
+{
+    public static class ConstantsSAFTBase
+    {
+    }
+}
