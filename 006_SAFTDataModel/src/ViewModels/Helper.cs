@@ -1,9 +1,9 @@
 namespace SAF_T.DataModel.ViewModels
 {
     /// <summary>
-    /// A helper class
+    /// A helper class (named apart from SAF_T.Core.Helper, which the parts that import both namespaces call)
     /// </summary>
-    public class Helper
+    public class ViewModelsHelper
     {
         /// <summary>
         /// List of import files.
