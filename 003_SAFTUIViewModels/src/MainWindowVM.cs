@@ -147,7 +147,7 @@ namespace SAF_T.UI.ViewModels
             }
             else if(StartDate > EndDate)
             {
-                return "Data de inceput a perioadei de raportare nu poate sa fie mai mica decat data de sfarsit a perioadei de raportare!";
+                return "Data de inceput a perioadei de raportare nu poate sa fie mai mare decat data de sfarsit a perioadei de raportare!";
             }
             else if(ComputerID == Guid.Empty.ToString())
             {
@@ -212,7 +212,7 @@ namespace SAF_T.UI.ViewModels
         {
             if (StartDateTip > EndDateTip)
             {
-                return "Data de inceput a perioadei de raportare nu poate sa fie mai mica decat data de sfarsit a perioadei de raportare!";
+                return "Data de inceput a perioadei de raportare nu poate sa fie mai mare decat data de sfarsit a perioadei de raportare!";
             }
             if (ComputerID == Guid.Empty.ToString())
             {

@@ -50,12 +50,13 @@ namespace SAF_T.Infrastructure
                 file.MasterFiles = new AuditFileMasterFiles();
                 file.SourceDocuments = new AuditFileSourceDocuments();
                 // Every IProcessor in this assembly is found by reflection and each fills its own
-                // part of the file. Each needs a public parameterless constructor, and the order
-                // of GetTypes is not fixed, so processors should not depend on each other's
-                // output.
+                // part of the file. Each needs a public parameterless constructor. They run in
+                // order of their names, so AauditFileData runs first: it creates File.Header,
+                // which CompanyHeaderStructure and SelectionCriteriaStructure fill.
                 IEnumerable<Type> types = Assembly.GetExecutingAssembly()
                                                   .GetTypes()
-                                                  .Where(mytype => mytype.GetInterfaces().Contains(typeof(IProcessor)));
+                                                  .Where(mytype => mytype.GetInterfaces().Contains(typeof(IProcessor)))
+                                                  .OrderBy(mytype => mytype.Name, StringComparer.Ordinal);
                 // Integer division, so the steps may not add up to the full percentage; for
                 // example 80 / 12 = 6 gives 72 after twelve processors. Zero processors would
                 // throw DivideByZeroException here.
@@ -70,7 +71,7 @@ namespace SAF_T.Infrastructure
                 XmlSerializer xsSubmit = new XmlSerializer(file.GetType());
                 // The millisecond timestamp in the name keeps repeated runs from overwriting each
                 // other; FileMode.Create would replace a file with the same name.
-                string FilePath = HeaderInfo.PathWhereToSaveXMLFile + @"\saf-t-" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-FFF") + ".xml";
+                string FilePath = Path.Combine(HeaderInfo.PathWhereToSaveXMLFile, "saf-t-" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss-FFF") + ".xml");
 
 
                 using (FileStream writer = new FileStream(FilePath, FileMode.Create))

@@ -33,7 +33,7 @@ namespace SAF_T.SagaProvider.Implementations
             {
                 var application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
-                using (var file = new FileStream(headerInfo.PathToSagaClientDirectory + $"\\Clienti{headerInfo.ExcelType}", FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                using (var file = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"Clienti{headerInfo.ExcelType}"), FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
                 {
                     var workbook = application.Workbooks.Open(file);
                     var sheet = workbook.Worksheets[0];
@@ -80,8 +80,8 @@ namespace SAF_T.SagaProvider.Implementations
             {
                 // The Clienti export is overwritten with the filled copy, and the temp file stays
                 // behind.
-                File.Delete(headerInfo.PathToSagaClientDirectory + $"\\Clienti{headerInfo.ExcelType}");
-                File.Copy(_tempFileName, headerInfo.PathToSagaClientDirectory + $"\\Clienti{headerInfo.ExcelType}");
+                File.Delete(Path.Combine(headerInfo.PathToSagaClientDirectory, $"Clienti{headerInfo.ExcelType}"));
+                File.Copy(_tempFileName, Path.Combine(headerInfo.PathToSagaClientDirectory, $"Clienti{headerInfo.ExcelType}"));
             }
 
             return base.MapData(headerInfo, data);

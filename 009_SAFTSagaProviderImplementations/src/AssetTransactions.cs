@@ -32,19 +32,19 @@ namespace SAF_T.SagaProvider.Implementations
             {
                 var application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
-                using (var file = new FileStream(headerInfo.PathToSagaClientDirectory + $"\\RegistruJurnal{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (var file = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"RegistruJurnal{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     var workbook = application.Workbooks.Open(file);
                     var sheet = workbook.Worksheets[0];
                     var dataCoupling = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
                     workbook.Close();
-                    using (var file1 = new FileStream(headerInfo.PathToSagaClientDirectory + $"\\SituatieAprovizionari{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (var file1 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"SituatieAprovizionari{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         var workbook1 = application.Workbooks.Open(file1);
                         sheet = workbook1.Worksheets[0];
                         var dataSituatieAp = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
                         workbook1.Close();
-                        using (var file2 = new FileStream(headerInfo.PathToSagaClientDirectory + $"\\RegistruImobilizariFinal{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        using (var file2 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"RegistruImobilizariFinal{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
                             var workbook2 = application.Workbooks.Open(file2);
                             sheet = workbook2.Worksheets[0];

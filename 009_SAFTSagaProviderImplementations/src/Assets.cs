@@ -34,13 +34,13 @@ namespace SAF_T.SagaProvider.Implementations
                 application.DefaultVersion = ExcelVersion.Xlsx;
                 // FileShare.ReadWrite lets the export be read while another program still has it
                 // open.
-                using (var file = new FileStream(headerInfo.PathToSagaClientDirectory + $"\\RegistruImobilizariInceput{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (var file = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"RegistruImobilizariInceput{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     var workbook = application.Workbooks.Open(file);
                     var sheet = workbook.Worksheets[0];
                     var dataTableInceput = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
                     workbook.Close();
-                    using (var file2 = new FileStream(headerInfo.PathToSagaClientDirectory + $"\\RegistruImobilizariFinal{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (var file2 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"RegistruImobilizariFinal{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         var workbook2 = application.Workbooks.Open(file2);
                         sheet = workbook2.Worksheets[0];

@@ -38,7 +38,7 @@ namespace SAF_T.SagaProvider.Implementations
                 application.DefaultVersion = ExcelVersion.Excel2016;
 
                 //Open the workbook
-                using (FileStream fileStream = new FileStream(headerInfo.PathToSagaClientDirectory+ "\\" + "Clienti"+ headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream fileStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Clienti" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     IWorkbook workbook = application.Workbooks.Open(fileStream);
                     IWorksheet workSheet = workbook.Worksheets[0];
@@ -47,7 +47,7 @@ namespace SAF_T.SagaProvider.Implementations
                     workbook.Close();
 
                     //add accounts in client list
-                    using (FileStream accountingStream = new FileStream(headerInfo.PathToSagaClientDirectory + "\\" + "BalantaParteneri" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (FileStream accountingStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "BalantaParteneri" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         IWorkbook accountingWorkbook = application.Workbooks.Open(accountingStream);
                         workSheet = accountingWorkbook.Worksheets[0];

@@ -35,7 +35,7 @@ namespace SAF_T.SagaProvider.Implementations
                 application.DefaultVersion = ExcelVersion.Excel2016;
 
                 //Open the workbook
-                using (FileStream fileStream = new FileStream(headerInfo.PathToSagaClientDirectory + "\\" + "BalantaConturi" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream fileStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "BalantaConturi" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     IWorkbook workbook = application.Workbooks.Open(fileStream);
                     IWorksheet workSheet = workbook.Worksheets[0];

@@ -60,10 +60,10 @@ namespace SAF_T.SagaProvider.Implementations
 				// across both, so the whole load fails on a duplicate.
 				var tradingPartners = clients.AsEnumerable().Concat(suppliers.AsEnumerable()).ToDictionary(row => row["ANALITIC"], row => new TradingPartner(row["COD_FISCAL"], row["TARA"]));
 
-				var entries = GetData(headerInfo, application, "Intrari").AsEnumerable();
+				IEnumerable<DataRow> entries = GetData(headerInfo, application, "Intrari").AsEnumerable();
 				// The currency entries file is optional. When it is present, its rows join the
 				// local entries before the reverse-VAT list is built.
-				if (System.IO.File.Exists($"{headerInfo.PathToSagaClientDirectory}\\IntrariValuta{headerInfo.ExcelType}"))
+				if (System.IO.File.Exists(Path.Combine(headerInfo.PathToSagaClientDirectory, $"IntrariValuta{headerInfo.ExcelType}")))
 					entries = entries.Concat(GetData(headerInfo, application, "IntrariValuta").AsEnumerable());
 				// Entry numbers whose TVAI flag is "1". Purchase transactions with these numbers
 				// are passed on as hasReverseVat.
@@ -420,7 +420,7 @@ namespace SAF_T.SagaProvider.Implementations
 		{
 			// Opening with FileShare.ReadWrite lets the export be read while another program still
 			// holds it open.
-			using (FileStream fileStreamGeneralLedgerTransactions = new FileStream($"{headerInfo.PathToSagaClientDirectory}\\{filename}{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+			using (FileStream fileStreamGeneralLedgerTransactions = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"{filename}{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 			{
 				IWorkbook workbookGeneralLedgerTransactions = application.Workbooks.Open(fileStreamGeneralLedgerTransactions);
 				IWorksheet worksheetGeneralLedgerTransactions = workbookGeneralLedgerTransactions.Worksheets[0];

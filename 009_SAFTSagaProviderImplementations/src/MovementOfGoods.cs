@@ -53,7 +53,7 @@ namespace SAF_T.SagaProvider.Implementations
             var excel = excelEngine.Excel;
             excel.DefaultVersion = ExcelVersion.Xlsx;
 
-            using FileStream fileStreamIntrari = new FileStream(headerInfo.PathToSagaClientDirectory + "\\" + "SituatieAprovizionari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream fileStreamIntrari = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieAprovizionari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             var workbookdIntrari = excel.Workbooks.Open(fileStreamIntrari);
             IWorksheet worksheetIntrari = workbookdIntrari.Worksheets[0];
             // The first row supplies column names. Type detection matters: MovementDate is a
@@ -61,7 +61,7 @@ namespace SAF_T.SagaProvider.Implementations
             DataTable dataTableIntrari = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
             workbookdIntrari.Close();
 
-            using FileStream fileStreamIesiri = new FileStream(headerInfo.PathToSagaClientDirectory + "\\" + "SituatieVanzari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream fileStreamIesiri = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieVanzari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             var workbookdIesiri = excel.Workbooks.Open(fileStreamIesiri);
             // The same worksheet variable is reused for every file. After this point it refers to
             // the first sheet of the workbook just opened.
@@ -69,31 +69,31 @@ namespace SAF_T.SagaProvider.Implementations
             DataTable dataTableIesiri = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
             workbookdIesiri.Close();
 
-            using FileStream fileStreamConsum = new FileStream(headerInfo.PathToSagaClientDirectory + "\\" + "SituatieConsumuri" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream fileStreamConsum = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieConsumuri" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             var workbookdConsumuri = excel.Workbooks.Open(fileStreamConsum);
             worksheetIntrari = workbookdConsumuri.Worksheets[0];
             DataTable dataTableConsumuri = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
             workbookdConsumuri.Close();
 
-            using FileStream fileStreamProductie = new FileStream(headerInfo.PathToSagaClientDirectory + "\\" + "SituatieProductie" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream fileStreamProductie = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieProductie" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             var workbookdProductie = excel.Workbooks.Open(fileStreamProductie);
             worksheetIntrari = workbookdProductie.Worksheets[0];
             DataTable dataTableProductie = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
             workbookdProductie.Close();
 
-            using FileStream fileStreamTransferuri = new FileStream(headerInfo.PathToSagaClientDirectory + "\\" + "Transferuri" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream fileStreamTransferuri = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Transferuri" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             var workbookdTransferuri = excel.Workbooks.Open(fileStreamTransferuri);
             worksheetIntrari = workbookdTransferuri.Worksheets[0];
             DataTable dataTableTransferuri = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
             workbookdTransferuri.Close();
 
-            using FileStream fileStreamTransferuriDetalii = new FileStream(headerInfo.PathToSagaClientDirectory + "\\" + "TransferuriDetalii" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream fileStreamTransferuriDetalii = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "TransferuriDetalii" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             var workbookdTransferuriDetalii = excel.Workbooks.Open(fileStreamTransferuriDetalii);
             worksheetIntrari = workbookdTransferuriDetalii.Worksheets[0];
             DataTable dataTableTransferuriDetalii = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
             workbookdTransferuriDetalii.Close();
 
-            using FileStream fileStreamJurnal = new FileStream(headerInfo.PathToSagaClientDirectory + "\\" + "RegistruJurnal" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream fileStreamJurnal = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "RegistruJurnal" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             var workbookdJurnal= excel.Workbooks.Open(fileStreamJurnal);
             worksheetIntrari = workbookdJurnal.Worksheets[0];
             DataTable dataTableJurnal = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);

@@ -37,7 +37,7 @@ namespace SAF_T.SagaProvider.Implementations
             {
                 IApplication app = excelEngine.Excel;
                 app.DefaultVersion = ExcelVersion.Xlsx;
-                using FileStream clientsStream = new FileStream(headerInfo.PathToSagaClientDirectory + "\\Actionari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using FileStream clientsStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Actionari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 var workbook = app.Workbooks.Open(clientsStream);
                 IWorksheet RegJ = workbook.Worksheets[0];
                 DataTable clientTable = RegJ.ExportDataTable(1, 1, RegJ.Rows.Length, RegJ.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);

@@ -52,18 +52,18 @@ namespace SAF_T.SagaProvider.Implementations
             {
                 IApplication app = excelEngine.Excel;
                 app.DefaultVersion = ExcelVersion.Xlsx;
-                using FileStream regJStream = new FileStream(headerInfo.PathToSagaClientDirectory + "\\RegistruJurnal" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using FileStream regJStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "RegistruJurnal" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 var workbook = app.Workbooks.Open(regJStream);
                 IWorksheet RegJ = workbook.Worksheets[0];
                 DataTable regJTable = RegJ.ExportDataTable(1, 1, RegJ.Rows.Length, RegJ.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
                 workbook.Close();
-                using FileStream clientsStream = new FileStream(headerInfo.PathToSagaClientDirectory + "\\Clienti" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using FileStream clientsStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Clienti" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 workbook = app.Workbooks.Open(clientsStream);
                 RegJ = workbook.Worksheets[0];
                 DataTable clientTable = RegJ.ExportDataTable(1, 1, RegJ.Rows.Length, RegJ.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
                 workbook.Close();
 
-                using FileStream suppliersStream = new FileStream(headerInfo.PathToSagaClientDirectory + "\\Furnizori" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using FileStream suppliersStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Furnizori" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 workbook = app.Workbooks.Open(suppliersStream);
                 RegJ = workbook.Worksheets[0];
                 DataTable supplierTable = RegJ.ExportDataTable(1, 1, RegJ.Rows.Length, RegJ.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);

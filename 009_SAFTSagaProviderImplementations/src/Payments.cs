@@ -35,7 +35,7 @@ namespace SAF_T.SagaProvider.Implementations
             {
                 IApplication app = excelEngine.Excel;
                 app.DefaultVersion = ExcelVersion.Xlsx;
-                using FileStream payStream = new FileStream(headerInfo.PathToSagaClientDirectory + "\\RegistruJurnal" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using FileStream payStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "RegistruJurnal" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 var workbook = app.Workbooks.Open(payStream);
                 IWorksheet RegJ = workbook.Worksheets[0];
                 DataTable regJTable = RegJ.ExportDataTable(1, 1, RegJ.Rows.Length, RegJ.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);

@@ -52,13 +52,13 @@ namespace SAF_T.SagaProvider.Implementations
                 IApplication app = excelEngine.Excel;
                 app.DefaultVersion = ExcelVersion.Xlsx;
 
-                using FileStream phisicalStream = new FileStream(headerInfo.PathToSagaClientDirectory + "\\SituatieStocuri" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using FileStream phisicalStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieStocuri" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 var workbook = app.Workbooks.Open(phisicalStream);
                 IWorksheet sitStocT = workbook.Worksheets[0];
                 DataTable fileTable = sitStocT.ExportDataTable(1, 1, sitStocT.Rows.Length, sitStocT.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
                 workbook.Close();
 
-                using FileStream articlesStream = new FileStream(headerInfo.PathToSagaClientDirectory + "\\Articole" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using FileStream articlesStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Articole" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 workbook = app.Workbooks.Open(articlesStream);
                 sitStocT = workbook.Worksheets[0];
                 DataTable articlesTable = sitStocT.ExportDataTable(1, 1, sitStocT.Rows.Length, sitStocT.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);

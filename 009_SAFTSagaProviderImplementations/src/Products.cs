@@ -72,7 +72,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                 // FileShare.ReadWrite lets the export be read while another program still holds it
                 // open.
-                using (FileStream fileStream = new FileStream(headerInfo.PathToSagaClientDirectory + @"\SituatieVanzari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream fileStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieVanzari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     IWorkbook workbook = application.Workbooks.Open(fileStream);
                     IWorksheet worksheet = workbook.Worksheets[0];
@@ -83,7 +83,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                     workbook.Close();
 
-                    using (FileStream fileStream2 = new FileStream(headerInfo.PathToSagaClientDirectory + @"\SituatieAprovizionari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (FileStream fileStream2 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieAprovizionari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         IWorkbook workbook2 = application.Workbooks.Open(fileStream2);
                         worksheet = workbook2.Worksheets[0];
@@ -92,7 +92,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                         workbook2.Close();
 
-                        using (FileStream fileStream3 = new FileStream(headerInfo.PathToSagaClientDirectory + @"\Articole" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        using (FileStream fileStream3 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Articole" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
                             IWorkbook workbook3 = application.Workbooks.Open(fileStream3);
                             worksheet = workbook3.Worksheets[0];

@@ -138,7 +138,7 @@ namespace SAF_T.SagaProvider.Implementations
                 IApplication application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
-                using (FileStream fileStream = new FileStream(headerInfo.PathToSagaClientDirectory + @"\SituatieAprovizionari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream fileStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieAprovizionari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     IWorkbook workbook = application.Workbooks.Open(fileStream);
                     IWorksheet worksheet = workbook.Worksheets[0];
@@ -148,7 +148,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                     workbook.Close();
 
-                    using (FileStream fileStream2 = new FileStream(headerInfo.PathToSagaClientDirectory + @"\Intrari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (FileStream fileStream2 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Intrari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         IWorkbook workbook2 = application.Workbooks.Open(fileStream2);
                         worksheet = workbook2.Worksheets[0];
@@ -158,7 +158,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                         workbook2.Close();
 
-                        using (FileStream fileStream3 = new FileStream(headerInfo.PathToSagaClientDirectory + @"\JurnalDeCumparari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        using (FileStream fileStream3 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "JurnalDeCumparari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
                             IWorkbook workbook3 = application.Workbooks.Open(fileStream3);
                             worksheet = workbook3.Worksheets[0];
@@ -168,7 +168,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                             workbook3.Close();
 
-                            using (FileStream fileStream4 = new FileStream(headerInfo.PathToSagaClientDirectory + @"\RegistruJurnal" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                            using (FileStream fileStream4 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "RegistruJurnal" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                             {
                                 IWorkbook workbook4 = application.Workbooks.Open(fileStream4);
                                 worksheet = workbook4.Worksheets[0];
@@ -177,7 +177,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                                 workbook4.Close();
 
-                                using (FileStream fileStream5 = new FileStream(headerInfo.PathToSagaClientDirectory + @"\Furnizori" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                                using (FileStream fileStream5 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Furnizori" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                                 {
                                     IWorkbook workbook5 = application.Workbooks.Open(fileStream5);
                                     worksheet = workbook5.Worksheets[0];
@@ -200,7 +200,7 @@ namespace SAF_T.SagaProvider.Implementations
                                     // The optional foreign-currency file is merged into
                                     // additionalData before the per-row lookups, so its rows can
                                     // match by NR_INTRARE.
-                                    if ( File.Exists(headerInfo.PathToSagaClientDirectory + @"\IntrariValuta" + headerInfo.ExcelType))
+                                    if ( File.Exists(Path.Combine(headerInfo.PathToSagaClientDirectory, "IntrariValuta" + headerInfo.ExcelType)))
                                     {
                                         PurchaseInvoices.ReadForeignCurrencyPurchaseInvoices(headerInfo, application, additionalData);
                                     }

@@ -71,7 +71,7 @@ namespace SAF_T.SagaProvider.Implementations
                 IApplication application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
-                using (FileStream fileStream = new FileStream(headerInfo.PathToSagaClientDirectory + @"\Intrari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream fileStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Intrari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     IWorkbook workbook = application.Workbooks.Open(fileStream);
                     IWorksheet worksheet = workbook.Worksheets[0];
@@ -80,7 +80,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                     workbook.Close();
 
-                    using (FileStream fileStream2 = new FileStream(headerInfo.PathToSagaClientDirectory + @"\Furnizori" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (FileStream fileStream2 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Furnizori" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         IWorkbook workbook2 = application.Workbooks.Open(fileStream2);
                         worksheet = workbook2.Worksheets[0];
@@ -89,7 +89,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                         workbook2.Close();
 
-                        using (FileStream fileStream3 = new FileStream(headerInfo.PathToSagaClientDirectory + @"\JurnalDeCumparari" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        using (FileStream fileStream3 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "JurnalDeCumparari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
                             IWorkbook workbook3 = application.Workbooks.Open(fileStream3);
                             worksheet = workbook3.Worksheets[0];
@@ -109,7 +109,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                             // Foreign-currency invoices are appended before the loop so they
                             // receive supplier and type data too.
-                            if (File.Exists(headerInfo.PathToSagaClientDirectory + @"\IntrariValuta" + headerInfo.ExcelType))
+                            if (File.Exists(Path.Combine(headerInfo.PathToSagaClientDirectory, "IntrariValuta" + headerInfo.ExcelType)))
                             {
                                 ReadForeignCurrencyPurchaseInvoices(headerInfo, application, IntrariData);
                             }
@@ -178,7 +178,7 @@ namespace SAF_T.SagaProvider.Implementations
         /// </summary>
         internal static void ReadForeignCurrencyPurchaseInvoices(XMLHeaderVM headerInfo, IApplication application, DataTable intrariData)
         {
-            using (FileStream foreignCurrencyStream = new FileStream(headerInfo.PathToSagaClientDirectory + @"\IntrariValuta" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream foreignCurrencyStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "IntrariValuta" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 IWorkbook workbook = application.Workbooks.Open(foreignCurrencyStream);
                 IWorksheet worksheet = workbook.Worksheets[0];

@@ -6,6 +6,7 @@ using System.Data;
 using System.Linq;
 using System.IO;
 using SAF_T.SagaProvider.Implementations.Base;
+using SAF_T.SagaProvider.Interfaces;
 using SAF_T.Models.MapModels;
 using SAF_T.DataModel.Settings;
 using SAF_T.DataModel.ViewModels;
@@ -14,7 +15,7 @@ using SAF_T.Core;
 
 namespace SAF_T.SagaProvider.Implementations
 {
-    public class SalesInvoiceLine : BaseWriter<FlatSalesInvoiceLine>
+    public class SalesInvoiceLine : BaseWriter<FlatSalesInvoiceLine>, IWriter
     {
         /// <summary>
         /// Running totals filled by FixData and read by SalesInvoices.FixData, so sales invoice
@@ -94,21 +95,21 @@ namespace SAF_T.SagaProvider.Implementations
             using ExcelEngine excelEngine = new();
             IApplication application = excelEngine.Excel;
             application.DefaultVersion = ExcelVersion.Excel97to2003;
-            using FileStream sourceStream = new(headerInfo.PathToSagaClientDirectory + $"\\SituatieVanzari{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream sourceStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"SituatieVanzari{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             IWorkbook workbook = application.Workbooks.Open(sourceStream);
             IWorksheet worksheet = workbook.Worksheets[0];
             DataTable dtFlat = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);
             dtFlat.TableName = GetType().Name;
             workbook.Close();
 
-            using FileStream iesiriStream = new(headerInfo.PathToSagaClientDirectory + $"\\Iesiri{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream iesiriStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"Iesiri{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             workbook = application.Workbooks.Open(iesiriStream);
             worksheet = workbook.Worksheets[0];
             DataTable dtIesire = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);
             dtIesire.TableName = GetType().Name;
             workbook.Close();
 
-            using FileStream jurnalDeVanzariStream = new(headerInfo.PathToSagaClientDirectory + $"\\JurnalDeVanzari{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream jurnalDeVanzariStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"JurnalDeVanzari{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             workbook = application.Workbooks.Open(jurnalDeVanzariStream);
             worksheet = workbook.Worksheets[0];
             DataTable dtJurnalDeVanzari = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);

@@ -6,6 +6,7 @@ using System.Data;
 using System.Linq;
 using System.IO;
 using SAF_T.SagaProvider.Implementations.Base;
+using SAF_T.SagaProvider.Interfaces;
 using SAF_T.DataModel.Settings;
 using SAF_T.DataModel.ViewModels;
 using SAF_T.FlatModels;
@@ -13,7 +14,7 @@ using SAF_T.Core;
 
 namespace SAF_T.SagaProvider.Implementations
 {
-    public class SalesInvoices : BaseWriter<FlatSalesInvoice>
+    public class SalesInvoices : BaseWriter<FlatSalesInvoice>, IWriter
     {
         /// <summary>
         /// Order matters: a TIP of L gives 389 before the total is looked at; then negative gives
@@ -76,19 +77,19 @@ namespace SAF_T.SagaProvider.Implementations
             using ExcelEngine excelEngine = new();
             IApplication application = excelEngine.Excel;
             application.DefaultVersion = ExcelVersion.Excel97to2003;
-            using FileStream iesiriStream = new(headerInfo.PathToSagaClientDirectory + $"\\Iesiri{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream iesiriStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"Iesiri{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             IWorkbook workbook = application.Workbooks.Open(iesiriStream);
             IWorksheet worksheet = workbook.Worksheets[0];
             DataTable dtFlat = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);
             workbook.Close();
 
-            using FileStream clientiStream = new(headerInfo.PathToSagaClientDirectory + $"\\Clienti{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream clientiStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"Clienti{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             workbook = application.Workbooks.Open(clientiStream);
             worksheet = workbook.Worksheets[0];
             DataTable dtClient = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);
             workbook.Close();
 
-            using FileStream jurnalDeVanzariStream = new(headerInfo.PathToSagaClientDirectory + $"\\JurnalDeVanzari{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream jurnalDeVanzariStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"JurnalDeVanzari{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             workbook = application.Workbooks.Open(jurnalDeVanzariStream);
             worksheet = workbook.Worksheets[0];
             DataTable dtJurnalDeVanzari = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);
@@ -102,9 +103,9 @@ namespace SAF_T.SagaProvider.Implementations
             // Column types are copied from the source exports so values can be assigned without
             // conversion.
             dtFlat.Columns.Add("CONTJURNALDEVANARI", dtJurnalDeVanzari.Columns["CONT"].DataType);
-            if (File.Exists(headerInfo.PathToSagaClientDirectory + $"\\IesiriValuta{headerInfo.ExcelType}"))
+            if (File.Exists(Path.Combine(headerInfo.PathToSagaClientDirectory, $"IesiriValuta{headerInfo.ExcelType}")))
             {
-                using FileStream iesiriValutaStream = new(headerInfo.PathToSagaClientDirectory + $"\\IesiriValuta{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                using FileStream iesiriValutaStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"IesiriValuta{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 workbook = application.Workbooks.Open(iesiriValutaStream);
                 worksheet = workbook.Worksheets[0];
                 DataTable dtIesiriValuta = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using SAF_T.DataModel;
 using System.Data;
 using SAF_T.SagaProvider.Implementations.Base;
+using SAF_T.SagaProvider.Interfaces;
 using SAF_T.DataModel.Settings;
 using SAF_T.FlatModels;
 
 namespace SAF_T.SagaProvider.Implementations
 {
-    public class SelectionCriteriaStructure : BaseWriter<FlatSelectionCriteriaStructure>
+    public class SelectionCriteriaStructure : BaseWriter<FlatSelectionCriteriaStructure>, IWriter
     {
         /// <summary>
         /// The section holds a single entry built only from the header dates, formatted

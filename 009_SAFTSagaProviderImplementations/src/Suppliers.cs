@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.IO;
 using SAF_T.SagaProvider.Implementations.Base;
+using SAF_T.SagaProvider.Interfaces;
 using Syncfusion.XlsIO;
 using SAF_T.DataModel.Settings;
 using SAF_T.DataModel.ViewModels;
@@ -11,7 +12,7 @@ using SAF_T.FlatModels;
 
 namespace SAF_T.SagaProvider.Implementations
 {
-    public class Suppliers : BaseWriter<FlatSupplier>
+    public class Suppliers : BaseWriter<FlatSupplier>, IWriter
     {
         public override DataSet LoadData(XMLHeaderVM headerInfo)
         {
@@ -35,14 +36,14 @@ namespace SAF_T.SagaProvider.Implementations
             using ExcelEngine excelEngine = new ();
             IApplication application = excelEngine.Excel;
             application.DefaultVersion = ExcelVersion.Excel97to2003;
-            using FileStream furnizoriStream = new(headerInfo.PathToSagaClientDirectory + $"\\Furnizori{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream furnizoriStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"Furnizori{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             IWorkbook workbook = application.Workbooks.Open(furnizoriStream);
             IWorksheet worksheet = workbook.Worksheets[0];
             DataTable dtFlat = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);
             dtFlat.TableName = GetType().Name;
             workbook.Close();
 
-            using FileStream balantaStream = new(headerInfo.PathToSagaClientDirectory + $"\\BalantaParteneri{headerInfo.ExcelType}", FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using FileStream balantaStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"BalantaParteneri{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             workbook = application.Workbooks.Open(balantaStream);
             worksheet = workbook.Worksheets[0];
             DataTable dtBalanta = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);

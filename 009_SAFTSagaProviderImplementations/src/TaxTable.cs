@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using SAF_T.DataModel;
 using System.Data;
 using SAF_T.SagaProvider.Implementations.Base;
+using SAF_T.SagaProvider.Interfaces;
 using System.Linq;
 using Syncfusion.XlsIO;
 using SAF_T.FlatModels;
 
 namespace SAF_T.SagaProvider.Implementations
 {
-    public class TaxTable : BaseWriter<FlatTaxTable>
+    public class TaxTable : BaseWriter<FlatTaxTable>, IWriter
     {
         /// <summary>
         /// Shared across the run: entries pile up from every AddTaxTableEntry call until

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using SAF_T.DataModel;
 using SAF_T.SagaProvider.Implementations.Base;
+using SAF_T.SagaProvider.Interfaces;
 using Syncfusion.XlsIO;
 using SAF_T.FlatModels;
 using SAF_T.Models.MapModels;
@@ -12,7 +13,7 @@ namespace SAF_T.SagaProvider.Implementations
     /// <summary>
     /// Has no source file; the rows come from the unit-of-measure mappings.
     /// </summary>
-    public class UOMTable : BaseWriter<FlatUOMTable>
+    public class UOMTable : BaseWriter<FlatUOMTable>, IWriter
     {
 
         public override DataSet LoadData(XMLHeaderVM headerInfo)

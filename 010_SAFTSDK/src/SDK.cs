@@ -225,6 +225,16 @@ namespace SAF_T.SDK
 			if (!isComputerAuthorised.IsAuthorised)
 				return -7;
 
+			return CreateAuthorisedXML(viewModel, UpdateProgress);
+		}
+
+		/// <summary>
+		/// The steps that CreateXML runs once the licence check has passed.
+		/// </summary>
+		internal static int CreateAuthorisedXML(
+			XMLHeaderVM viewModel,
+			Func<string, int, int> UpdateProgress)
+		{
 			UpdateProgress("Generatorul XML se initializeaza...", 0);
 
 			var outputFile = Generator.Generate(viewModel, UpdateProgress, true);

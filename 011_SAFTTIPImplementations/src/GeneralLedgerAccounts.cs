@@ -43,7 +43,7 @@ namespace SAF_T.TIP.Implementations
             IApplication app = engine.Excel;
             app.DefaultVersion = ExcelVersion.Xlsx;
             DataTable generalLedgerAccountsTable;
-            using (var fileStream = new FileStream(headerInfo.PathToTipClientDirectory + "\\AccountBalance" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var fileStream = new FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "AccountBalance" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 IWorkbook workbook = app.Workbooks.Open(fileStream);
                 IWorksheet sheet = workbook.Worksheets[0];

@@ -1809,7 +1809,7 @@ namespace SAF_T.TIP.Implementations
                                           string sort = null)
         {
             // FileShare.ReadWrite lets the file be read while it is still open in Excel.
-            using (FileStream stream = new FileStream(headerInfo.PathToTipClientDirectory + "\\" + filename + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (FileStream stream = new FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, filename + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 IWorkbook workbook = application.Workbooks.Open(stream);
                 IWorksheet sheet = workbook.Worksheets[worksheetIndex];

@@ -38,7 +38,7 @@ namespace SAF_T.TIP.Implementations
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
                 using (var filestream = new FileStream(
-                    headerInfo.PathToTipClientDirectory + "\\GLE" + headerInfo.ExcelType, FileMode.Open,
+                    Path.Combine(headerInfo.PathToTipClientDirectory, "GLE" + headerInfo.ExcelType), FileMode.Open,
                     FileAccess.Read, FileShare.ReadWrite))
                 {
                     var workbook = application.Workbooks.Open(filestream);

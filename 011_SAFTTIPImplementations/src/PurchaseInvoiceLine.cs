@@ -137,7 +137,7 @@ namespace SAF_T.TIP.Implementations
                 IApplication application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
-                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(headerInfo.PathToTipClientDirectory + @"\PurchaseLines" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "PurchaseLines" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     //Open the workbook
                     IWorkbook workbookIndex = application.Workbooks.Open(fileStreamIndex);

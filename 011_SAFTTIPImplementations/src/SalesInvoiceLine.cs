@@ -114,7 +114,7 @@ namespace SAF_T.TIP.Implementations
                 IApplication application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
-                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(headerInfo.PathToTipClientDirectory + @"\Sales" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Sales" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     //Open the workbook
                     IWorkbook workbookIndex = application.Workbooks.Open(fileStreamIndex);

@@ -35,7 +35,7 @@ namespace SAF_T.TIP.Implementations
                 IApplication application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
-                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(headerInfo.PathToTipClientDirectory + @"\Sales" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Sales" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     //Open the workbook
                     IWorkbook workbookIndex = application.Workbooks.Open(fileStreamIndex);
@@ -47,7 +47,7 @@ namespace SAF_T.TIP.Implementations
                         worksheetIndex.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
                     workbookIndex.Close();
 
-                    using (System.IO.FileStream fileStreamCustomers = new System.IO.FileStream(headerInfo.PathToTipClientDirectory + @"\Customers" + headerInfo.ExcelType, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (System.IO.FileStream fileStreamCustomers = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Customers" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         workbookIndex = application.Workbooks.Open(fileStreamCustomers);
                         worksheetIndex = workbookIndex.Worksheets[0];

@@ -15,7 +15,7 @@ namespace SAF_T.Infrastructure.Implementations
         {
             try
             {
-                Validations.InvalidEnumValues.CurrentFileProcessed = nameof(GeneralLedgerAccounts);
+                Core.Validations.InvalidEnumValues.CurrentFileProcessed = nameof(GeneralLedgerAccounts);
                 if (Helper.ShouldSkipNode(this.GetType().Name, HeaderInfo.HeaderComment))
                 {
                     // An empty array rather than null, so later steps that read

@@ -46,7 +46,7 @@ namespace SAF_T.Infrastructure.Implementations
                 // Clearing must come first; otherwise a skipped node would still report warnings
                 // left over from a previous run.
                 ClearWarnings();
-                Validations.InvalidEnumValues.CurrentFileProcessed = this.GetType().Name;
+                Core.Validations.InvalidEnumValues.CurrentFileProcessed = this.GetType().Name;
                 // A skipped node still gets an empty array rather than null, so later
                 // serialization always finds a Suppliers collection.
                 if (Helper.ShouldSkipNode(GetType().Name, HeaderInfo.HeaderComment))

@@ -40,7 +40,7 @@ namespace SAF_T.TIP.Implementations.Base
 
                     var assembly = Assembly.GetExecutingAssembly().Location;
 
-                    var folder = Path.Combine(Path.GetDirectoryName(assembly), @"TIPMappings\TaxCodes");
+                    var folder = Path.Combine(Path.GetDirectoryName(assembly), "TIPMappings", "TaxCodes");
                     var path = Path.Combine(folder, "SalesTaxCodeMapper.json");
                     string configJson = File.ReadAllText(path);
                     _mappedSalesTaxCode = JsonConvert.DeserializeObject<List<TaxCodeMapper>>(configJson);
@@ -65,7 +65,7 @@ namespace SAF_T.TIP.Implementations.Base
 
                     var assembly = Assembly.GetExecutingAssembly().Location;
 
-                    var folder = Path.Combine(Path.GetDirectoryName(assembly), @"TIPMappings\TaxCodes");
+                    var folder = Path.Combine(Path.GetDirectoryName(assembly), "TIPMappings", "TaxCodes");
                     var path = Path.Combine(folder, "PurchaseTaxCodeMapper.json");
                     string configJson = File.ReadAllText(path);
                     _mappedPurchaseTaxCode = JsonConvert.DeserializeObject<List<TaxCodeMapper>>(configJson);
