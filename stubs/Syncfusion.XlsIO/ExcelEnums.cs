@@ -16,8 +16,8 @@ namespace Syncfusion.XlsIO
     }
 
     /// <summary>
-    /// Options of IWorksheet.ExportDataTable. DetectColumnDataType acts as ColumnNames together
-    /// with DetectColumnTypes.
+    /// Options of IWorksheet.ExportDataTable. ColumnNames and DetectColumnDataType take the column
+    /// names from the first row; column types are always detected.
     /// </summary>
     [Flags]
     public enum ExcelExportDataTableOptions

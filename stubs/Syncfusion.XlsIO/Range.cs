@@ -80,7 +80,10 @@ namespace Syncfusion.XlsIO
         {
             get
             {
-                return CellValues.GetValue(worksheet.GetCell(firstRow, firstColumn));
+                // An empty cell reads as "" inside the used rows and as null past them, where the
+                // callers' scans for EOL-EOF end.
+                worksheet.GetUsedExtent(out int usedLastRow, out int usedLastColumn);
+                return CellValues.GetValue(worksheet.GetCell(firstRow, firstColumn)) ?? (firstRow <= usedLastRow ? string.Empty : null);
             }
             set
             {

@@ -55,8 +55,8 @@ namespace Syncfusion.XlsIO
 
         /// <summary>
         /// Reads maxRows rows (stopping at the last used row) and maxColumns columns. Empty cells
-        /// are DBNull. With ColumnNames the first row names the columns. With DetectColumnTypes a
-        /// column whose non-empty cells are all numbers is double, all dates DateTime; any other
+        /// are DBNull. With ColumnNames the first row names the columns. A column whose
+        /// non-empty cells are all numbers is double, all dates DateTime (whatever the options); any other
         /// column is string, holding numbers and dates as text of the current culture.
         /// </summary>
         DataTable ExportDataTable(int firstRow, int firstColumn, int maxRows, int maxColumns, ExcelExportDataTableOptions options);
@@ -171,7 +171,6 @@ namespace Syncfusion.XlsIO
         public DataTable ExportDataTable(int firstRow, int firstColumn, int maxRows, int maxColumns, ExcelExportDataTableOptions options)
         {
             bool columnNames = (options & (ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnDataType)) != 0;
-            bool detectTypes = (options & (ExcelExportDataTableOptions.DetectColumnTypes | ExcelExportDataTableOptions.DetectColumnDataType)) != 0;
             int usedLastRow;
             int usedLastColumn;
             GetUsedExtent(out usedLastRow, out usedLastColumn);
@@ -192,7 +191,9 @@ namespace Syncfusion.XlsIO
                 {
                     uniqueName = name + suffix;
                 }
-                Type type = detectTypes ? DetectColumnType(column, firstDataRow, lastRow) : typeof(string);
+                // Callers read typed values (double?, DateTime?) with ColumnNames alone too, so
+                // column types are always detected.
+                Type type = DetectColumnType(column, firstDataRow, lastRow);
                 table.Columns.Add(uniqueName, type);
             }
 
