@@ -32,13 +32,13 @@ namespace SAF_T.SagaProvider.Implementations
             {
                 var application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
-                using (var file = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"RegistruJurnal{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (var file = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"SituatieAprovizionari{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     var workbook = application.Workbooks.Open(file);
                     var sheet = workbook.Worksheets[0];
                     var dataCoupling = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
                     workbook.Close();
-                    using (var file1 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"SituatieAprovizionari{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (var file1 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"RegistruJurnal{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         var workbook1 = application.Workbooks.Open(file1);
                         sheet = workbook1.Worksheets[0];
@@ -66,8 +66,8 @@ namespace SAF_T.SagaProvider.Implementations
                                     row["VAL"] = 0;
                                     var query = $"NR = '{row["NR"].ToString()}' AND DATA = '{row["DATA"]}'";
                                     DataRow[] selectCoupling = dataCoupling.Select(query);
-                                    // Adds up the journal lines with the same document number and
-                                    // date. That sum must equal SUMA exactly to find the supply
+                                    // Adds up the supply lines with the same document number and
+                                    // date. That sum must equal SUMA exactly to find the journal
                                     // row.
                                     decimal sumValues = 0;
                                     foreach (DataRow rowCoupling in selectCoupling)
@@ -80,7 +80,7 @@ namespace SAF_T.SagaProvider.Implementations
                                     var selectSityAprov = dataSituatieAp.Select(queryAprov);
                                     if (selectSityAprov.Any())
                                     {
-                                        // When several supply rows match, the first one supplies
+                                        // When several journal rows match, the first one supplies
                                         // the transaction ID. When none match, TransactionID stays
                                         // empty.
                                         var rowSityAprov = selectSityAprov.First();
