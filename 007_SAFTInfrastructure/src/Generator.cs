@@ -50,13 +50,13 @@ namespace SAF_T.Infrastructure
                 file.MasterFiles = new AuditFileMasterFiles();
                 file.SourceDocuments = new AuditFileSourceDocuments();
                 // Every IProcessor in this assembly is found by reflection and each fills its own
-                // part of the file. Each needs a public parameterless constructor. They run in
-                // order of their names, so AauditFileData runs first: it creates File.Header,
-                // which CompanyHeaderStructure and SelectionCriteriaStructure fill.
+                // part of the file. Each needs a public parameterless constructor. GetTypes gives
+                // them in the order of their source files, so AauditFileData runs first: it
+                // creates File.Header, which CompanyHeaderStructure and SelectionCriteriaStructure
+                // fill.
                 IEnumerable<Type> types = Assembly.GetExecutingAssembly()
                                                   .GetTypes()
-                                                  .Where(mytype => mytype.GetInterfaces().Contains(typeof(IProcessor)))
-                                                  .OrderBy(mytype => mytype.Name, StringComparer.Ordinal);
+                                                  .Where(mytype => mytype.GetInterfaces().Contains(typeof(IProcessor)));
                 // Integer division, so the steps may not add up to the full percentage; for
                 // example 80 / 12 = 6 gives 72 after twelve processors. Zero processors would
                 // throw DivideByZeroException here.
