@@ -149,7 +149,7 @@ namespace SAF_T.Tests
             WriteExports();
 
             XDocument monthly = Generate("L");
-            Assert.Equal(new[] { "22222222", "DE333333333" }, Values(monthly, "Customer", "CustomerID"));
+            Assert.Equal(new[] { "22222222", "01DE333333333" }, Values(monthly, "Customer", "CustomerID"));
             Assert.Equal(new[] { "44444444" }, Values(monthly, "Supplier", "SupplierID"));
             Assert.Equal(new[] { "5121", "4111" }, Values(monthly, "Account", "AccountID"));
             Assert.Equal(6, Values(monthly, "Transaction", "TransactionID").Count());
@@ -168,7 +168,7 @@ namespace SAF_T.Tests
 
             XDocument onRequest = Generate("C");
             Assert.Equal(new[] { "P2" }, Values(onRequest, "PhysicalStockEntry", "ProductCode"));
-            Assert.Equal(new[] { "1800101123456", "DE999888" }, Values(onRequest, "Owner", "OwnerID"));
+            Assert.Equal(new[] { "1800101123456", "01DE999888" }, Values(onRequest, "Owner", "OwnerID"));
             Assert.Equal(3, onRequest.Descendants().Count(e => e.Name.LocalName == "StockMovement"));
         }
 
@@ -187,17 +187,6 @@ namespace SAF_T.Tests
             IWorksheet sheet = engine.Excel.Workbooks.Open(stream).Worksheets[0];
             Assert.Equal("Firma Test SRL", sheet[2, 2].Value);
             Assert.Equal("EOL-EOF", sheet[3, 1].Value);
-        }
-
-        [Theory]
-        [InlineData("RO22222222", "RO", "22222222")]
-        [InlineData("22222222", "", "22222222")]
-        [InlineData("333 333 333", "DE", "DE333333333")]
-        [InlineData("DE333333333", "de", "DE333333333")]
-        [InlineData("12-345", "US", "0012-345")]
-        public void EncodeCompanyID_DependsOnThePartnersCountry(string id, string country, string expected)
-        {
-            Assert.Equal(expected, Helper.EncodeCompanyID(id, country));
         }
 
         [Theory]

@@ -22,6 +22,14 @@ namespace SAF_T.TIP.Implementations.Base
     /// </summary>
     public abstract class BaseWriter<T> where T : FlatModel, new()
     {
+        /// <summary>
+        /// The provider's own files: its mappings folder beside the assembly, its template
+        /// resources and the folder it writes into. The Saga writers' base overrides them.
+        /// </summary>
+        protected virtual string MappingsFolder => "TIPMappings";
+        protected virtual string TemplatesResourcePrefix => "SAF_T.TIP.Templates";
+        protected virtual string OutputFolder(XMLHeaderVM headerInfo) => headerInfo.PathToExcelsExportedFromTip;
+
         private List<TaxCodeMapper> _mappedSalesTaxCode { get; set; }
         private List<TaxCodeMapper> _mappedPurchaseTaxCode { get; set; }
 
@@ -40,7 +48,7 @@ namespace SAF_T.TIP.Implementations.Base
 
                     var assembly = Assembly.GetExecutingAssembly().Location;
 
-                    var folder = Path.Combine(Path.GetDirectoryName(assembly), "TIPMappings", "TaxCodes");
+                    var folder = Path.Combine(Path.GetDirectoryName(assembly), MappingsFolder, "TaxCodes");
                     var path = Path.Combine(folder, "SalesTaxCodeMapper.json");
                     string configJson = File.ReadAllText(path);
                     _mappedSalesTaxCode = JsonConvert.DeserializeObject<List<TaxCodeMapper>>(configJson);
@@ -65,7 +73,7 @@ namespace SAF_T.TIP.Implementations.Base
 
                     var assembly = Assembly.GetExecutingAssembly().Location;
 
-                    var folder = Path.Combine(Path.GetDirectoryName(assembly), "TIPMappings", "TaxCodes");
+                    var folder = Path.Combine(Path.GetDirectoryName(assembly), MappingsFolder, "TaxCodes");
                     var path = Path.Combine(folder, "PurchaseTaxCodeMapper.json");
                     string configJson = File.ReadAllText(path);
                     _mappedPurchaseTaxCode = JsonConvert.DeserializeObject<List<TaxCodeMapper>>(configJson);
@@ -83,7 +91,7 @@ namespace SAF_T.TIP.Implementations.Base
         {
             var assembly = Assembly.GetExecutingAssembly().Location;
 
-            var folder = Path.Combine(Path.GetDirectoryName(assembly), @"TIPMappings");
+            var folder = Path.Combine(Path.GetDirectoryName(assembly), MappingsFolder);
             var path = Path.Combine(folder, "UnitOfMeasureMapper.json");
             string configJson = File.ReadAllText(path);
             return JsonConvert.DeserializeObject<List<UnitOfMeasureMapper>>(configJson);
@@ -93,7 +101,7 @@ namespace SAF_T.TIP.Implementations.Base
         {
             var assembly = Assembly.GetExecutingAssembly().Location;
 
-            var folder = Path.Combine(Path.GetDirectoryName(assembly), @"TIPMappings");
+            var folder = Path.Combine(Path.GetDirectoryName(assembly), MappingsFolder);
             var path = Path.Combine(folder, $"{mappingFilename}.json");
             string configJson = File.ReadAllText(path);
             return JsonConvert.DeserializeObject<List<Mapper>>(configJson);
@@ -163,7 +171,7 @@ namespace SAF_T.TIP.Implementations.Base
             string fileName = GetType().Name + headerInfo.ExcelType;
             // The resource name is built from the Excel type and class name; a missing template
             // silently writes no file.
-            Stream excelTemplateStream = GetType().Assembly.GetManifestResourceStream("SAF_T.TIP.Templates" + headerInfo.ExcelType + "." + fileName);
+            Stream excelTemplateStream = GetType().Assembly.GetManifestResourceStream(TemplatesResourcePrefix + headerInfo.ExcelType + "." + fileName);
             if (excelTemplateStream == null)
             {
                 return;
@@ -175,7 +183,7 @@ namespace SAF_T.TIP.Implementations.Base
                 IWorkbook workbook = excelEngine.Excel.Workbooks.Create(0);
                 CopyTemplateSheetsToDestinationWorkbook(templateWorkbook, workbook);
                 workbook.ActiveSheetIndex = 0;
-                using (FileStream stream = File.Create(headerInfo.PathToExcelsExportedFromTip + "/" + fileName))
+                using (FileStream stream = File.Create(Path.Combine(OutputFolder(headerInfo), fileName)))
                 { 
                     WriteDataToExcel(models, workbook);
                     workbook.SaveAs(stream);

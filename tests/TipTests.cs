@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml.Linq;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
+using SAF_T.DataModel;
+using SAF_T.Infrastructure;
+using SAF_T.TIP;
+using Xunit;
+
+namespace SAF_T.Tests
+{
+    /// <summary>
+    /// The TIP provider: exports written as the accounting program writes them, TipImporter
+    /// turning them into the intermediate spreadsheets, and 007's Generator reading those.
+    /// Serial, because the writers keep static totals and the tax table, and the Generator sets
+    /// the thread culture.
+    /// </summary>
+    [Collection("serial")]
+    public class TipImporterTests : IDisposable
+    {
+        private static readonly XNamespace D406 = "mfp:anaf:dgti:d406:declaratie:v1";
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "tip-" + Guid.NewGuid().ToString("N"));
+        private readonly string _exports;
+        private readonly string _output;
+        private readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture;
+
+        public TipImporterTests()
+        {
+            _exports = Directory.CreateDirectory(Path.Combine(_root, "exports")).FullName;
+            _output = Directory.CreateDirectory(Path.Combine(_root, "output")).FullName;
+        }
+
+        public void Dispose()
+        {
+            Thread.CurrentThread.CurrentCulture = _culture;
+            Directory.Delete(_root, true);
+        }
+
+        private XMLHeaderVM Header()
+        {
+            return new XMLHeaderVM
+            {
+                PathToTipClientDirectory = _exports,
+                PathToExcelsExportedFromTip = _output,
+                PathToInputFiles = _output,
+                PathWhereToSaveXMLFile = _root,
+                ExcelType = ".xlsx",
+                HeaderComment = "L",
+                RegistrationNumberTip = "RO12345674",
+                NameTip = "Firma Test SRL",
+                StreetNameTip = "Str. Principala",
+                NumberTip = "1",
+                CityTip = "Bucuresti",
+                CountryTip = "RO",
+                StartDateTip = new DateTime(2024, 1, 1),
+                EndDateTip = new DateTime(2024, 1, 31),
+                TaxAccountingBasis = "A",
+                DefaultCurrencyCode = "RON",
+            };
+        }
+
+        private static object[] R(params object[] values) => values;
+
+        /// <summary>
+        /// One export file, a sheet per (name, rows): text, number and date cells by the values'
+        /// types, empty strings left blank.
+        /// </summary>
+        private void Export(string name, params (string Name, object[][] Rows)[] sheets)
+        {
+            using XSSFWorkbook workbook = new XSSFWorkbook();
+            ICellStyle dateStyle = workbook.CreateCellStyle();
+            dateStyle.DataFormat = workbook.CreateDataFormat().GetFormat("yyyy-mm-dd hh:mm:ss");
+            foreach ((string sheetName, object[][] rows) in sheets)
+            {
+                ISheet sheet = workbook.CreateSheet(sheetName);
+                for (int r = 0; r < rows.Length; r++)
+                {
+                    IRow row = sheet.CreateRow(r);
+                    for (int c = 0; c < rows[r].Length; c++)
+                    {
+                        object value = rows[r][c];
+                        if (value is string text && text.Length > 0)
+                        {
+                            row.CreateCell(c).SetCellValue(text);
+                        }
+                        else if (value is DateTime date)
+                        {
+                            ICell cell = row.CreateCell(c);
+                            cell.SetCellValue(date);
+                            cell.CellStyle = dateStyle;
+                        }
+                        else if (value is int number)
+                        {
+                            row.CreateCell(c).SetCellValue(number);
+                        }
+                    }
+                }
+            }
+            using FileStream stream = File.Create(Path.Combine(_exports, name + ".xlsx"));
+            workbook.Write(stream);
+        }
+
+        private void ExportCustomers()
+        {
+            Export("Customers", ("Customers", new[] {
+                R("Account", "Customer", "Name", "VatNr", "City", "Country", "Currency", "Opening Balance", "Closing Balance"),
+                R("130007001010", "C001", "Client Romania SRL", "RO18547290", "Bucuresti", "Romania", "RON", 0, 0),
+                R("", "C002", "Kunde GmbH", "DE123456789", "Berlin", "Germany", "EUR", 50, 50) }));
+        }
+
+        /// <summary>
+        /// A month of a small company: a rental invoice to a Romanian customer, a purchase from a
+        /// Romanian supplier and the customer's payment into the bank.
+        /// </summary>
+        private void ExportMonth()
+        {
+            DateTime sale = new DateTime(2024, 1, 15), paid = new DateTime(2024, 1, 20, 10, 30, 0);
+            ExportCustomers();
+            Export("Suppliers", ("Suppliers", new[] {
+                R("Account", "Vendor", "Name", "VAT registration number", "City", "Country", "Opening Debit", "Opening Balance", "Movement", "Closing Debit", "Closing Balance"),
+                R("401", "V001", "Furnizor SRL", "RO14399840", "Cluj", "Romania", 0, -200, 0, 0, -795) }));
+            Export("AccountBalance", ("Balance", new[] {
+                R("Account balance January 2024"),
+                R("Account", "Account Description", "Currency", "", "", "", "", "", "", "Opening Balance", "Closing Balance"),
+                R("010100001000", "Bank RON", "RON", "", "", "", "", "", "", 1000, 1119),
+                R("130007001010", "Customers", "RON", "", "", "", "", "", "", 50, 50),
+                R("401", "Suppliers", "RON", "", "", "", "", "", "", -200, -795),
+                R("4423", "VAT", "RON", "", "", "", "", "", "", 0, -19),
+                R("704", "Rental revenue", "RON", "", "", "", "", "", "", 0, -100) }));
+            Export("GLE", ("GLE", new[] {
+                R("Journal Id", "Journal Origin Description", "Journal Sequence Nr", "Journal Line Nr", "Created Date Time", "Posted Date Time", "Posting Period", "Posting Year",
+                  "GL Account", "GL Account Name", " Primary Amount ", "Debit Credit", "Journal Line Description", "customer number", "vendor number", "VAT registration number", "User Field 2"),
+                R("MANUAL_PAYMENTS", "Manual payments", "7", "1", paid, paid, "1", "2024", "010100001000", "Bank RON", 119, "Debit", "Incasare INV001", "C001", "", "RO18547290", ""),
+                R("MANUAL_PAYMENTS", "Manual payments", "7", "2", paid, paid, "1", "2024", "130007001010", "Customers", -119, "Credit", "Incasare INV001", "C001", "", "RO18547290", ""),
+                R("SALES_JOURNAL", "Sales", "8", "1", sale, sale, "1", "2024", "130007001010", "Customers", 119, "Debit", "INV001", "C001", "", "RO18547290", ""),
+                R("SALES_JOURNAL", "Sales", "8", "2", sale, sale, "1", "2024", "704", "Rental revenue", -119, "Credit", "INV001", "", "", "", "") }));
+            Export("SalesAndRebillJournals", ("Journals", new[] {
+                R("jrnl_id", "recv_doc_id", "recv_doc_date", "financial_pd", "financial_yr", "cr_acct_id", "cr_acct_name", "tip_account", "prim_amt"),
+                R("SALES_JOURNAL", "INV001", sale, "1", "2024", "C001", "Client Romania SRL", "130007001010", 119),
+                R("SALES_JOURNAL", "INV001", sale, "1", "2024", "C001", "Rental revenue", "704", -100),
+                R("SALES_JOURNAL", "INV001", sale, "1", "2024", "C001", "VAT", "4423", -19) }));
+            Export("Purchases", ("Purchases", new[] {
+                R("VATJOURNALNUM", "ap_vendor_num", "ap_invoice_number", "MaxOfap_invoice_amount"),
+                R("RO14399840", "V001", "FP001", 595) }));
+            Export("PurchaseLines", ("Lines", new[] {
+                R("ap_vendor_num", "ap_invoice_number", "VAT Number", "TAXCODE", "tip_account", "trans_curr_code", "BASEAMOUNT", "VAT amount"),
+                R("V001", "FP001", "RO14399840", "RO_STD", "628", "RON", 500, 95) }));
+            Export("Sales",
+                ("Invoices", new[] {
+                    R("INVOICE_NR", "VAT_NUMBER", "INVOICE_BILL_TO", "INVOICE_TYPE_CD"),
+                    R("INV001", "RO18547290", "C001", "Invoice") }),
+                ("Lines", new[] {
+                    R("INVOICE_NR", "VAT Nr", "Line Type", "GLAccount", "Description", "Net Amount", "INVOICE_TAX", "Invoice Currency"),
+                    R("INV001", "RO18547290", "RENTAL", "704", "", 100, 19, "RON") }));
+        }
+
+        /// <summary>
+        /// The values at a path of element names under the AuditFile root.
+        /// </summary>
+        private static string[] At(XDocument xml, string path)
+        {
+            IEnumerable<XElement> elements = new[] { xml.Root };
+            foreach (string name in path.Split('/'))
+            {
+                elements = elements.Elements(D406 + name);
+            }
+            return elements.Select(element => element.Value).ToArray();
+        }
+
+        [Fact]
+        public void ImportData_TipExports_GiveSpreadsheetsThatTheGeneratorTurnsIntoD406()
+        {
+            ExportMonth();
+            XMLHeaderVM header = Header();
+            Func<string, int, int> progress = (message, percent) => percent;
+
+            new TipImporter().ImportData(header, progress);
+            string xmlPath = Generator.Generate(header, progress, false);
+            Generator.PostProcess(header, progress, xmlPath);
+
+            Assert.DoesNotContain(header.AllErrors, e => e.ErrorType == DataModel.ViewModels.ErrorType.Error);
+            XDocument xml = XDocument.Load(xmlPath);
+            string[] accounts = At(xml, "MasterFiles/GeneralLedgerAccounts/Account/AccountID");
+            Assert.Equal(new[] { "5121010100001000", "401401", "44234423", "704704", "4111C001", "4111C002" }, accounts);
+            Assert.Equal(new[] { "Activ", "Pasiv", "Pasiv", "Pasiv", "Activ", "Activ" }, At(xml, "MasterFiles/GeneralLedgerAccounts/Account/AccountType"));
+            Assert.Equal(new[] { "18547290", "01DE123456789" }, At(xml, "MasterFiles/Customers/Customer/CustomerID"));
+            Assert.Equal(new[] { "4111C001", "4111C002" }, At(xml, "MasterFiles/Customers/Customer/AccountID"));
+            Assert.Equal(new[] { "14399840" }, At(xml, "MasterFiles/Suppliers/Supplier/SupplierID"));
+            Assert.Equal(new[] { "795" }, At(xml, "MasterFiles/Suppliers/Supplier/ClosingCreditBalance"));
+
+            // Every journal line books on an account of the master file.
+            string[] lineAccounts = At(xml, "GeneralLedgerEntries/Journal/Transaction/TransactionLine/AccountID");
+            Assert.Equal(5, lineAccounts.Length);
+            Assert.All(lineAccounts, account => Assert.Contains(account, accounts));
+            Assert.Equal(new[] { "238", "238" }, At(xml, "GeneralLedgerEntries/TotalDebit").Concat(At(xml, "GeneralLedgerEntries/TotalCredit")));
+
+            Assert.Equal(new[] { "INV001" }, At(xml, "SourceDocuments/SalesInvoices/Invoice/InvoiceNo"));
+            Assert.Equal(new[] { "18547290" }, At(xml, "SourceDocuments/SalesInvoices/Invoice/CustomerInfo/CustomerID"));
+            Assert.Equal(new[] { "100" }, At(xml, "SourceDocuments/SalesInvoices/Invoice/InvoiceLine/InvoiceLineAmount/Amount"));
+            Assert.Equal(new[] { "310309" }, At(xml, "SourceDocuments/SalesInvoices/Invoice/InvoiceLine/TaxInformation/TaxCode"));
+            Assert.Equal(new[] { "FP001" }, At(xml, "SourceDocuments/PurchaseInvoices/Invoice/InvoiceNo"));
+            Assert.Equal(new[] { "301101" }, At(xml, "SourceDocuments/PurchaseInvoices/Invoice/InvoiceLine/TaxInformation/TaxCode"));
+            Assert.Equal(new[] { "4111C001" }, At(xml, "SourceDocuments/Payments/Payment/PaymentLine/AccountID"));
+            Assert.Equal(new[] { "119" }, At(xml, "SourceDocuments/Payments/Payment/PaymentLine/PaymentLineAmount/Amount"));
+            Assert.Equal(new[] { "000000", "301101", "310309" }, At(xml, "MasterFiles/TaxTable/TaxTableEntry/TaxCodeDetails/TaxCode").OrderBy(c => c));
+        }
+
+        [Fact]
+        public void ImportData_MissingExport_NamesTheMissingFile()
+        {
+            ExportCustomers();
+            XMLHeaderVM header = Header();
+
+            new TipImporter().ImportData(header, (message, percent) => percent);
+
+            string message = Assert.Single(header.AllErrors, e => e.ErrorMessage.StartsWith("GeneralLedgerAccounts")).ErrorMessage;
+            Assert.Contains("AccountBalance.xlsx", message);
+            Assert.DoesNotContain("Customers.xlsx", message);
+        }
+    }
+
+    public class TipHelperTests
+    {
+        [Theory]
+        [InlineData("RO18547290", "RO", "18547290")]
+        [InlineData("18547290", "18", "18547290")]
+        [InlineData("DE123456789", "DE", "01DE123456789")]
+        [InlineData("123456789", "US", "02US123456789")]
+        public void EncodeCompanyID_ByPartnerCountry(string companyID, string country, string expected)
+        {
+            Assert.Equal(expected, Helper.EncodeCompanyID(companyID, country));
+        }
+
+        [Theory]
+        [InlineData("18547290", true)]
+        [InlineData("RO14399840", true)]
+        [InlineData("18547291", false)]
+        [InlineData("RO12345678", false)]
+        [InlineData("1", false)]
+        public void IsValidCompanyCode_ChecksTheCuiCheckDigit(string code, bool expected)
+        {
+            Assert.Equal(expected, Helper.IsValidCompanyCode(code));
+        }
+
+        [Theory]
+        [InlineData("010100001000", "5121", "Activ")]
+        [InlineData("130007001040", "4111", "Activ")]
+        [InlineData("401", "401", "Pasiv")]
+        [InlineData("4424", "4424", "Activ")]
+        [InlineData("446.4", "446.4", "Pasiv")]
+        [InlineData("200001001000", "", "Bifunctional")]
+        public void ConvertAccountToRomanianAccountType_AndItsType(string account, string romanian, string type)
+        {
+            Assert.Equal(romanian, Helper.ConvertAccountToRomanianAccountType(account));
+            Assert.Equal(type, Helper.GetAccountType(romanian));
+        }
+    }
+}
