@@ -1743,8 +1743,8 @@ namespace SAF_T.TIP.Implementations
             FlatGeneralLedgerEntriesTotals totals = new FlatGeneralLedgerEntriesTotals
             {
                 NumberOfEntries = data.Tables?[2]?.Rows?.Count.ToString(),
-                TotalDebit = Math.Round(Convert.ToDecimal(data.Tables?[2]?.Compute("Sum(CreditAmount)", string.Empty)), 2),
-                TotalCredit = Math.Round(Convert.ToDecimal(data.Tables?[2]?.Compute("Sum(DebitAmount)", string.Empty)), 2)
+                TotalDebit = Math.Round(Convert.ToDecimal(data.Tables?[2]?.Compute("Sum(DebitAmount)", string.Empty)), 2),
+                TotalCredit = Math.Round(Convert.ToDecimal(data.Tables?[2]?.Compute("Sum(CreditAmount)", string.Empty)), 2)
             };
 
             // Table indexes 0, 1 and 2 follow the order the DataSet is built in LoadData.
