@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using SAF_T.Core.Helpers;
 using SAF_T.Core.Mapping.Base;
 using SAF_T.Core.Validations;
 

@@ -1,6 +1,5 @@
 using Syncfusion.XlsIO;
 using SAF_T.Core;
-using SAF_T.Core.Attributes;
 using System.Collections.Generic;
 using System.IO;
 using SAF_T.Infrastructure.Implementations;

@@ -8,7 +8,6 @@ using System.IO;
 using SAF_T.SagaProvider.Implementations.Base;
 using SAF_T.SagaProvider.Interfaces;
 using SAF_T.Models.MapModels;
-using SAF_T.DataModel.Settings;
 using SAF_T.DataModel.ViewModels;
 using SAF_T.FlatModels;
 using SAF_T.Core;

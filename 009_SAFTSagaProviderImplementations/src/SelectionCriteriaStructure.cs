@@ -4,7 +4,6 @@ using SAF_T.DataModel;
 using System.Data;
 using SAF_T.SagaProvider.Implementations.Base;
 using SAF_T.SagaProvider.Interfaces;
-using SAF_T.DataModel.Settings;
 using SAF_T.FlatModels;
 
 namespace SAF_T.SagaProvider.Implementations

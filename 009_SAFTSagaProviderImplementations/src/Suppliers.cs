@@ -6,7 +6,6 @@ using System.IO;
 using SAF_T.SagaProvider.Implementations.Base;
 using SAF_T.SagaProvider.Interfaces;
 using Syncfusion.XlsIO;
-using SAF_T.DataModel.Settings;
 using SAF_T.DataModel.ViewModels;
 using SAF_T.FlatModels;
 

@@ -4,7 +4,6 @@ using SAF_T.DataModel;
 
 using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
-using SAF_T.Core.ImportModels;
 using Syncfusion.XlsIO;
 using Newtonsoft.Json;
 using System.Net.Mail;

@@ -5,7 +5,6 @@ using System.Data;
 
 using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
-using SAF_T.Core.ImportModels;
 
 namespace SAF_T.TIP.Implementations
 {

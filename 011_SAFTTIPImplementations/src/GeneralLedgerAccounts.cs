@@ -6,7 +6,6 @@ using System.Data;
 using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
 using System.Linq;
-using SAF_T.Core.ImportModels;
 using System;
 using Syncfusion.XlsIO;
 using System.IO;

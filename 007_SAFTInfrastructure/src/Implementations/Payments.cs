@@ -1,8 +1,6 @@
 using SAF_T.Core;
 using SAF_T.Core.Extensions;
-using SAF_T.Core.Helpers;
 using SAF_T.Core.Mapping;
-using SAF_T.Core.Mapping.Attributes;
 using SAF_T.Core.Mapping.Base;
 using SAF_T.Core.Validations;
 using SAF_T.DataModel;
