@@ -211,6 +211,19 @@ namespace SAF_T.Tests
         }
 
         [Fact]
+        public void ImportData_RonSalesInvoiceLine_CarriesItsTaxAmount()
+        {
+            ExportMonth();
+            XMLHeaderVM header = Header();
+            Func<string, int, int> progress = (message, percent) => percent;
+
+            new TipImporter().ImportData(header, progress);
+            XDocument xml = XDocument.Load(Generator.Generate(header, progress, false));
+
+            Assert.Equal(new[] { "19" }, At(xml, "SourceDocuments/SalesInvoices/Invoice/InvoiceLine/TaxInformation/TaxAmount/Amount"));
+        }
+
+        [Fact]
         public void ImportData_MissingExport_NamesTheMissingFile()
         {
             ExportCustomers();

@@ -146,10 +146,13 @@ namespace SAF_T.TIP.Implementations
                         row["Net Amount"] = Math.Round(Convert.ToDouble(row["Net Amount"].ToString()), 2);
                         row["INVOICE_TAX"] = Math.Round(Convert.ToDouble(row["INVOICE_TAX"].ToString()), 2);
 
-                        // The RON amount is filled only for RON invoices, and a warning is raised
+                        // The RON amounts are filled only for RON invoices, and a warning is raised
                         // for any other currency.
                         if (row["Invoice Currency"].ToString().ToLower() == "ron")
+                        {
                             row["RONamount"] = row["Net Amount"];
+                            row["RONtaxAmount"] = row["INVOICE_TAX"];
+                        }
                         else
                             headerInfo.AddStatusMessage($"SalesInvoiceLine: InvoiceLineAmount in RON is missing! Please check the conversion result file record with LineID: {row["LineID"]} and complete the RON amount! " +
                                 $"You will need to adjust the TotalDebit and TotalCredit entries into the SalesInvoices file!", DataModel.ViewModels.ErrorType.Warning);
