@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using SAF_T.DataModel;
 using SAF_T.FlatModels;
@@ -27,6 +29,7 @@ namespace SAF_T.Tests
         private readonly string _root = Path.Combine(Path.GetTempPath(), "saga-" + Guid.NewGuid().ToString("N"));
         private readonly string _exports;
         private readonly string _output;
+        private readonly CultureInfo _culture = Thread.CurrentThread.CurrentCulture;
 
         public SagaTests()
         {
@@ -36,6 +39,7 @@ namespace SAF_T.Tests
 
         public void Dispose()
         {
+            Thread.CurrentThread.CurrentCulture = _culture;
             Directory.Delete(_root, true);
         }
 
@@ -170,6 +174,53 @@ namespace SAF_T.Tests
             Assert.Equal(new[] { "P2" }, Values(onRequest, "PhysicalStockEntry", "ProductCode"));
             Assert.Equal(new[] { "1800101123456", "01DE999888" }, Values(onRequest, "Owner", "OwnerID"));
             Assert.Equal(3, onRequest.Descendants().Count(e => e.Name.LocalName == "StockMovement"));
+        }
+
+        /// <summary>
+        /// A production row whose journal note debits a stock account: a production movement
+        /// (subtype 20) of 40 beside the exports' purchase of 50, sale of 10 and transfer of 1.
+        /// </summary>
+        private void ExportProduction()
+        {
+            DateTime produced = new DateTime(2024, 3, 25);
+            Export("RegistruJurnal", new { ID_NOTA = 5d, NDP = "500", DATA = produced, CONT_D = "345", CONT_C = "711", EXPLICATIE = "Productie P2" });
+            Export("SituatieProductie", new { DATA = produced, UM = "KG", CANTITATE = 40d, NR = "500", COD_ART = "P2" });
+        }
+
+        [Fact]
+        public void MovementOfGoods_UnderTheRomanianCulture_KeepsTheProductionMovement()
+        {
+            WriteExports();
+            ExportProduction();
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("ro-RO");
+
+            XDocument onRequest = Generate("C");
+
+            Assert.Equal(new[] { "10", "30", "20", "80" }, Values(onRequest, "StockMovement", "MovementType"));
+        }
+
+        [Fact]
+        public void MovementOfGoods_ReceivedCountsPurchasesAndProduction_IssuedCountsSales()
+        {
+            WriteExports();
+            ExportProduction();
+
+            XDocument onRequest = Generate("C");
+
+            Assert.Equal(new[] { "91" }, Values(onRequest, "MovementOfGoods", "TotalQuantityReceived"));
+            Assert.Equal(new[] { "11" }, Values(onRequest, "MovementOfGoods", "TotalQuantityIssued"));
+        }
+
+        [Fact]
+        public void AssetTransactions_EveryAssetAcquiredInTheYearIsATransaction()
+        {
+            WriteExports();
+            var asset = new { NRINV = "INV2", DENUMIRE = "Imprimanta", CONT = "2131", CONT_AM = "2813", DATA = new DateTime(2024, 3, 10), DATA_IES = (DateTime?)null, VAL = 500d, VALRAM = 500d, DURATA_N = 36d, Modernizari = 0d, NR = "200", FURNIZOR = "Furnizor SRL", COD_FISCAL = "44444444" };
+            Export("RegistruImobilizariFinal", asset, asset with { NRINV = "INV3", DENUMIRE = "Server", DATA = new DateTime(2024, 5, 2), NR = "210" });
+
+            XDocument annual = Generate("A");
+
+            Assert.Equal(new[] { "INV2", "INV3" }, Values(annual, "AssetTransaction", "AssetID"));
         }
 
         [Fact]

@@ -52,8 +52,10 @@ namespace SAF_T.SagaProvider.Implementations
                             workbook2.Close();
                             dataTableFinal.Columns.Add("TransactionID", typeof(string));
                             dataTableFinal.Columns.Add("AssetTransactionAmount", dataTableFinal.Columns["VAL"].DataType);
+                            dataTableFinal.Columns.Add("AssetTransactionID", typeof(double));
                             var dataSet = new DataSet();
                             var dataTableFinalNew = dataTableFinal.Clone();
+                            var counter = 0;
                             // Filters on 1 January to 31 December of EndDate's year, taken from
                             // either the acquisition date DATA or the disposal date DATA_IES.
                             foreach (DataRow row in dataTableFinal.Select($"(DATA >= #{new DateTime(headerInfo.EndDate.Year, 1, 1).ToString(System.Globalization.DateTimeFormatInfo.InvariantInfo)}# AND DATA <= #{new DateTime(headerInfo.EndDate.Year, 12, 31).ToString(System.Globalization.DateTimeFormatInfo.InvariantInfo)}#) OR (DATA_IES >= #{new DateTime(headerInfo.EndDate.Year, 1, 1).ToString(System.Globalization.DateTimeFormatInfo.InvariantInfo)}# AND DATA_IES <= #{new DateTime(headerInfo.EndDate.Year, 12, 31).ToString(System.Globalization.DateTimeFormatInfo.InvariantInfo)}#)"))
@@ -95,6 +97,9 @@ namespace SAF_T.SagaProvider.Implementations
                                     row["DATA"] = row["DATA_IES"];
                                 }
                                 row["AssetTransactionAmount"] = 0;
+                                // AssetTransactionID numbers the kept rows from 0, so each one
+                                // stays a transaction of its own in the XML.
+                                row["AssetTransactionID"] = counter++;
                                 // Rows are copied into a clone, so the source table keeps its
                                 // original shape.
                                 dataTableFinalNew.Rows.Add(row.ItemArray);

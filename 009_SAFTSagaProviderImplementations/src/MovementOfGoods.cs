@@ -262,7 +262,7 @@ namespace SAF_T.SagaProvider.Implementations
                     // no matching journal entry gives nothing, and several matches give several
                     // movements with the same reference. Apostrophes are doubled so they do not
                     // end the quoted literal in the filter expression.
-                    var selectedData = dataTableJurnal.Select($"DATA = #{row["DATA"]}# AND NDP = '{row["NR"].ToString().Replace("'", "''")}'");
+                    var selectedData = dataTableJurnal.Select($"DATA = #{Convert.ToDateTime(row["DATA"]).ToString(System.Globalization.DateTimeFormatInfo.InvariantInfo)}# AND NDP = '{row["NR"].ToString().Replace("'", "''")}'");
                     foreach (DataRow inner in selectedData)
                     {
                         // A debit account starting with "3" marks the movement as type 20 and uses
@@ -408,10 +408,11 @@ namespace SAF_T.SagaProvider.Implementations
             }
             var flatMovementOfGoodsStockMovement = MapData<FlatMovementOfGoodsStockMovement>(data.Tables[0], "MovementOfGoodsStockMovement");
             var flatMovementOfGoodsStockMovementLine = MapData<FlatMovementOfGoodsStockMovementLine>(data.Tables[1], "MovementOfGoodsStockMovementLine");
-            // Subtype 80 is counted in both totals. Subtypes 110 and 120 are never produced by
-            // LoadData, so they add zero.
-            var totalQtyRec = flatMovementOfGoodsStockMovementLine.Where(a => a.MovementSubType == "30" || a.MovementSubType == "70" || a.MovementSubType == "80" || a.MovementSubType == "120").Sum(a => a.Quantity);
-            var totalQtyIss = flatMovementOfGoodsStockMovementLine.Where(a => a.MovementSubType == "10" || a.MovementSubType == "20" || a.MovementSubType == "80" || a.MovementSubType == "110").Sum(a => a.Quantity);
+            // Received counts what enters the stock (10, 20, 110), issued what leaves it (30, 70,
+            // 120). Subtype 80 is counted in both totals. Subtypes 110 and 120 are never produced
+            // by LoadData, so they add zero.
+            var totalQtyRec = flatMovementOfGoodsStockMovementLine.Where(a => a.MovementSubType == "10" || a.MovementSubType == "20" || a.MovementSubType == "80" || a.MovementSubType == "110").Sum(a => a.Quantity);
+            var totalQtyIss = flatMovementOfGoodsStockMovementLine.Where(a => a.MovementSubType == "30" || a.MovementSubType == "70" || a.MovementSubType == "80" || a.MovementSubType == "120").Sum(a => a.Quantity);
             // The line count includes every transfer detail, so one transfer with three details
             // counts as three lines.
             return new List<FlatMovementOfgoodsEntries>() { new FlatMovementOfgoodsEntries() { FlatMovementOfGoodsStockMovement = flatMovementOfGoodsStockMovement, FlatMovementOfGoodsStockMovementLine = flatMovementOfGoodsStockMovementLine, FlatMovementOfGoodsTotals = new List<FlatMovementOfGoodsTotals>() { new FlatMovementOfGoodsTotals() { NumberOfMovementLines = flatMovementOfGoodsStockMovementLine.Count, TotalQuantityIssued = totalQtyIss, TotalQuantityReceived = totalQtyRec } } } };
