@@ -84,6 +84,20 @@ namespace SAF_T.Tests
         }
 
         [Fact]
+        public void AssetSupplier_WithoutNameIDOrAddress_HasNoData() => Assert.False(new AuditFileMasterFilesAssetAssetSupplier().HasData());
+
+        [Fact]
+        public void InvoiceLineDelivery_ItemsSetDirectly_AreWritten()
+        {
+            var line = new InvoiceStructureInvoiceLine { Delivery = new InvoiceStructureInvoiceLineDelivery { Items = new object[] { "M1" } } };
+
+            var writer = new StringWriter();
+            new XmlSerializer(typeof(InvoiceStructureInvoiceLine)).Serialize(writer, line);
+
+            Assert.Contains("<MovementReference>M1</MovementReference>", writer.ToString());
+        }
+
+        [Fact]
         public void SortedErrors_GoByKind_OrAnswerSuccessWhenEmpty()
         {
             var vm = new XMLHeaderVM(false);

@@ -88,14 +88,14 @@ namespace SAF_T.Core
         {
             return !string.IsNullOrEmpty(SupplierName) ||
                     !string.IsNullOrEmpty(SupplierID) ||
-                    !string.IsNullOrEmpty(PostalAddress.StreetName) ||
-                    !string.IsNullOrEmpty(PostalAddress.Number) ||
-                    !string.IsNullOrEmpty(PostalAddress.AdditionalAddressDetail) ||
-                    !string.IsNullOrEmpty(PostalAddress.Building) ||
-                    !string.IsNullOrEmpty(PostalAddress.City) ||
-                    !string.IsNullOrEmpty(PostalAddress.PostalCode) ||
-                    !string.IsNullOrEmpty(PostalAddress.Region) ||
-                    !string.IsNullOrEmpty(PostalAddress.Country);
+                    !string.IsNullOrEmpty(PostalAddress?.StreetName) ||
+                    !string.IsNullOrEmpty(PostalAddress?.Number) ||
+                    !string.IsNullOrEmpty(PostalAddress?.AdditionalAddressDetail) ||
+                    !string.IsNullOrEmpty(PostalAddress?.Building) ||
+                    !string.IsNullOrEmpty(PostalAddress?.City) ||
+                    !string.IsNullOrEmpty(PostalAddress?.PostalCode) ||
+                    !string.IsNullOrEmpty(PostalAddress?.Region) ||
+                    !string.IsNullOrEmpty(PostalAddress?.Country);
         }
     }
 

@@ -24,6 +24,7 @@ namespace SAF_T.Core
             }
             set {
                 this.itemsField = value;
+                this.ItemsSpecified = value != null;
             }
         }
         [global::System.Xml.Serialization.XmlIgnoreAttribute()]
