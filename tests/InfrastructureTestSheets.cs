@@ -34,6 +34,9 @@ namespace SAF_T.Tests
 
         static readonly string InvoiceLines = $"LineNumber AccountID {Analysis} OriginatingON OrderDate {Ship("ShipTo")} {Ship("ShipFrom")} GoodsServicesID ProductCode ProductDescription MovementReference DeliveryDate FromDate ToDate Quantity InvoiceUOM UOMToUOMBaseConversionFactor UnitPrice TaxPointDate Reference Reason Description InvoiceLineAmount InvoiceLineCurrencyCode InvoiceLineCurrencyAmount InvoiceLineExchangeRate DebitCreditIndicator ShippingCostsAmount ShippingCostsCurrencyCode ShippingCostsCurrencyAmount ShippingCostsExchangeRate {Tax} InvoiceID LineID";
 
+        const string ProductsColumns = "ProductCode UnitPrice GoodsServicesID ProductGroup Description ProductCommodityCode ProductNumberCode ValuationMethod UOMBase UOMStandard UOMToUOMBaseConversionFactor TaxType TaxCode";
+        const string StockMovementLine = "MovementReference=M1;LineID=1;LineNumber=#1;AccountID=371;ProductCode=P1;Quantity=#5;UnitOfMeasure=BUC;BookValue=#50";
+
         public const string GeneralLedgerAccountsColumns = "AccountID AccountDescription StandardAccountID GroupingCategory GroupingCode AccountType AccountCreationDate " + Balances;
         public const string HeaderColumns = "TaxEntity TaxAccountingBasis AuditFileVersion DefaultCurrencyCode HeaderComment AuditFileCountry AuditFileRegion SegmentIndex TotalSegmentsInSequence";
         public const string CustomersColumns = Party + " CustomerID SelfBillingIndicator AccountID " + Balances;
@@ -103,7 +106,7 @@ namespace SAF_T.Tests
             Write(folder, "AnalysisTypeTable", S("AnalysisTypeTable", "AnalysisType AnalysisTypeDescription AnalysisID AnalysisIDDescription",
                 "AnalysisType=CC;AnalysisTypeDescription=Centru de cost;AnalysisID=CC1;AnalysisIDDescription=Productie"));
             Write(folder, "MovementTypeTable", S("MovementTypeTable", "MovementType Description", "MovementType=10;Description=Receptie"));
-            Write(folder, "Products", S("Products", "ProductCode UnitPrice GoodsServicesID ProductGroup Description ProductCommodityCode ProductNumberCode ValuationMethod UOMBase UOMStandard UOMToUOMBaseConversionFactor TaxType TaxCode",
+            Write(folder, "Products", S("Products", ProductsColumns,
                 "ProductCode=P1;UnitPrice=#10;GoodsServicesID=01;Description=Produs;UOMBase=BUC;UOMStandard=BUC;UOMToUOMBaseConversionFactor=#1;TaxType=300;TaxCode=310309"));
             string stock = "WarehouseID LocationID ProductCode StockAccountNo ProductType ProductStatus StockAccountCommodityCode OwnerID UOMPhysicalStock UOMToUOMBaseConversionFactor UnitPrice OpeningStockQuantity OpeningStockValue ClosingStockQuantity ClosingStockValue StockCharacteristic StockCharacteristicValue LineID";
             Write(folder, "PhysicalStock", S("PhysicalStock", stock,
@@ -134,16 +137,30 @@ namespace SAF_T.Tests
                 "NumberOfEntries=#1;TotalDebit=#119;TotalCredit=#0;PaymentRefNo=P1;Period=#1;PeriodYear=#2023;TransactionDate=31.01.2023;PaymentMethod=01;Description=Incasare;NetTotal=#119;GrossTotal=#119;ID=#1"));
             Write(folder, "PaymentLine", S("PaymentLine", $"LineNumber SourceDocumentID AccountID {Analysis} CustomerID SupplierID TaxPointDate Description DebitCreditIndicator PaymentLineAmount PaymentLineCurrencyCode PaymentLineCurrencyAmount PaymentLineExchangeRate {Tax} PaymentID LineID",
                 "LineNumber=#1;SourceDocumentID=F1;AccountID=4111;CustomerID=C1;Description=Incasare F1;DebitCreditIndicator=D;PaymentLineAmount=#119;PaymentID=#1;LineID=1"));
-            Write(folder, "MovementOfGoods",
-                S("StockMovements", "MovementReference MovementDate MovementPostingDate MovementPostingTime TaxPointDate MovementType SourceID SystemID DocumentType DocumentNumber DocumentLine",
-                    "MovementReference=M1;MovementDate=15.01.2023;MovementPostingDate=15.01.2023;MovementType=10;DocumentType=NIR;DocumentNumber=1"),
-                S("StockMovementLines", $"MovementReference LineID LineNumber AccountID TransactionID CustomerID SupplierID {Ship("ShipTo")} {Ship("ShipFrom")} ProductCode StockAccountNo Quantity UnitOfMeasure UOMToUOMPhysicalStockConversionFactor BookValue MovementSubType MovementComments {Tax}",
-                    "MovementReference=M1;LineID=1;LineNumber=#1;AccountID=371;SupplierID=F1;ShipFromCity=Brasov;ShipFromCountry=RO;ProductCode=P1;Quantity=#5;UnitOfMeasure=BUC;BookValue=#50"),
-                S("Totals", "NumberOfMovementLines TotalQuantityReceived TotalQuantityIssued", "NumberOfMovementLines=#1;TotalQuantityReceived=#5;TotalQuantityIssued=#0"));
+            WriteMovementOfGoods(folder, StockMovementLine + ";SupplierID=F1;ShipFromCity=Brasov;ShipFromCountry=RO");
             Write(folder, "AssetTransactions",
                 S("AssetTransactions", $"AssetTransactionID AssetID AssetTransactionType Description AssetTransactionDate SupplierName SupplierID {Address} TransactionID AssetValuationType AcquisitionAndProductionCostsOnTransaction BookValueOnTransaction AssetTransactionAmount",
                     "AssetTransactionID=AT1;AssetID=A1;AssetTransactionType=10;Description=Achizitie;AssetTransactionDate=15.01.2023;SupplierName=Furnizor SRL;SupplierID=F1;TransactionID=T1;AssetValuationType=Contabil;AcquisitionAndProductionCostsOnTransaction=#1000;BookValueOnTransaction=#1000;AssetTransactionAmount=#1000"),
                 S("Totals", "NumberOfAssetTransactions", "NumberOfAssetTransactions=#1"));
+        }
+
+        static void WriteMovementOfGoods(string folder, params string[] lineRows) => Write(folder, "MovementOfGoods",
+            S("StockMovements", "MovementReference MovementDate MovementPostingDate MovementPostingTime TaxPointDate MovementType SourceID SystemID DocumentType DocumentNumber DocumentLine",
+                "MovementReference=M1;MovementDate=15.01.2023;MovementPostingDate=15.01.2023;MovementType=10;DocumentType=NIR;DocumentNumber=1"),
+            S("StockMovementLines", $"MovementReference LineID LineNumber AccountID TransactionID CustomerID SupplierID {Ship("ShipTo")} {Ship("ShipFrom")} ProductCode StockAccountNo Quantity UnitOfMeasure UOMToUOMPhysicalStockConversionFactor BookValue MovementSubType MovementComments {Tax}", lineRows),
+            S("Totals", "NumberOfMovementLines TotalQuantityReceived TotalQuantityIssued", "NumberOfMovementLines=#1;TotalQuantityReceived=#5;TotalQuantityIssued=#0"));
+
+        /// <summary>
+        /// Rows that join by a key: an invoice line and a stock movement line over two rows each,
+        /// the shipping point on the second row only, and two products whose code and price run
+        /// together into the same text ("A1" 23, "A12" 3), each with its own tax.
+        /// </summary>
+        public static void WriteRowsJoinedByKey(string folder)
+        {
+            string line = "LineNumber=#1;ProductCode=P1;Quantity=#10;InvoiceLineAmount=#100;AccountID=707;InvoiceID=#1;LineID=1;TaxType=300;TaxCode=";
+            Write(folder, "SalesInvoiceLine", S("SalesInvoiceLine", InvoiceLines, line + "310309", line + "310301;ShipToCity=Arad;ShipToCountry=RO"));
+            WriteMovementOfGoods(folder, StockMovementLine + ";TaxType=300", StockMovementLine + ";TaxType=301;ShipFromCity=Arad;ShipFromCountry=RO");
+            Write(folder, "Products", S("Products", ProductsColumns, "ProductCode=A1;UnitPrice=#23;TaxType=300;TaxCode=310309", "ProductCode=A12;UnitPrice=#3;TaxType=300;TaxCode=310301"));
         }
     }
 }

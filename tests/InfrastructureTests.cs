@@ -1,3 +1,4 @@
+using SAF_T.Core;
 using SAF_T.DataModel;
 using SAF_T.DataModel.ViewModels;
 using SAF_T.Infrastructure;
@@ -100,6 +101,33 @@ namespace SAF_T.Tests
                 AssertHolds(doc, expectation);
             Assert.Empty(Validator.Validate(vm, file, (m, p) => 0));
             Assert.Empty(Messages(vm, ErrorType.Error));
+        }
+
+        [Theory]
+        [InlineData("L", "SourceDocuments/SalesInvoices/Invoice/InvoiceLine#1", "SourceDocuments/SalesInvoices/Invoice/InvoiceLine/ShipTo/Address/City=Arad",
+            "MasterFiles/Products/Product/Tax#2")]
+        [InlineData("C", "SourceDocuments/MovementOfGoods/StockMovement/StockMovementLine#1",
+            "SourceDocuments/MovementOfGoods/StockMovement/StockMovementLine/ShipFrom/Address/City=Arad")]
+        public void Generate_RowsJoinedByKey_ReachOnlyTheirOwnLineOrProduct_AndKeepTheShippingPointOfALaterRow(string headerComment, params string[] expected)
+        {
+            WriteCompleteInput(input, headerComment);
+            WriteRowsJoinedByKey(input);
+
+            var doc = XDocument.Load(Run(Settings()));
+
+            foreach (string expectation in expected)
+                AssertHolds(doc, expectation);
+        }
+
+        [Fact]
+        public void Read_TypeWithoutItsOwnReader_FillsTheMappedColumns()
+        {
+            Write(input, "AssetSuppliers", S("AssetSuppliers", "AssetID SupplierName City", "AssetID=A1;SupplierName=Furnizor SRL;City=Brasov"));
+
+            var supplier = ComplexTypeReader.Read<AuditFileMasterFilesAssetAssetSupplier>(Path.Combine(input, "AssetSuppliers.xlsx"), AuditFileMasterFilesAssetAssetSupplier.Mappings).Single();
+
+            Assert.Equal("A1", supplier.ParentID);
+            Assert.Equal("Brasov", supplier.PostalAddress.City);
         }
 
         [Theory]

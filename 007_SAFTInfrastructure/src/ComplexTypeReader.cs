@@ -190,9 +190,9 @@ namespace SAF_T.Infrastructure
                 int lastColumnIndex,
                 Dictionary<string, string> mappings) where T : new()
         {
-            // Both branches make the same call, so the mappings have no effect on the result.
+            // The mappings, when given, name the property that each renamed header fills.
             return mappings != null 
-                ? worksheet.ExportData<T>(firstRowIndex, firstRowIndex, lastRowIndex, lastColumnIndex)
+                ? worksheet.ExportData<T>(firstRowIndex, firstRowIndex, lastRowIndex, lastColumnIndex, mappings)
                 : worksheet.ExportData<T>(firstRowIndex, firstRowIndex, lastRowIndex, lastColumnIndex);
         }
     }

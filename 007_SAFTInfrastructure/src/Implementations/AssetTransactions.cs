@@ -20,6 +20,7 @@ namespace SAF_T.Infrastructure.Implementations
         {
             try
             {
+                _valuationsWithoutAssetTransaction = false;
                 InvalidEnumValues.CurrentFileProcessed = "AssetTransactions";
                 var path = Path.Combine(HeaderInfo.PathToInputFiles, "AssetTransactions" + HeaderInfo.ExcelType);
                 if (Helper.ShouldSkipNode(this.GetType().Name, HeaderInfo.HeaderComment, string.Empty))
@@ -33,8 +34,8 @@ namespace SAF_T.Infrastructure.Implementations
                     File.SourceDocuments.AssetTransactions = ComplexTypeReader.Read<AuditFileSourceDocumentsAssetTransactions>(path, (Dictionary<string, string>)null).FirstOrDefault() ?? new AuditFileSourceDocumentsAssetTransactions();
                 }
 
-                // This reflects the last run of ReadAssetTransactions; when the node is skipped it
-                // may still be set from an earlier file.
+                // This reflects this file's run of ReadAssetTransactions; it was cleared above, so
+                // a skipped node or a sheet without data rows reports nothing.
                 if (_valuationsWithoutAssetTransaction)
                 {
                     HeaderInfo.AddStatusMessage($"Exista intrari de tip AssetTransactionValuation care nu sunt legate de un AssetTransaction prin coloana de legatura AssetTransactionID! Aceste intrari nu vor fi prezente in XML-ul generat!",
@@ -96,8 +97,8 @@ namespace SAF_T.Infrastructure.Implementations
                 assetTransactionsResult.AddRange(arrangedData);
 
                 // Any valuation not attached to a kept transaction counts here, including those
-                // whose parent ID matches no transaction. The flag is static, so it carries over
-                // to the next ProcessAuditFile call unless another read sets it again.
+                // whose parent ID matches no transaction. The flag is static; ProcessAuditFile
+                // clears it before each file.
                 _valuationsWithoutAssetTransaction = valuations.Except(arrangedData.Where(r => r.AssetTransactionValuations != null)
                                                                                    .SelectMany(r => r.AssetTransactionValuations)).Count() > 0;
             }

@@ -89,16 +89,19 @@ namespace SAF_T.Infrastructure.Implementations
                 var shipFromList = worksheet.ExportData<ShippingPointStructure>(firstRowIndex, 25, lastRowIndex, lastColumnIndex, InvoiceStructure.ShipFromMappings.Concat(primaryKeyMapping));
 
                 // Duplicates are removed before the joins. Repeated identical rows would otherwise
-                // multiply the joined results for the same LineID.
+                // multiply the joined results for the same LineID. Shipping points without data
+                // go first, so a line keeps the one filled on any of its rows.
                 invoiceLinesList.RemoveDuplicates();
+                shipToList.RemoveAll(st => !st.HasData());
+                shipFromList.RemoveAll(sf => !sf.HasData());
                 shipToList.RemoveDuplicates();
                 shipFromList.RemoveDuplicates();
 
                 // Each group join is followed by SelectMany over DefaultIfEmpty, so a line with no
-                // matching entries still appears once, with null for that part. A ShipTo or
-                // ShipFrom list with several rows for one LineID yields one result per row, all
-                // built from the same line object. Each nested "a" level adds one pair of
-                // anonymous wrappers, which is why the key selectors go deeper at each step.
+                // matching entries still appears once, with null for that part. The ShipTo and
+                // ShipFrom lists hold at most one entry per LineID, so each line yields one
+                // result. Each nested "a" level adds one pair of anonymous wrappers, which is why
+                // the key selectors go deeper at each step.
                 var lines = invoiceLinesList.GroupJoin(analysisList.GroupByParentID(),
                         line => line.LineID,
                         analys => analys.Key,

@@ -149,15 +149,18 @@ namespace SAF_T.Infrastructure.Implementations
 
                 // Duplicates are removed from lines and shipping points, but not from tax infos,
                 // so repeated tax rows on one line are kept as separate TaxInformation entries.
+                // Shipping points without data go first, so a line keeps the one filled on any of
+                // its rows.
                 movementLines.RemoveDuplicates();
+                shipTos.RemoveAll(st => !st.HasData());
+                shipFroms.RemoveAll(sf => !sf.HasData());
                 shipTos.RemoveDuplicates();
                 shipFroms.RemoveDuplicates();
 
-                // Each line is expanded once per matching TaxInformation, ShipTo and ShipFrom row;
-                // unmatched lines still pass through because of DefaultIfEmpty. Because
-                // CompleteMovementLine mutates and returns the same line object, a line that
-                // matches several ShipTo or ShipFrom rows ends up with the last one assigned, and
-                // the same instance appears several times in the result.
+                // Each line is joined to its TaxInformation group and to at most one ShipTo and one
+                // ShipFrom row, the lists holding one entry per LineID; unmatched lines still pass
+                // through because of DefaultIfEmpty. CompleteMovementLine mutates and returns the
+                // same line object.
                 var linesWithShipTosFromsAndTaxInfo = movementLines.GroupJoin(taxInfos.GroupByParentID(), line => line.LineID, taxinfo => taxinfo.Key, (line, groupedTaxInfo) => new { line, groupedTaxInfo }).
                                         SelectMany(a => a.groupedTaxInfo.DefaultIfEmpty(), (a, gtaxInfo) => new { a, gtaxInfo }).
                                         GroupJoin(shipTos, g => g.a.line.LineID, shipTo => shipTo.ParentID, (a, groupedShipTo) => new { a, groupedShipTo }).

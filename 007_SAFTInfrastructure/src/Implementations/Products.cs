@@ -83,10 +83,10 @@ namespace SAF_T.Infrastructure.Implementations
                 // Runs before the join so each tax group attaches to one product only.
                 RemoveDuplicateProducts(parents);
 
-                // Join key is lowercased ProductCode plus UnitPrice text, e.g. code "AB1" with
-                // price 5 gives "ab15"; it must match GroupByProductCodeAndUnitPrice exactly.
+                // Join key is lowercased ProductCode, "|" and UnitPrice text, e.g. code "AB1" with
+                // price 5 gives "ab1|5"; it must match GroupByProductCodeAndUnitPrice exactly.
                 var completedProducts = from product in parents
-                                        join productTaxes in GroupByProductCodeAndUnitPrice(children) on product.ProductCode?.ToLower() + product.UnitPrice.ToString()
+                                        join productTaxes in GroupByProductCodeAndUnitPrice(children) on product.ProductCode?.ToLower() + "|" + product.UnitPrice.ToString()
                                         equals productTaxes.Key
                                         into groupedTax
                                         from gtax in groupedTax.DefaultIfEmpty()
@@ -124,7 +124,7 @@ namespace SAF_T.Infrastructure.Implementations
 
         private static IEnumerable<IGrouping<string, AuditFileMasterFilesProductTax>> GroupByProductCodeAndUnitPrice(List<AuditFileMasterFilesProductTax> taxes)
         {
-            return taxes.GroupBy(tax => tax.ProductCode?.ToLower() + tax.UnitPrice.ToString());
+            return taxes.GroupBy(tax => tax.ProductCode?.ToLower() + "|" + tax.UnitPrice.ToString());
         }
 
         /// <summary>
