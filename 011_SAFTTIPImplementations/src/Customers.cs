@@ -36,7 +36,8 @@ namespace SAF_T.TIP.Implementations
             // Keeps only rows that have a value in column 3 and are not the repeated "VatNr"
             // heading. The columns are positional: 0 prefix account, 1 customer code, 2 name, 3
             // registration, 4 city, 5 country, 7 opening, 8 closing.
-            var table = GeneralLedgerEntries.GetData(headerInfo, new ExcelEngine().Excel, "Customers", true).AsEnumerable().Where(row => IsLegitCustomerRow(row) ).CopyToDataTable();
+            using ExcelEngine engine = new();
+            var table = Helper.Filter(GeneralLedgerEntries.GetData(headerInfo, engine.Excel, "Customers", true), IsLegitCustomerRow);
 
             var outputDataTable = new DataTable();
             outputDataTable.Columns.Add("RegistrationNumber", table.Columns[3].DataType);

@@ -52,7 +52,7 @@ namespace SAF_T.TIP.Implementations
                     sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
 
                 workbook.Close();
-                var table = GeneralLedgerEntries.GetData(headerInfo, new ExcelEngine().Excel, "Customers", true).AsEnumerable().Where(row => Customers.IsLegitCustomerRow(row)).CopyToDataTable();
+                var table = Helper.Filter(GeneralLedgerEntries.GetData(headerInfo, app, "Customers", true), Customers.IsLegitCustomerRow);
                 generalLedgerAccountsTable = new DataTable();
                 generalLedgerAccountsTable.Columns.Add("AccountID", typeof(string));
                 generalLedgerAccountsTable.Columns.Add("Account Description", typeof(string));

@@ -47,24 +47,16 @@ namespace SAF_T.TIP.Implementations
                 application.DefaultVersion = ExcelVersion.Xlsx;
                 DataTable generalLedgerTransactionDetailLines = GetData(headerInfo, application, "GLE", false, 0, "Journal Id, Created Date Time");
 
-                // CopyToDataTable throws InvalidOperationException when no row passes the filter.
-                // Each of the three files must contain at least one valid row.
-                DataTable customers = GetData(headerInfo, application, "Customers", detectColumns: true)
-                                           .AsEnumerable()
-                                           .Where(row => Customers.IsLegitCustomerRow(row))
-                                           .CopyToDataTable();
+                // A customers, suppliers or purchase lines file with no valid row gives an empty
+                // table.
+                DataTable customers = Helper.Filter(GetData(headerInfo, application, "Customers", detectColumns: true), Customers.IsLegitCustomerRow);
                 // Columns are renamed by position, so the customers export must keep id, VAT and
                 // country in columns 1, 3 and 5.
                 customers.Columns[1].ColumnName = "CustomerId";
                 customers.Columns[3].ColumnName = "VAT";
                 customers.Columns[5].ColumnName = "Country";
-                DataTable suppliers = GetData(headerInfo, application, "Suppliers", detectColumns: true)
-                                           .AsEnumerable()
-                                           .Where(row => Suppliers.IsLegitSupplierRow(row))
-                                           .CopyToDataTable();
-                DataTable purchaseInvoiceLines = GetData(headerInfo, application, "PurchaseLines", detectColumns: true)
-                                           .AsEnumerable()
-                                           .CopyToDataTable();
+                DataTable suppliers = Helper.Filter(GetData(headerInfo, application, "Suppliers", detectColumns: true), Suppliers.IsLegitSupplierRow);
+                DataTable purchaseInvoiceLines = GetData(headerInfo, application, "PurchaseLines", detectColumns: true).Copy();
                 // The distinct copy over id, VAT and country removes exact duplicates before
                 // ToDictionary. Two customer rows with the same id but different VAT or country
                 // would still throw.
@@ -1449,8 +1441,6 @@ namespace SAF_T.TIP.Implementations
             }
             else
             {
-                _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT detection for lines with TransactionID: {processedTransactionDetailLines[0]["TransactionId"].ToString()}. Please set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
-                                                                ErrorType.Warning);
                 //no vat found or VAT is ZERO => no NIR_VAT and settlement is 0
                 var processedRows = GetCreditLinesThatAreNotVAT(processedTransactionDetailLines);
                 if (processedRows.Any())

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -83,6 +84,20 @@ namespace SAF_T.TIP
             }
 
             return $"{caller?.GetType().Name}: Lipsesc fisierele obligatorii {string.Join(", ", missingFiles)} din directorul {directory}!";
+        }
+
+        /// <summary>
+        /// The rows that pass the filter, in a table with the source's columns; an empty table,
+        /// where CopyToDataTable would throw, when none pass.
+        /// </summary>
+        public static DataTable Filter(DataTable table, Func<DataRow, bool> filter)
+        {
+            DataTable result = table.Clone();
+            foreach (DataRow row in table.AsEnumerable().Where(filter))
+            {
+                result.ImportRow(row);
+            }
+            return result;
         }
 
         /// <summary>

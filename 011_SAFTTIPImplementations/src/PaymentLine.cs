@@ -124,8 +124,7 @@ namespace SAF_T.TIP.Implementations
                 filteredData.Columns.Add("Created Date Time", typeof(DateTime));
 
                 var customers =
-                    GeneralLedgerEntries.GetData(headerInfo, application, "Customers", true)
-                        .AsEnumerable().Where(Customers.IsLegitCustomerRow).CopyToDataTable();
+                    Helper.Filter(GeneralLedgerEntries.GetData(headerInfo, application, "Customers", true), Customers.IsLegitCustomerRow);
 
                 // Columns are matched by position: column 3 is renamed to VatNr and column 1 to
                 // ID. The lookups below depend on this layout of the Customers and Suppliers
@@ -134,15 +133,14 @@ namespace SAF_T.TIP.Implementations
                 customers.Columns[1].ColumnName = "ID";
 
                 var suppliers =
-                    GeneralLedgerEntries.GetData(headerInfo, application, "Suppliers", true)
-                        .AsEnumerable().Where(Suppliers.IsLegitSupplierRow).CopyToDataTable();
+                    Helper.Filter(GeneralLedgerEntries.GetData(headerInfo, application, "Suppliers", true), Suppliers.IsLegitSupplierRow);
 
                 suppliers.Columns[3].ColumnName = "VatNr";
                 suppliers.Columns[1].ColumnName = "ID";
 
                 // Fills blank first cells with the last non-blank value above, so grouped rows
-                // inherit their account. This throws if no customer row survives the filter.
-                var currentCustomerID = customers.Rows[0][0].ToString();
+                // inherit their account.
+                var currentCustomerID = customers.Rows.Count > 0 ? customers.Rows[0][0].ToString() : string.Empty;
                 foreach (DataRow rowData in customers.Rows)
                 {
                     if (!string.IsNullOrEmpty(rowData[0].ToString()) && rowData[0].ToString() !=
@@ -154,7 +152,7 @@ namespace SAF_T.TIP.Implementations
                     rowData[0] = currentCustomerID;
                 }
 
-                var currentSupplierID = suppliers.Rows[0][0].ToString();
+                var currentSupplierID = suppliers.Rows.Count > 0 ? suppliers.Rows[0][0].ToString() : string.Empty;
                 foreach (DataRow rowData in suppliers.Rows)
                 {
                     if (!string.IsNullOrEmpty(rowData[0].ToString()) && rowData[0].ToString() !=
@@ -214,9 +212,9 @@ namespace SAF_T.TIP.Implementations
 
                     if (string.IsNullOrWhiteSpace(rowFiltered["VAT registration number"].ToString()) == false)
                     {
-                        // Takes the first two characters of the VAT number as the country. A
-                        // one-character value throws here.
-                        string country = rowFiltered["VAT registration number"].ToString().Substring(0, 2)
+                        // Takes the first two characters of the VAT number as the country, or the
+                        // whole of a shorter one.
+                        string country = string.Concat(rowFiltered["VAT registration number"].ToString().Take(2))
                             .ToUpper();
 
                         if (string.IsNullOrEmpty(rowFiltered["customer number"].ToString()) == false)
@@ -297,7 +295,7 @@ namespace SAF_T.TIP.Implementations
                                     customerRow[0].ToString()) + customerRow[1]);
 
                             rowFiltered["CustomerID"] =
-                                Helper.EncodeCompanyID(customerRow[3].ToString(), customerRow[3].ToString().Substring(0, 2));
+                                Helper.EncodeCompanyID(customerRow[3].ToString(), string.Concat(customerRow[3].ToString().Take(2)));
                         }
                         else
                         {
@@ -320,7 +318,7 @@ namespace SAF_T.TIP.Implementations
                                     supplierRow[0].ToString()) + supplierRow[1]);
 
                             rowFiltered["SupplierID"] =
-                                Helper.EncodeCompanyID(supplierRow[3].ToString(), supplierRow[3].ToString().Substring(0, 2));
+                                Helper.EncodeCompanyID(supplierRow[3].ToString(), string.Concat(supplierRow[3].ToString().Take(2)));
                         }
                         else
                         {

@@ -47,12 +47,11 @@ namespace SAF_T.TIP.Implementations
                         sheet.Columns.Length,
                         ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
 
-                    // CopyToDataTable throws if no row matches the filter, so an export with no
-                    // payment lines fails here.
-                    baseData = baseData.Select(
+                    // An export with no payment lines gives an empty table.
+                    baseData = new DataView(baseData,
                             $"[Journal Id] IS NOT NULL AND [Created Date Time] IS NOT NULL AND [GL Account] = '010100001000' AND ([Journal Id] = 'MANUAL_PAYMENTS' OR [Journal Id] = 'VAT PAYMENTS' OR [Journal Id] = 'BANKCHARGES' OR [Journal Id] = 'BANK CHARGES' " +
-                            $"OR [Journal Id] = 'CIB_PAYROLL' OR [Journal Id] = 'FUNDING' OR [Journal Id] = 'MSD_AP_PAYMENT' OR [Journal Id] = 'MTL' OR [Journal Id] LIKE 'ALL %' )"
-                            ).CopyToDataTable();
+                            $"OR [Journal Id] = 'CIB_PAYROLL' OR [Journal Id] = 'FUNDING' OR [Journal Id] = 'MSD_AP_PAYMENT' OR [Journal Id] = 'MTL' OR [Journal Id] LIKE 'ALL %' )",
+                            "", DataViewRowState.CurrentRows).ToTable();
 
                     workbook.Close();
 

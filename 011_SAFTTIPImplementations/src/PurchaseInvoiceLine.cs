@@ -37,13 +37,13 @@ namespace SAF_T.TIP.Implementations
             string countryCode = null;
             if (row.Table.Columns.Contains("VAT Number") && !string.IsNullOrEmpty(row["VAT Number"].ToString()))
             {
-                // Takes the first two characters as the country prefix; a value of one character
-                // throws here.
-                countryCode = row["VAT Number"].ToString().ToUpper().Substring(0,2);
+                // Takes the first two characters as the country prefix, or the whole of a shorter
+                // value.
+                countryCode = string.Concat(row["VAT Number"].ToString().ToUpper().Take(2));
             }
             else if (row.Table.Columns.Contains("VAT registration number") && !string.IsNullOrEmpty(row["VAT registration number"].ToString()))
             {
-                countryCode = row["VAT registration number"].ToString().ToUpper().Substring(0,2);
+                countryCode = string.Concat(row["VAT registration number"].ToString().ToUpper().Take(2));
             }
 
             row["TaxType"] = "300";
@@ -174,9 +174,9 @@ namespace SAF_T.TIP.Implementations
                     foreach (DataRow row2 in dataTableIndexValues.Rows)
                         row2["LineID"] = (lineID++).ToString();
 
-                    // Refills VAT numbers that came out empty in the typed table with the raw
-                    // value from the untyped table.
-                    foreach (DataRow row in dataTableIndex.Select("[VAT Number] = ''"))
+                    // Refills VAT numbers that came out empty or null in the typed table with the
+                    // raw value from the untyped table, whatever type the column was given.
+                    foreach (DataRow row in dataTableIndex.Select("ISNULL(Convert([VAT Number], 'System.String'), '') = ''"))
                     {
                         DataRow dataRow = dataTableIndexValues.Select(string.Format("[LineID] = '{0}'", row["LineID"])).FirstOrDefault();
 

@@ -66,8 +66,8 @@ namespace SAF_T.TIP.Implementations
                     foreach (DataRow row in dataTableIndex.Rows)
                     {
                         // The country is taken from the first two characters of the VAT journal
-                        // number, which must be at least 2 long.
-                        row["COUNTRY"] = row["VATJOURNALNUM"].ToString().Substring(0, 2);
+                        // number, or the whole of a shorter one.
+                        row["COUNTRY"] = string.Concat(row["VATJOURNALNUM"].ToString().Take(2));
                         row["AccountID"] = "401" + row["ap_vendor_num"];
                         row["InvoiceType"] = ComputeInvoiceType(row);
                         row["ID"] = row["ap_vendor_num"].ToString() + row["ap_invoice_number"].ToString();

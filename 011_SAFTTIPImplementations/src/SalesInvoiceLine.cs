@@ -32,7 +32,7 @@ namespace SAF_T.TIP.Implementations
 
             if (!string.IsNullOrEmpty(row["VAT Nr"].ToString()))
             {
-                countryCode = row["VAT Nr"].ToString().ToUpper().Substring(0, 2);
+                countryCode = string.Concat(row["VAT Nr"].ToString().ToUpper().Take(2));
             }
 
             row["TAX_TYPE"] = "300";

@@ -59,12 +59,11 @@ namespace SAF_T.TIP.Implementations
                         // VAT_NUMBER below. Columns 4 and 5 are read as city and country.
                         dataTableCustomers.Columns[3].ColumnName = "VAT";
 
-                        // The new columns take the type detected for INVOICE_NR.
-                        dataTableIndex.Columns.Add("City", dataTableIndex.Columns["INVOICE_NR"].DataType);
-                        dataTableIndex.Columns.Add("Country", dataTableIndex.Columns["INVOICE_NR"].DataType);
-                        dataTableIndex.Columns.Add("AccountID", dataTableIndex.Columns["INVOICE_NR"].DataType);
-                        dataTableIndex.Columns.Add("InvoiceType", dataTableIndex.Columns["INVOICE_NR"].DataType);
-                        dataTableIndex.Columns.Add("SelfBillingIndicator", dataTableIndex.Columns["INVOICE_NR"].DataType);
+                        dataTableIndex.Columns.Add("City", typeof(string));
+                        dataTableIndex.Columns.Add("Country", typeof(string));
+                        dataTableIndex.Columns.Add("AccountID", typeof(string));
+                        dataTableIndex.Columns.Add("InvoiceType", typeof(string));
+                        dataTableIndex.Columns.Add("SelfBillingIndicator", typeof(string));
                         dataTableIndex.Columns.Add("ID", typeof(string));
 
                         foreach (DataRow row in dataTableIndex.Rows)
@@ -82,10 +81,10 @@ namespace SAF_T.TIP.Implementations
                             else
                             {
                                 // With no matching customer, the city is a placeholder and the
-                                // country is the VAT prefix, which needs a VAT number of at least
-                                // 2 characters.
+                                // country is the VAT prefix: its first 2 characters, or the whole
+                                // of a shorter VAT number.
                                 row["City"] = "NESPECIFICAT";
-                                row["Country"] = row["VAT_NUMBER"].ToString().Substring(0, 2);
+                                row["Country"] = string.Concat(row["VAT_NUMBER"].ToString().Take(2));
                             }
 
                             row["AccountID"] = "4111" + row["INVOICE_BILL_TO"];

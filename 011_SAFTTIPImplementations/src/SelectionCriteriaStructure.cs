@@ -4,6 +4,7 @@ using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 namespace SAF_T.TIP.Implementations
 {
@@ -18,8 +19,8 @@ namespace SAF_T.TIP.Implementations
             // "01/03/2021".
             FlatSelectionCriteriaStructure selectionCriteria = new FlatSelectionCriteriaStructure()
             {
-                SelectionStartDate = headerInfo.StartDateTip.ToString("dd/MM/yyyy"),
-                SelectionEndDate = headerInfo.EndDateTip.ToString("dd/MM/yyyy")
+                SelectionStartDate = headerInfo.StartDateTip.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),
+                SelectionEndDate = headerInfo.EndDateTip.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture)
             };
 
             return new List<FlatSelectionCriteriaStructure>() { selectionCriteria };

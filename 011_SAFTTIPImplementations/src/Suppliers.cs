@@ -38,12 +38,9 @@ namespace SAF_T.TIP.Implementations
                 return null;
             }
 
-            // CopyToDataTable throws when the filter leaves no rows, so an export with no valid
-            // supplier lines fails here rather than producing an empty sheet.
-            DataTable jurnalAchiziriAgregat = GeneralLedgerEntries.GetData(headerInfo, new ExcelEngine().Excel, "Suppliers", true, 0, null)
-                                                                  .AsEnumerable()
-                                                                  .Where(r => IsLegitSupplierRow(r))
-                                                                  .CopyToDataTable();
+            // An export with no valid supplier lines gives an empty sheet.
+            using ExcelEngine engine = new();
+            DataTable jurnalAchiziriAgregat = Helper.Filter(GeneralLedgerEntries.GetData(headerInfo, engine.Excel, "Suppliers", true, 0, null), IsLegitSupplierRow);
             DataTable agregatTable = new DataTable();
 
             agregatTable.Columns.Add("RegistrationNumber", jurnalAchiziriAgregat.Columns[3].DataType);
@@ -76,12 +73,12 @@ namespace SAF_T.TIP.Implementations
                 newRow["Name"] = row[2];
                 newRow["City"] = row[4];
 
-                // Substring throws if the registration number is shorter than two characters;
-                // IsLegitSupplierRow only rejects empty ones.
-                string country = row[3].ToString().Substring(0, 2);
+                // The first two characters of the registration number, or the whole of a shorter
+                // one; IsLegitSupplierRow only rejects empty ones.
+                string country = string.Concat(row[3].ToString().Take(2));
                 // A prefix containing a digit is read as a bare domestic code, so the country
-                // becomes "RO"; two letters are kept as the country.
-                if (char.IsDigit(country[0]) || char.IsDigit(country[1]))
+                // becomes "RO"; letters are kept as the country.
+                if (country.Any(char.IsDigit))
                     country = "RO";
 
                 newRow["Country"] = country;

@@ -26,13 +26,13 @@ namespace SAF_T.TIP.Implementations
 
         public static void AddTaxTableEntry(string TaxType, string TaxCode, string Country = "RO")
         {
-            // Duplicate check runs before the lock, so concurrent callers can both pass it and add
-            // the same entry twice.
-            if (string.IsNullOrEmpty(TaxType) || string.IsNullOrEmpty(TaxCode) || _flatTaxTables.Any(a => a.TaxType == TaxType && a.TaxCode == TaxCode && a.Country == Country))
-                return;
-
+            // The duplicate check and the insert run under one lock, so concurrent callers cannot
+            // both pass the check and add the same entry twice.
             lock (_lock)
             {
+                if (string.IsNullOrEmpty(TaxType) || string.IsNullOrEmpty(TaxCode) || _flatTaxTables.Any(a => a.TaxType == TaxType && a.TaxCode == TaxCode && a.Country == Country))
+                    return;
+
                 // The two lookup sheets are loaded once from embedded resources on first use and
                 // cached for the process.
                 if (_taxTypeData == null && _taxCodeData == null)
@@ -56,32 +56,32 @@ namespace SAF_T.TIP.Implementations
                         book2.Close();
                     }
                 }
-            };
 
-            FlatTaxTable newRow = new FlatTaxTable
-            {
-                TaxType = TaxType,
-                TaxCode = TaxCode,
-                Country = Country,
-                BaseRate = 1,
-            };
+                FlatTaxTable newRow = new FlatTaxTable
+                {
+                    TaxType = TaxType,
+                    TaxCode = TaxCode,
+                    Country = Country,
+                    BaseRate = 1,
+                };
 
-            // Single quotes are doubled to keep the DataTable filter literal valid.
-            DataRow taxTypeDataRow = _taxTypeData.Select("TaxType = '" + TaxType.Replace("'", "''") + "'").FirstOrDefault();
-            // TaxCode goes in unquoted, so it must be numeric or the filter expression fails.
-            DataRow taxCodeDataRow = _taxCodeData.Select("TaxCode = " + TaxCode).FirstOrDefault();
+                // Single quotes are doubled to keep the DataTable filter literal valid.
+                DataRow taxTypeDataRow = _taxTypeData.Select("TaxType = '" + TaxType.Replace("'", "''") + "'").FirstOrDefault();
+                // TaxCode goes in unquoted, so it must be numeric or the filter expression fails.
+                DataRow taxCodeDataRow = _taxCodeData.Select("TaxCode = " + TaxCode).FirstOrDefault();
 
-            if (taxTypeDataRow != null)
-            {
-                newRow.Description = taxTypeDataRow["Description"].ToString();
+                if (taxTypeDataRow != null)
+                {
+                    newRow.Description = taxTypeDataRow["Description"].ToString();
+                }
+
+                if (taxCodeDataRow != null)
+                {
+                    newRow.TaxPercentage = Convert.ToDouble(taxCodeDataRow["TaxPercentage"]);
+                }
+
+                _flatTaxTables.Add(newRow);
             }
-
-            if (taxCodeDataRow != null)
-            {
-                newRow.TaxPercentage = Convert.ToDouble(taxCodeDataRow["TaxPercentage"]);
-            }
-
-            _flatTaxTables.Add(newRow);
         }
 
         public static void ClearTaxTable()

@@ -10,6 +10,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -145,11 +146,12 @@ namespace SAF_T.TIP.Implementations.Base
                 {
                     PropertyInfo field = fields.First((PropertyInfo prop) => prop.Name.ToLower() == mapping.ColoanaIesire.ToLower());
                     object myRes = row[mapping.ColoanaIntrare];
-                    // A DBNull input falls back to the mapping's default, if set; otherwise the
-                    // property keeps its initial value.
+                    // A text property takes any other value as text, e.g. an invoice number read
+                    // as a number. A DBNull input falls back to the mapping's default, if set;
+                    // otherwise the property keeps its initial value.
                     if (myRes != DBNull.Value)
                     {
-                        field.SetValue(worker, myRes);
+                        field.SetValue(worker, field.PropertyType == typeof(string) ? myRes.ToString() : myRes);
                     }
                     else if (mapping.Valoare != null)
                     {
@@ -171,7 +173,7 @@ namespace SAF_T.TIP.Implementations.Base
             string fileName = GetType().Name + headerInfo.ExcelType;
             // The resource name is built from the Excel type and class name; a missing template
             // silently writes no file.
-            Stream excelTemplateStream = GetType().Assembly.GetManifestResourceStream(TemplatesResourcePrefix + headerInfo.ExcelType + "." + fileName);
+            using Stream excelTemplateStream = GetType().Assembly.GetManifestResourceStream(TemplatesResourcePrefix + headerInfo.ExcelType + "." + fileName);
             if (excelTemplateStream == null)
             {
                 return;
@@ -309,7 +311,7 @@ namespace SAF_T.TIP.Implementations.Base
             {
                 dataRow = Rows.FirstOrDefault();
             }
-            else
+            else if (System.Diagnostics.Debugger.IsAttached)
             {
                 System.Diagnostics.Debugger.Break();
             }
@@ -332,59 +334,65 @@ namespace SAF_T.TIP.Implementations.Base
         /// </summary>
         private DataRow GetMatchingSalesJurnalRow(DataRow situatieVanzariRow, DataTable jurnalVanzariDataTable)
         {
-            // Row values are inserted unescaped; quotes in them or a non-numeric TVA_ART break the
-            // filter expression.
             DataRow jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
-                $"NR = '{situatieVanzariRow["NR_IESIRE"]}' AND COD_FISC = '{situatieVanzariRow["COD_FISCAL"]}' AND TVA_ART = {situatieVanzariRow["TVA_ART"]} AND CONT = '{situatieVanzariRow["CONT"]}'");
+                $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND COD_FISC = '{Escape(situatieVanzariRow["COD_FISCAL"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])} AND CONT = '{Escape(situatieVanzariRow["CONT"])}'");
 
             if (jurnalCumparariRow == null)
             {
                 jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
-                    $"NR = '{situatieVanzariRow["NR_IESIRE"]}' AND COD_FISC = '{situatieVanzariRow["COD_FISCAL"]}' AND TVA_ART = {situatieVanzariRow["TVA_ART"]}");
+                    $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND COD_FISC = '{Escape(situatieVanzariRow["COD_FISCAL"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])}");
             }
 
             if (jurnalCumparariRow == null)
             {
                 jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
-                    $"NR = '{situatieVanzariRow["NR_IESIRE"]}' AND COD_FISC = '{situatieVanzariRow["COD_FISCAL"]}'");
+                    $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND COD_FISC = '{Escape(situatieVanzariRow["COD_FISCAL"])}'");
             }
 
             if (jurnalCumparariRow == null)
             {
                 jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
-                    $"NR = '{situatieVanzariRow["NR_IESIRE"]}' AND TVA_ART = {situatieVanzariRow["TVA_ART"]} AND CONT = '{situatieVanzariRow["CONT"]}'");
+                    $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])} AND CONT = '{Escape(situatieVanzariRow["CONT"])}'");
             }
 
             if (jurnalCumparariRow == null)
             {
                 jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
-                    $"NR = '{situatieVanzariRow["NR_IESIRE"]}' AND TVA_ART = {situatieVanzariRow["TVA_ART"]}");
+                    $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])}");
             }
 
             if (jurnalCumparariRow == null)
             {
                 jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
-                    $"NR = '{situatieVanzariRow["NR_IESIRE"]}' AND TVA_ART = {situatieVanzariRow["TVA_ART"]}");
+                    $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])}");
             }
 
             return jurnalCumparariRow;
         }
 
+        /// <summary>
+        /// Row values as filter literals: text with its apostrophes doubled, to go between quotes;
+        /// the VAT rate in invariant form, or NULL, which no row equals, when it is empty.
+        /// </summary>
+        private static string Escape(object value) => value.ToString().Replace("'", "''");
+
+        private static string Rate(object value) => string.IsNullOrEmpty(value.ToString()) ? "NULL" : Convert.ToString(value, CultureInfo.InvariantCulture);
+
         private DataRow GetMatchingPurchaseJurnalRow(DataRow situatieAprovizionariRow, DataTable jurnalCumparariDataTable)
         {
             DataRow jurnalCumparariRow = TryFindJurnalCumparariRow(situatieAprovizionariRow, jurnalCumparariDataTable,
-                $"NR = '{situatieAprovizionariRow["NR"]}' AND COD_FISC = '{situatieAprovizionariRow["COD_FISCAL"]}' AND TVA_ART = {situatieAprovizionariRow["TVA_ART"]} AND CONT = '{situatieAprovizionariRow["CONT"]}'");
+                $"NR = '{Escape(situatieAprovizionariRow["NR"])}' AND COD_FISC = '{Escape(situatieAprovizionariRow["COD_FISCAL"])}' AND TVA_ART = {Rate(situatieAprovizionariRow["TVA_ART"])} AND CONT = '{Escape(situatieAprovizionariRow["CONT"])}'");
 
             if (jurnalCumparariRow == null)
             {
                 jurnalCumparariRow = TryFindJurnalCumparariRow(situatieAprovizionariRow, jurnalCumparariDataTable,
-                    $"NR = '{situatieAprovizionariRow["NR"]}' AND COD_FISC = '{situatieAprovizionariRow["COD_FISCAL"]}' AND TVA_ART = {situatieAprovizionariRow["TVA_ART"]}");
+                    $"NR = '{Escape(situatieAprovizionariRow["NR"])}' AND COD_FISC = '{Escape(situatieAprovizionariRow["COD_FISCAL"])}' AND TVA_ART = {Rate(situatieAprovizionariRow["TVA_ART"])}");
             }
 
             if (jurnalCumparariRow == null)
             {
                 jurnalCumparariRow = TryFindJurnalCumparariRow(situatieAprovizionariRow, jurnalCumparariDataTable,
-                    $"NR = '{situatieAprovizionariRow["NR"]}' AND COD_FISC = '{situatieAprovizionariRow["COD_FISCAL"]}'");
+                    $"NR = '{Escape(situatieAprovizionariRow["NR"])}' AND COD_FISC = '{Escape(situatieAprovizionariRow["COD_FISCAL"])}'");
             }
 
             return jurnalCumparariRow;
