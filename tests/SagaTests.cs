@@ -212,15 +212,125 @@ namespace SAF_T.Tests
         }
 
         [Fact]
-        public void AssetTransactions_EveryAssetAcquiredInTheYearIsATransaction()
+        public void AssetsAcquiredInTheYear_AreTransactionsAndAdditionsDepreciatedFromTheirValue()
         {
             WriteExports();
-            var asset = new { NRINV = "INV2", DENUMIRE = "Imprimanta", CONT = "2131", CONT_AM = "2813", DATA = new DateTime(2024, 3, 10), DATA_IES = (DateTime?)null, VAL = 500d, VALRAM = 500d, DURATA_N = 36d, Modernizari = 0d, NR = "200", FURNIZOR = "Furnizor SRL", COD_FISCAL = "44444444" };
+            var asset = new { NRINV = "INV2", DENUMIRE = "Imprimanta", CONT = "2131", CONT_AM = "2813", DATA = new DateTime(2024, 3, 10), DATA_IES = (DateTime?)null, VAL = 500d, VALRAM = 450d, DURATA_N = 36d, Modernizari = 0d, NR = "200", FURNIZOR = "Furnizor SRL", COD_FISCAL = "44444444" };
             Export("RegistruImobilizariFinal", asset, asset with { NRINV = "INV3", DENUMIRE = "Server", DATA = new DateTime(2024, 5, 2), NR = "210" });
 
             XDocument annual = Generate("A");
 
             Assert.Equal(new[] { "INV2", "INV3" }, Values(annual, "AssetTransaction", "AssetID"));
+            Assert.Equal(new[] { "500", "500" }, Values(annual, "Valuation", "AssetAddition"));
+            Assert.Equal(new[] { "50", "50" }, Values(annual, "Valuation", "DepreciationForPeriod"));
+        }
+
+        [Fact]
+        public void AssetTransactions_UnderTheRomanianCulture_FindTheJournalEntryOfAFractionalSupply()
+        {
+            WriteExports();
+            DateTime purchase = new DateTime(2024, 3, 10);
+            Export("SituatieAprovizionari", new { NR = "200", DATA = purchase, VALOARE = 500.5d });
+            Export("RegistruJurnal", new { ID_NOTA = 2d, NDP = "200", DATA = purchase, CONT_D = "2131", CONT_C = "404.F1", SUMA = 500.5d, CATEGORIE = (string)null });
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("ro-RO");
+
+            XDocument annual = Generate("A");
+
+            Assert.Equal(new[] { "2-200-2131-404.F1-" }, Values(annual, "AssetTransaction", "TransactionID"));
+        }
+
+        [Fact]
+        public void GeneralLedgerEntries_WithNumericDocumentNumbers_AreWritten()
+        {
+            WriteExports();
+            Export("RegistruJurnalCumulat", new { ID_NOTA = 3d, NDP = 300d, DATA = new DateTime(2024, 3, 20), FEL_D = "Banca", CONT_D = "5121", CONT_C = "4111.C1", SUMA = 500d, EXPLICATIE = "Incasare 100", CATEGORIE = (string)null });
+
+            XDocument monthly = Generate("L");
+
+            Assert.Equal(new[] { "3-300-5121-4111.C1-" }, Values(monthly, "Transaction", "TransactionID"));
+        }
+
+        [Fact]
+        public void GeneralLedgerEntries_WithNoEntries_TotalZero()
+        {
+            WriteExports();
+            Export("RegistruJurnalCumulat", new { ID_NOTA = (double?)null, NDP = (string)null, DATA = (DateTime?)null, FEL_D = (string)null, CONT_D = (string)null, CONT_C = (string)null, SUMA = (double?)null, EXPLICATIE = (string)null, CATEGORIE = (string)null });
+
+            XDocument monthly = Generate("L");
+
+            Assert.Equal(new[] { "0" }, Values(monthly, "GeneralLedgerEntries", "TotalDebit"));
+        }
+
+        [Fact]
+        public void InvoiceLines_WithoutAUnitPrice_AreStillWritten()
+        {
+            WriteExports();
+            DateTime sale = new DateTime(2024, 3, 5), purchase = new DateTime(2024, 3, 10);
+            Export("SituatieVanzari", new { ID_IESIRE = 1d, NR_IESIRE = "100", DATA = sale, DENUMIRE = "Produs A", COD_FISCAL = "RO22222222", TARA = "RO", CONT = "707", CATEGORIE = (string)null, COD_ART = "P1", UM = "BUC", CANTITATE = 10d, PRET = (double?)null, VALOARE = 1000d, TVA = 190d, TVA_ART = 19d, TIP = (string)null, TEXT_SUPL = (string)null });
+            Export("SituatieAprovizionari", new { ID_INTRARE = 2d, NR = "200", DATA = purchase, DENUMIRE = "Produs B", COD_FISCAL = "44444444", TARA = "RO", CONT = "371", CATEGORIE = (string)null, COD_ART = "P2", UM = "KG", CANTITATE = 50d, PRET = (double?)null, VALOARE = 500d, TVA = 95d, TVA_ART = 19d, TIP = (string)null, TEXT_SUPL = (string)null });
+
+            XDocument monthly = Generate("L");
+
+            Assert.Equal(new[] { "P1", "P2" }, Values(monthly, "InvoiceLine", "ProductCode"));
+        }
+
+        [Fact]
+        public void TaxTable_KeepsTheTaxTypeOfAPurchaseLineWithoutASagaCode()
+        {
+            WriteExports();
+            Export("JurnalDeCumparari", new { NR = "201", DATA = new DateTime(2024, 3, 10), DENUMIRE = "Furnizor SRL", COD_FISC = "44444444", CONT = "371", TVA_ART = 19d, COD = "A19", TVAI = "0" });
+            Export("SituatieAprovizionari", new { ID_INTRARE = 2d, NR = "200", DATA = new DateTime(2024, 3, 10), DENUMIRE = "Produs B", COD_FISCAL = "44444444", TARA = "RO", CONT = "371", CATEGORIE = (string)null, COD_ART = "P2", UM = "KG", CANTITATE = 50d, PRET = 10d, VALOARE = 500d, TVA = 0d, TVA_ART = 0d, TIP = "N", TEXT_SUPL = (string)null });
+
+            XDocument monthly = Generate("L");
+
+            XElement vat = monthly.Descendants().Where(e => e.Name.LocalName == "TaxTableEntry").Single(e => e.Elements().Any(c => c.Name.LocalName == "TaxType" && c.Value == "300"));
+            Assert.DoesNotContain("000000", Values(vat, "TaxCodeDetails", "TaxCode"));
+        }
+
+        [Fact]
+        public void TaxTable_EntriesAddedAtOnceFromSeveralThreads_AreKeptOnce()
+        {
+            for (int round = 0; round < 20; round++)
+            {
+                TaxTable.ClearTaxTable();
+                using var start = new Barrier(8);
+                var threads = Enumerable.Range(0, 8).Select(_ => new Thread(() => { start.SignalAndWait(); TaxTable.AddTaxTableEntry("300", "310309"); })).ToList();
+
+                threads.ForEach(thread => thread.Start());
+                threads.ForEach(thread => thread.Join());
+
+                var entries = new TaxTable().FixData(Header("L"), new List<FlatTaxTable>());
+                TaxTable.ClearTaxTable();
+                Assert.Single(entries);
+            }
+        }
+
+        [Fact]
+        public void OnRequest_EmptyCountryAndPriceCells_KeepTheOwnerAndTheStockEntry()
+        {
+            WriteExports();
+            Export("Actionari", new { NUME = "Popescu", PRENUME = "Ion", CNP = "1800101123456", TARA_DOM = (string)null, LOCALITATE = "Bucuresti", ADRESA = "Str. D 4", CONT = "456.1" });
+            Export("SituatieStocuri", new { COD_ART = "P2", DENUMIRE = "Produs B", UM = "KG", CONT = "371", DEN_GEST = "Magazie", PRET_MEDIU = (double?)null, CANT_INIT = 0d, VAL_INIT = 0d, CANT_FIN = 50d, VALOARE = 500d });
+
+            XDocument onRequest = Generate("C");
+
+            Assert.Equal(new[] { "1800101123456" }, Values(onRequest, "Owner", "OwnerID"));
+            Assert.Equal(new[] { "P2" }, Values(onRequest, "PhysicalStockEntry", "ProductCode"));
+        }
+
+        [Fact]
+        public void CustomConverter_FilledClientList_IsNotCarriedIntoTheNextImport()
+        {
+            Export("Clienti", new { COD = "C1", DENUMIRE = "Client", COD_FISCAL = (string)null, ANALITIC = "4111.C1", TARA = "RO", LOCALITATE = "Cluj", ADRESA = "-" });
+            XMLHeaderVM header = Header("L");
+            header.RegistrationNumber = "RO12345678";
+            new SagaImporter().ImportData(header, (message, progress) => progress);
+            File.Delete(Path.Combine(_exports, "Clienti.xlsx"));
+
+            new SagaImporter().ImportData(header, (message, progress) => progress);
+
+            Assert.False(File.Exists(Path.Combine(_exports, "Clienti.xlsx")));
+            Assert.DoesNotContain(header.AllErrors, e => e.ErrorMessage.Contains("A_CustomConverter"));
         }
 
         [Fact]

@@ -18,11 +18,12 @@ namespace SAF_T.SagaProvider.Implementations
     {
         /// <summary>
         /// Static, so the temp path from LoadData is still there when MapData runs on the same
-        /// instance.
+        /// instance. Each load starts it empty, so a copy from an earlier import is never used.
         /// </summary>
         private static string _tempFileName = string.Empty;
         public override System.Data.DataSet LoadData(XMLHeaderVM headerInfo)
         {
+            _tempFileName = string.Empty;
             if (Core.Helper.ShouldSkipNode(GetType().Name, headerInfo.HeaderComment, headerInfo.RegistrationNumber)) { return null; }
             var errorMsg = Helper.CheckMandatoryFileExists(headerInfo.PathToSagaClientDirectory, new() { "Clienti" }, headerInfo.ExcelType, this);
             var result = new DataSet();
@@ -60,7 +61,7 @@ namespace SAF_T.SagaProvider.Implementations
                         _tempFileName = Path.Combine(System.IO.Path.GetTempPath(), $"Clienti{System.Guid.NewGuid().ToString()}{headerInfo.ExcelType}");
                         // The workbook is saved to a temp copy because the source stream is still
                         // open. The original file is replaced later in MapData.
-                        FileStream file2 = new FileStream(_tempFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
+                        using FileStream file2 = new FileStream(_tempFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
                         workbook.SaveAs(file2);
                         workbook.Close(true);
                     }
@@ -78,10 +79,9 @@ namespace SAF_T.SagaProvider.Implementations
             if (Core.Helper.ShouldSkipNode(GetType().Name, headerInfo.HeaderComment, headerInfo.RegistrationNumber)) { return base.MapData(headerInfo, data); }
             if(_tempFileName != string.Empty)
             {
-                // The Clienti export is overwritten with the filled copy, and the temp file stays
-                // behind.
+                // The Clienti export is replaced with the filled copy, which leaves the temp folder.
                 File.Delete(Path.Combine(headerInfo.PathToSagaClientDirectory, $"Clienti{headerInfo.ExcelType}"));
-                File.Copy(_tempFileName, Path.Combine(headerInfo.PathToSagaClientDirectory, $"Clienti{headerInfo.ExcelType}"));
+                File.Move(_tempFileName, Path.Combine(headerInfo.PathToSagaClientDirectory, $"Clienti{headerInfo.ExcelType}"));
             }
 
             return base.MapData(headerInfo, data);

@@ -76,9 +76,9 @@ namespace SAF_T.SagaProvider.Implementations
                                     {
                                         sumValues += Convert.ToDecimal(rowCoupling["VALOARE"]);
                                     }
-                                    // sumValues is formatted with the current culture, so a
-                                    // decimal comma would make the filter expression invalid.
-                                    var queryAprov = $"NDP = '{row["NR"].ToString()}' AND SUMA = {sumValues.ToString()} AND DATA = '{row["DATA"]}'";
+                                    // sumValues is written with a decimal point whatever the
+                                    // culture, as the filter expression needs.
+                                    var queryAprov = $"NDP = '{row["NR"].ToString()}' AND SUMA = {sumValues.ToString(CultureInfo.InvariantCulture)} AND DATA = '{row["DATA"]}'";
                                     var selectSityAprov = dataSituatieAp.Select(queryAprov);
                                     if (selectSityAprov.Any())
                                     {

@@ -70,10 +70,11 @@ namespace SAF_T.SagaProvider.Implementations
                             row["LineID"] = (counter++).ToString();
                             row["AssetValuationType"] = "Contabil";
                             row["BookValueBegin"] = 0;
-                            // An asset whose DATA ends with the report year was acquired during
+                            var value = row["VAL"];
+                            // An asset whose DATA falls in the report year was acquired during
                             // the year. Its value moves into Modernizari, VAL becomes 0 and the
                             // opening book value stays 0.
-                            if (row["DATA"].ToString().EndsWith(headerInfo.EndDate.Year.ToString()))
+                            if (row["DATA"] is DateTime acquired && acquired.Year == headerInfo.EndDate.Year)
                             {
                                 row["Modernizari"] = Convert.ToDecimal(row["Modernizari"]) + Convert.ToDecimal(row["VAL"]);
                                 row["VAL"] = 0;
@@ -107,9 +108,9 @@ namespace SAF_T.SagaProvider.Implementations
                                 else
                                 {
                                     // Without a start-register row, depreciation is measured from
-                                    // VAL, which is already 0 when the asset was acquired this
-                                    // year, so the result is negative.
-                                    row["DepreciationForPeriod"] = Convert.ToDecimal(row["VAL"]) - Convert.ToDecimal(row["VALRAM"]);
+                                    // the asset's value as read, before an acquisition this year
+                                    // set VAL to 0.
+                                    row["DepreciationForPeriod"] = Convert.ToDecimal(value) - Convert.ToDecimal(row["VALRAM"]);
                                 }
                             }
                             row["AppreciationForPeriod"] = 0;

@@ -45,7 +45,12 @@ namespace SAF_T.SagaProvider.Implementations
 				IApplication application = excelEngine.Excel;
 				application.DefaultVersion = ExcelVersion.Xlsx;
 
-				DataTable generalLedgerTransactions = GetData(headerInfo, application, "RegistruJurnalCumulat");
+				DataTable exportedTransactions = GetData(headerInfo, application, "RegistruJurnalCumulat");
+				// NDP is given the text transaction ID at the end of each iteration, so it is a
+				// text column even when every document number in the export is a number.
+				DataTable generalLedgerTransactions = exportedTransactions.Clone();
+				generalLedgerTransactions.Columns["NDP"].DataType = typeof(string);
+				generalLedgerTransactions.Load(exportedTransactions.CreateDataReader());
 				var detailedGeneralLedgerTransactions = GetData(headerInfo, application, "RegistruJurnal");
 				var clients = GetData(headerInfo, application, "Clienti");
 				var suppliers = GetData(headerInfo, application, "Furnizori");
@@ -165,7 +170,7 @@ namespace SAF_T.SagaProvider.Implementations
 									tradingPartners, uniqueTransactionID, 1, ++lineID, JournalType.Intrari, DebitOrCredit.Debit);
 
 								GenerateDetailLine(genLedgerTransactionRow, transactionDetailLines, generalLedgerTransactionLines, purchasesBookJournal,
-									tradingPartners, uniqueTransactionID, 1, ++lineID, JournalType.Intrari, DebitOrCredit.Credit);
+									tradingPartners, uniqueTransactionID, 2, ++lineID, JournalType.Intrari, DebitOrCredit.Credit);
 							}
 
 							break;
@@ -203,7 +208,7 @@ namespace SAF_T.SagaProvider.Implementations
 									tradingPartners, uniqueTransactionID, 1, ++lineID, JournalType.Iesiri, DebitOrCredit.Debit);
 
 								GenerateDetailLine(genLedgerTransactionRow, transactionDetailLines, generalLedgerTransactionLines, sellsBookJournal,
-									tradingPartners, uniqueTransactionID, 1, ++lineID, JournalType.Iesiri, DebitOrCredit.Credit);
+									tradingPartners, uniqueTransactionID, 2, ++lineID, JournalType.Iesiri, DebitOrCredit.Credit);
 							}
 
 							break;
@@ -340,11 +345,12 @@ namespace SAF_T.SagaProvider.Implementations
 			}
 
 
-			// The totals are the sum of header SUMA values rounded to 2 decimals. Debit and credit
-			// are set equal because each header is written as a balanced debit/credit pair. For
-			// example, headers of 100.005 and 50 give 150.00 for both totals; decimal rounding
-			// goes to even by default.
-			var totalDebit = Math.Round(Convert.ToDecimal(data.Tables?[0]?.Compute("SUM(SUMA)", string.Empty)), 2);
+			// The totals are the sum of header SUMA values rounded to 2 decimals, 0 when there are
+			// no headers. Debit and credit are set equal because each header is written as a
+			// balanced debit/credit pair. For example, headers of 100.005 and 50 give 150.00 for
+			// both totals; decimal rounding goes to even by default.
+			var sum = data.Tables?[0]?.Compute("SUM(SUMA)", string.Empty);
+			var totalDebit = Math.Round(sum == DBNull.Value ? 0 : Convert.ToDecimal(sum), 2);
 			var flatGeneralLedgerEntriesTotal = new FlatGeneralLedgerEntriesTotals()
 			{
 				NumberOfEntries = data.Tables?[0]?.Rows?.Count.ToString(),

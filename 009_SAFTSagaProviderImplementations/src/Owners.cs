@@ -53,9 +53,10 @@ namespace SAF_T.SagaProvider.Implementations
                 {
                     // Matches by substring of DENUMIRE; the first hit wins, so a short country
                     // name can match a longer entry. Quotes are doubled to keep the filter
-                    // expression valid.
+                    // expression valid. An empty country would match every entry, so it is left
+                    // as it is.
                     var nationalitateRows = nationalitatiTable.Select($"DENUMIRE LIKE '%{row["TARA_DOM"].ToString().Replace("'", "''")}%'");
-                    if (nationalitateRows.Length > 0)
+                    if (nationalitateRows.Length > 0 && row["TARA_DOM"].ToString() != string.Empty)
                     {
                         var tara = nationalitateRows[0]["ABREVIERE"];
                         // When no match is found, TARA_DOM keeps the original text from the sheet.

@@ -86,12 +86,12 @@ namespace SAF_T.SagaProvider.Implementations
                     row["OwnerID"] = Helper.EncodeCompanyID(headerInfo.RegistrationNumber, "RO");
                     ComputeMappings(row, mappings);
 
-                    //rotunjiri
-                    row["PRET_MEDIU"] = Math.Round(Convert.ToDouble(row["PRET_MEDIU"]), 2);
-                    row["CANT_INIT"] = Math.Round(Convert.ToDouble(row["CANT_INIT"]), 2);
-                    row["VAL_INIT"] = Math.Round(Convert.ToDouble(row["VAL_INIT"]), 2);
-                    row["CANT_FIN"] = Math.Round(Convert.ToDouble(row["CANT_FIN"]), 2);
-                    row["VALOARE"] = Math.Round(Convert.ToDouble(row["VALOARE"]), 2);
+                    //rotunjiri; an empty cell stays empty
+                    row["PRET_MEDIU"] = row["PRET_MEDIU"] == DBNull.Value ? DBNull.Value : Math.Round(Convert.ToDouble(row["PRET_MEDIU"]), 2);
+                    row["CANT_INIT"] = row["CANT_INIT"] == DBNull.Value ? DBNull.Value : Math.Round(Convert.ToDouble(row["CANT_INIT"]), 2);
+                    row["VAL_INIT"] = row["VAL_INIT"] == DBNull.Value ? DBNull.Value : Math.Round(Convert.ToDouble(row["VAL_INIT"]), 2);
+                    row["CANT_FIN"] = row["CANT_FIN"] == DBNull.Value ? DBNull.Value : Math.Round(Convert.ToDouble(row["CANT_FIN"]), 2);
+                    row["VALOARE"] = row["VALOARE"] == DBNull.Value ? DBNull.Value : Math.Round(Convert.ToDouble(row["VALOARE"]), 2);
 
                     // Names over 18 characters are cut to their first 18.
                     if (row["DENUMIRE"].ToString().Length > 18)

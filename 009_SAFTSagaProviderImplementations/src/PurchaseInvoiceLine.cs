@@ -106,9 +106,8 @@ namespace SAF_T.SagaProvider.Implementations
                 HeaderVM.AddStatusMessage($"PurchaseInvoiceLine: Nu se poate determina TaxCode-ul pentru inregistrarea din situatie aprovizionari: DATA: {row["DATA"]} NR: {row["NR"]}  DENUMIRE: {row["DENUMIRE"]} COD ARTICOL: {row["COD_ART"]} COD_FISCAL: {row["COD_FISCAL"]} ", ErrorType.Warning);
             }
 
-            // The tax table entry always uses the local TaxType value of 300, even when the row's
-            // TAX_TYPE was changed above to 619 or 000.
-            TaxTable.AddTaxTableEntry(TaxType, PurchaseTaxCode, row["TARA"].ToString());
+            // The tax table entry uses the row's TAX_TYPE, 619 or 000 when it was changed above.
+            TaxTable.AddTaxTableEntry(row["TAX_TYPE"].ToString(), PurchaseTaxCode, row["TARA"].ToString());
 
             return PurchaseTaxCode;
         }
@@ -256,14 +255,14 @@ namespace SAF_T.SagaProvider.Implementations
         }
         /// <summary>
         /// Prices are rounded to 2 decimals and amounts are added to the static totals. A null
-        /// UnitPrice throws here.
+        /// UnitPrice stays null.
         /// </summary>
         public override List<FlatPurchaseInvoiceLine> FixData(XMLHeaderVM headerInfo, List<FlatPurchaseInvoiceLine> models)
         {
             foreach (var item in models)
             {
                 item.AccountID = Helper.EncodeAccountID(item.AccountID);
-                item.UnitPrice = Math.Round(item.UnitPrice.Value, 2);
+                item.UnitPrice = item.UnitPrice.HasValue ? Math.Round(item.UnitPrice.Value, 2) : null;
 
                 // Lines without an amount, or with any other indicator, count toward neither
                 // total.

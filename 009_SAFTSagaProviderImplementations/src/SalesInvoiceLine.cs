@@ -170,8 +170,8 @@ namespace SAF_T.SagaProvider.Implementations
             foreach (FlatSalesInvoiceLine model in models)
             {
                 model.AccountID = Helper.EncodeAccountID(model.AccountID);
-                // Round doubles
-                model.UnitPrice = Math.Round(model.UnitPrice.Value, 2);
+                // Round doubles; a missing unit price stays missing
+                model.UnitPrice = model.UnitPrice.HasValue ? Math.Round(model.UnitPrice.Value, 2) : null;
 
                 // Lines with any other indicator, or without an amount, are left out of both
                 // totals.

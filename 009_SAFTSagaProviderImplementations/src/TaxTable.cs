@@ -23,7 +23,7 @@ namespace SAF_T.SagaProvider.Implementations
 
         /// <summary>
         /// Empty type or code, or an existing type/code/country triple, adds nothing. The duplicate
-        /// check and the Add happen outside the lock.
+        /// check and the Add happen inside the lock, so entries added at once are kept once.
         /// </summary>
         public static void AddTaxTableEntry(string TaxType, string TaxCode, string Country = "RO")
         {
@@ -32,13 +32,13 @@ namespace SAF_T.SagaProvider.Implementations
                 return;
             }
 
-            if (_flatTaxTables.Any(a => a.TaxType == TaxType && a.TaxCode == TaxCode && a.Country == Country))
-            {
-                return;
-            }
-
             lock (_lock)
             {
+                if (_flatTaxTables.Any(a => a.TaxType == TaxType && a.TaxCode == TaxCode && a.Country == Country))
+                {
+                    return;
+                }
+
                 // The embedded reference workbooks are loaded once per process and kept for later
                 // calls.
                 if (_taxTypeData == null && _taxCodeData == null)
@@ -59,29 +59,29 @@ namespace SAF_T.SagaProvider.Implementations
                     _taxCodeData = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);
                     workbook.Close();
                 }
-            }
 
-            FlatTaxTable flatTaxTable = new()
-            {
-                TaxType = TaxType,
-                TaxCode = TaxCode,
-                Country = Country,
-                BaseRate = 1d,
-            };
-            var rowDescription = _taxTypeData.Select($"TaxType = '{TaxType}'").FirstOrDefault();
-            // The code is put into the filter without quotes, so it is compared as a number.
-            var rowTax = _taxCodeData.Select($"TaxCode = {TaxCode}").FirstOrDefault();
-            if (rowDescription != null)
-            {
-                flatTaxTable.Description = rowDescription["Description"].ToString();
-            }
+                FlatTaxTable flatTaxTable = new()
+                {
+                    TaxType = TaxType,
+                    TaxCode = TaxCode,
+                    Country = Country,
+                    BaseRate = 1d,
+                };
+                var rowDescription = _taxTypeData.Select($"TaxType = '{TaxType}'").FirstOrDefault();
+                // The code is put into the filter without quotes, so it is compared as a number.
+                var rowTax = _taxCodeData.Select($"TaxCode = {TaxCode}").FirstOrDefault();
+                if (rowDescription != null)
+                {
+                    flatTaxTable.Description = rowDescription["Description"].ToString();
+                }
 
-            if (rowTax != null)
-            {
-                flatTaxTable.TaxPercentage = Convert.ToDouble(rowTax["TaxPercentage"]);
-            }
+                if (rowTax != null)
+                {
+                    flatTaxTable.TaxPercentage = Convert.ToDouble(rowTax["TaxPercentage"]);
+                }
 
-            _flatTaxTables.Add(flatTaxTable);
+                _flatTaxTables.Add(flatTaxTable);
+            }
         }
 
         public static void ClearTaxTable()

@@ -23,8 +23,10 @@ namespace SAF_T.SagaProvider
                 UpdateProgress("Se citesc fisierele exportate din Saga...", 0);
                 var currProgress = 0;
                 // Reflection discovery means a new IWriter class joins the import with no
-                // registration, and the run order is whatever order the types come back in.
-                var myType = Assembly.GetExecutingAssembly().GetTypes().Where(mytype => mytype.GetInterfaces().Contains(typeof(IWriter)));
+                // registration. The writers run in name order, so A_CustomConverter comes first
+                // and each line writer (PaymentLine, ...InvoiceLine) before the header that reads
+                // its totals, and TaxTable after every writer that adds to it.
+                var myType = Assembly.GetExecutingAssembly().GetTypes().Where(mytype => mytype.GetInterfaces().Contains(typeof(IWriter))).OrderBy(mytype => mytype.Name, StringComparer.Ordinal);
                 // Integer division spreads 90 points across the writers: with 7 writers each step
                 // is 12, so progress stops at 84 and not 90.
                 int steps = 90 / myType.Count();
