@@ -2,6 +2,7 @@ using Syncfusion.XlsIO;
 using System.Collections.Generic;
 using SAF_T.DataModel;
 using System.Data;
+using System.Globalization;
 using SAF_T.SagaProvider.Implementations.Base;
 using SAF_T.SagaProvider.Interfaces;
 using SAF_T.FlatModels;
@@ -18,8 +19,8 @@ namespace SAF_T.SagaProvider.Implementations
         {
             FlatSelectionCriteriaStructure model = new()
             {
-                SelectionStartDate = headerInfo.StartDate.ToString("dd/MM/yyyy"),
-                SelectionEndDate = headerInfo.EndDate.ToString("dd/MM/yyyy"),
+                SelectionStartDate = headerInfo.StartDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),
+                SelectionEndDate = headerInfo.EndDate.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture),
             };
             return new List<FlatSelectionCriteriaStructure>() { model };
         }

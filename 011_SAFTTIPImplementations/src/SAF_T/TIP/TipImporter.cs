@@ -23,10 +23,13 @@ namespace SAF_T.TIP
             {
                 UpdateProgress("Read tip import files...", 0);
                 int currentCounter = 0;
-                // Section order follows reflection order, and each matching type must have a
-                // public parameterless constructor for Activator.CreateInstance.
+                // Sections run in name order, so each line writer (PaymentLine, ...InvoiceLine)
+                // comes before the header that reads its totals, and TaxTable after every writer
+                // that adds to it. Each matching type must have a public parameterless constructor
+                // for Activator.CreateInstance.
                 var tableTypes = from mytype in Assembly.GetExecutingAssembly().GetTypes()
                                  where mytype.GetInterfaces().Contains(typeof(ITipWriter))
+                                 orderby mytype.Name ascending
                                  select mytype;
 
                 // Integer share of 90 per section. With 7 sections each step is 12, so the counter
