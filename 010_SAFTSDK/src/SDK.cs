@@ -313,6 +313,7 @@ namespace SAF_T.SDK
 				}
 
 				validationFileWriter.Dispose();
+				File.Delete(validationFile);
 
 				// The "VALIDATION:" prefix followed by the output path is how the progress
 				// callback learns where the messages were written.
