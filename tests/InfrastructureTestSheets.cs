@@ -7,7 +7,7 @@ using System.IO;
 namespace SAF_T.Tests
 {
     /// <summary>
-    /// Writes the intermediate spreadsheets that 007 reads, as a user would make them: a header
+    /// Writes the intermediate spreadsheets that SAF_T.Infrastructure reads, as a user would make them: a header
     /// row with the column names in the layout of the flat models, data rows, and EOL-EOF in
     /// column A after the last row. A row is written as "Column=text;Column=#number".
     /// </summary>

@@ -21,7 +21,7 @@ namespace SAF_T.Tests
     public class InfrastructureTests : IDisposable
     {
         const string Ns = "{mfp:anaf:dgti:d406:declaratie:v1}";
-        readonly string input = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "saft-007-" + Guid.NewGuid().ToString("N"))).FullName;
+        readonly string input = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "saft-infrastructure-" + Guid.NewGuid().ToString("N"))).FullName;
         readonly string output;
 
         public InfrastructureTests() => output = Directory.CreateDirectory(Path.Combine(input, "out")).FullName;

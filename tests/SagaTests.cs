@@ -19,7 +19,7 @@ namespace SAF_T.Tests
 {
     /// <summary>
     /// The Saga provider: exports written as the accounting program writes them, SagaImporter
-    /// turning them into the intermediate spreadsheets, and 007's Generator reading those.
+    /// turning them into the intermediate spreadsheets, and the Generator reading those.
     /// Serial, because the writers keep static totals and the tax table, and the Generator sets
     /// the thread culture.
     /// </summary>
