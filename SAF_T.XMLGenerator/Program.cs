@@ -54,7 +54,7 @@ namespace SAF_T.XMLGenerator
 
                 // Convert.ToBoolean accepts only the exact lowercase strings checked above, so the
                 // earlier checks guarantee these two conversions never throw.
-                var shareVM = new XMLHeaderVM(false)
+                var viewModel = new XMLHeaderVM(false)
                 {
                     ComputerID = ComputerHelper.GetComputerID(),
                     PathToInputFiles = args[0],
@@ -65,9 +65,7 @@ namespace SAF_T.XMLGenerator
                     IsCheckingContentXML = Convert.ToBoolean(args[5])
                 };
 
-                var result = SDK.SDK.CreateXML(shareVM, ProcesMessagesFromGeneratorAndValidator);
-
-                return result;
+                return SDK.SDK.CreateXML(viewModel, ProcesMessagesFromGeneratorAndValidator);
             }
             catch (Exception ex)
             {
