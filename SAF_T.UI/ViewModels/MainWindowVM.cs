@@ -57,7 +57,7 @@ namespace SAF_T.UI.ViewModels
         #endregion
 
         #region Private functions
-        private string GenerateErrorMessage(string Message) => $"Nu s-a introdus o valoare pentru {Message}!";
+        private string GenerateErrorMessage(string fieldName) => $"Nu s-a introdus o valoare pentru {fieldName}!";
         #endregion
         #region Public functions
         /// <summary>
@@ -67,15 +67,15 @@ namespace SAF_T.UI.ViewModels
         /// </summary>
         public ImageSource GetErrorImageIcon(ErrorType imageType)
         {
-            BitmapImage BitmapImage = new BitmapImage();
+            BitmapImage bitmapImage = new BitmapImage();
 
-            BitmapImage.BeginInit();
+            bitmapImage.BeginInit();
             // StreamSource has to be set between BeginInit and EndInit; a missing resource yields
             // a null stream and EndInit then throws.
-            BitmapImage.StreamSource = Assembly.GetExecutingAssembly().
+            bitmapImage.StreamSource = Assembly.GetExecutingAssembly().
                     GetManifestResourceStream($"SAF_T.UI.Resources.{ imageType.ToString().ToLower() }.ico");
-            BitmapImage.EndInit();
-            return BitmapImage;
+            bitmapImage.EndInit();
+            return bitmapImage;
         }
 
         /// <summary>
