@@ -78,10 +78,10 @@ namespace SAF_T.Infrastructure.Implementations
                 // Every child table reads up to column 35 so that the key columns mapped through
                 // primaryKeyMapping, which the constants place at 33 and 35, are filled on each
                 // row next to the child's own columns.
-                var suppliersAddressesTable = worksheet.ExportData<AddressStructure>(firstRowIndex, 3, lastRowIndex, 35, AddressStructure.Mappings.Concat(primaryKeyMapping).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
-                var suppliersContactsTable = worksheet.ExportData<ContactInformationStructure>(firstRowIndex, 12, lastRowIndex, 35, ContactInformationStructure.Mappings.Concat(primaryKeyMapping).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
-                var suppliersTaxRegistrationsTable = worksheet.ExportData<TaxIDStructure>(firstRowIndex, 24, lastRowIndex, 35, TaxIDStructure.Mappings.Concat(primaryKeyMapping).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
-                var suppliersBankAccountsTable = worksheet.ExportData<BankAccountStructure>(firstRowIndex, 29, lastRowIndex, 35, BankAccountStructure.Mappings.Concat(primaryKeyMapping).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
+                var suppliersAddressesTable = worksheet.ExportData<AddressStructure>(firstRowIndex, 3, lastRowIndex, AccountIdColumnIndex, AddressStructure.Mappings.Concat(primaryKeyMapping).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
+                var suppliersContactsTable = worksheet.ExportData<ContactInformationStructure>(firstRowIndex, 12, lastRowIndex, AccountIdColumnIndex, ContactInformationStructure.Mappings.Concat(primaryKeyMapping).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
+                var suppliersTaxRegistrationsTable = worksheet.ExportData<TaxIDStructure>(firstRowIndex, 24, lastRowIndex, AccountIdColumnIndex, TaxIDStructure.Mappings.Concat(primaryKeyMapping).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
+                var suppliersBankAccountsTable = worksheet.ExportData<BankAccountStructure>(firstRowIndex, 29, lastRowIndex, AccountIdColumnIndex, BankAccountStructure.Mappings.Concat(primaryKeyMapping).ToDictionary(kvp => kvp.Key, kvp => kvp.Value));
                 // Duplicates are removed before the join, so each key yields one supplier and its
                 // child rows are not attached twice.
                 suppliersParentTable.RemoveDuplicatesWithSecondaryKey();
