@@ -31,7 +31,7 @@ namespace SAF_T.Infrastructure.Implementations
                 {
                     // A missing or empty result falls back to an empty section, so later code can
                     // always use File.SourceDocuments.AssetTransactions.
-                    File.SourceDocuments.AssetTransactions = ComplexTypeReader.Read<AuditFileSourceDocumentsAssetTransactions>(path, (Dictionary<string, string>)null).FirstOrDefault() ?? new AuditFileSourceDocumentsAssetTransactions();
+                    File.SourceDocuments.AssetTransactions = ComplexTypeReader.Read<AuditFileSourceDocumentsAssetTransactions>(path, null).FirstOrDefault() ?? new AuditFileSourceDocumentsAssetTransactions();
                 }
 
                 // This reflects this file's run of ReadAssetTransactions; it was cleared above, so
@@ -91,8 +91,8 @@ namespace SAF_T.Infrastructure.Implementations
                 var arrangedData = assetTransactions.GroupJoin(valuations.GroupByParentID(),
                                                                assTran => assTran.AssetTransactionID,
                                                                vals => vals.Key,
-                                                               (assTran, groupedValutions) => new { assTran, groupedValutions })
-                                                     .SelectMany(a => a.groupedValutions.DefaultIfEmpty(), (a, gvals) => CompleteAssetTransaction(a.assTran, gvals?.ToArray()));
+                                                               (assTran, groupedValuations) => new { assTran, groupedValuations })
+                                                     .SelectMany(a => a.groupedValuations.DefaultIfEmpty(), (a, gvals) => CompleteAssetTransaction(a.assTran, gvals?.ToArray()));
 
                 assetTransactionsResult.AddRange(arrangedData);
 
