@@ -249,15 +249,15 @@ namespace SAF_T.Infrastructure.Implementations
 
         private static AuditFileGeneralLedgerEntries ReadTotals(IWorkbook workbook, string filePath)
         {
-            var whereAccountsAreSource = workbook.Worksheets["Totals"];
+            var totalsSheet = workbook.Worksheets["Totals"];
             string displaySheetName = filePath + ", sheet-ul Totals";
 
-            int lastRowIndex = ComplexTypeReader.GetLastRowIndex(whereAccountsAreSource, displaySheetName);
+            int lastRowIndex = ComplexTypeReader.GetLastRowIndex(totalsSheet, displaySheetName);
             if (lastRowIndex > 1)
             {
                 // Only rows 1–2 and columns 1–3 are read, which is the header plus a single totals
                 // row. Any further rows are ignored.
-                return whereAccountsAreSource.ExportData<AuditFileGeneralLedgerEntries>(1, 1, 2, 3, AuditFileGeneralLedgerEntries.Mappings).First();
+                return totalsSheet.ExportData<AuditFileGeneralLedgerEntries>(1, 1, 2, 3, AuditFileGeneralLedgerEntries.Mappings).First();
             }
 
             return new AuditFileGeneralLedgerEntries();
@@ -269,32 +269,32 @@ namespace SAF_T.Infrastructure.Implementations
 			// first two messages do not say the entries will be missing.
 			if (_hasJournalsWithNoTransactions)
 			{
-				HeaderInfo.AddStatusMessage("Exista intrari de tip Journal pe sheet-ul Journals care nu sunt legate de nici un Transaction de pe sheet-ul Transactions prin coloana de legatura JournalID!", default(ErrorType), GetType());
+				HeaderInfo.AddStatusMessage("Exista intrari de tip Journal pe sheet-ul Journals care nu sunt legate de nici un Transaction de pe sheet-ul Transactions prin coloana de legatura JournalID!", ErrorType.Information, GetType());
 			}
 
 			if (_hasTransactionsWithNoLines)
 			{
-				HeaderInfo.AddStatusMessage("Exista intrari de tip Transaction pe sheet-ul Transactions care nu sunt legate de nici un TransactionLine de pe sheet-ul TransactionLines prin coloana de legatura TransactionID!", default(ErrorType), GetType());
+				HeaderInfo.AddStatusMessage("Exista intrari de tip Transaction pe sheet-ul Transactions care nu sunt legate de nici un TransactionLine de pe sheet-ul TransactionLines prin coloana de legatura TransactionID!", ErrorType.Information, GetType());
 			}
 
 			if (_hasTransactionsWithNoJournals)
 			{
-				HeaderInfo.AddStatusMessage("Exista intrari de tip Transaction pe sheet-ul Transactions care nu sunt legate de un Journal de pe sheet-ul Journals prin coloana de legatura JournalID! Aceste intrari nu vor fi prezente in XML-ul generat!", default(ErrorType), GetType());
+				HeaderInfo.AddStatusMessage("Exista intrari de tip Transaction pe sheet-ul Transactions care nu sunt legate de un Journal de pe sheet-ul Journals prin coloana de legatura JournalID! Aceste intrari nu vor fi prezente in XML-ul generat!", ErrorType.Information, GetType());
 			}
 
 			if (_hasLinesWithNoTransactions)
 			{
-				HeaderInfo.AddStatusMessage("Exista intrari de tip TransactionLine pe sheet-ul TransactionLines care nu sunt legate de un Transaction de pe sheet-ul Transactions prin coloana de legatura TransactionID! Aceste intrari nu vor fi prezente in XML-ul generat!", default(ErrorType), GetType());
+				HeaderInfo.AddStatusMessage("Exista intrari de tip TransactionLine pe sheet-ul TransactionLines care nu sunt legate de un Transaction de pe sheet-ul Transactions prin coloana de legatura TransactionID! Aceste intrari nu vor fi prezente in XML-ul generat!", ErrorType.Information, GetType());
 			}
 
 			if (_hasAnalysisesWithNoLines)
 			{
-				HeaderInfo.AddStatusMessage("Exista intrari de tip Analysis care nu sunt legate de un TransactionLine prin coloana de legatura LineID pe sheet-ul TransactionLines! Aceste intrari nu vor fi prezente in XML-ul generat!", default(ErrorType), GetType());
+				HeaderInfo.AddStatusMessage("Exista intrari de tip Analysis care nu sunt legate de un TransactionLine prin coloana de legatura LineID pe sheet-ul TransactionLines! Aceste intrari nu vor fi prezente in XML-ul generat!", ErrorType.Information, GetType());
 			}
 
 			if (_hasTaxInfosWithNoLines)
 			{
-				HeaderInfo.AddStatusMessage("Exista intrari de tip TaxInformation care nu sunt legate de un TransactionLine prin coloana de legatura LineID pe sheet-ul TransactionLines! Aceste intrari nu vor fi prezente in XML-ul generat!", default(ErrorType), GetType());
+				HeaderInfo.AddStatusMessage("Exista intrari de tip TaxInformation care nu sunt legate de un TransactionLine prin coloana de legatura LineID pe sheet-ul TransactionLines! Aceste intrari nu vor fi prezente in XML-ul generat!", ErrorType.Information, GetType());
 			}
 		}
 	}
