@@ -194,8 +194,7 @@ namespace SAF_T.Infrastructure.Implementations
             if (lastRow > 1)
             {
                 // Only row 2 and columns 1 to 3 are read; any further rows on Totals are ignored.
-                var totals = worksheet.ExportData<AuditFileSourceDocumentsMovementOfGoods>(1, 1, 2, 3, AuditFileSourceDocumentsMovementOfGoods.Mappings).First();
-                return totals;
+                return worksheet.ExportData<AuditFileSourceDocumentsMovementOfGoods>(1, 1, 2, 3, AuditFileSourceDocumentsMovementOfGoods.Mappings).First();
             }
             else
             {
