@@ -71,7 +71,7 @@ namespace SAF_T.Infrastructure.Implementations
 
         public static IEnumerable<AuditFileMasterFilesCustomer> Read(IWorksheet worksheet, int firstRowIndex, int firstColumnIndex, int lastRowIndex, int lastColumnIndex)
         {
-            var CustomersCollection = new List<AuditFileMasterFilesCustomer>();
+            var result = new List<AuditFileMasterFilesCustomer>();
             // With lastRowIndex of 1 or less nothing is exported, and an empty list is returned.
             if (lastRowIndex > 1)
             {
@@ -150,7 +150,7 @@ namespace SAF_T.Infrastructure.Implementations
                                                                                       gaccs?.ToList()))
                         .Select(a => CompleteCustomer(a.cust, a.Item2, a.Item3, a.Item4, a.Item5));
 
-                CustomersCollection.AddRange(customersCollection.ToList());
+                result.AddRange(customersCollection.ToList());
 
                 // Except uses the default equality of the structures. A row that has data but
                 // ended up in no customer's CompanyStructure sets the warning. Rows without data,
@@ -172,7 +172,7 @@ namespace SAF_T.Infrastructure.Implementations
                     .Any();
             }
 
-            return CustomersCollection;
+            return result;
         }
 
         private static AuditFileMasterFilesCustomer CompleteCustomer(AuditFileMasterFilesCustomer customer,
