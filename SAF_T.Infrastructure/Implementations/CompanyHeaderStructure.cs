@@ -78,13 +78,13 @@ namespace SAF_T.Infrastructure.Implementations
             SetSameIDToAllStructures(companies, addresses, contactInfos, taxRegistrations, bankAccounts);
             companies.RemoveDuplicates();
             bankAccounts.ForEach(bankAccount => bankAccount.FixChoices());
-            foreach (var cust in companies)
+            foreach (var company in companies)
             {
-                result.Add(CompleteCompany(cust,
-                addresses.Where(a => a.ParentID == cust.LineID).ToList(),
-                contactInfos.Where(a => a.ParentID == cust.LineID).ToList(),
-                taxRegistrations.Where(a => a.ParentID == cust.LineID).ToList(),
-                bankAccounts.Where(a => a.ParentID == cust.LineID).ToList()));
+                result.Add(CompleteCompany(company,
+                addresses.Where(a => a.ParentID == company.LineID).ToList(),
+                contactInfos.Where(a => a.ParentID == company.LineID).ToList(),
+                taxRegistrations.Where(a => a.ParentID == company.LineID).ToList(),
+                bankAccounts.Where(a => a.ParentID == company.LineID).ToList()));
             }
 
             return result;
