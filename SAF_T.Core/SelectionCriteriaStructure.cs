@@ -244,26 +244,26 @@ namespace SAF_T.Core
                 this.Items = new object[numberOfItems];
                 this.ItemsElementName = new ItemsChoiceType1[numberOfItems];
 
-                int gg = 0;
+                int index = 0;
                 if (this.PeriodStart > 0)
                 {
-                    this.Items[gg] = this.PeriodStart.ToString();
-                    this.ItemsElementName[gg++] = ItemsChoiceType1.PeriodStart;
+                    this.Items[index] = this.PeriodStart.ToString();
+                    this.ItemsElementName[index++] = ItemsChoiceType1.PeriodStart;
                 }
                 if (this.PeriodStartYear > 0)
                 {
-                    this.Items[gg] = this.PeriodStartYear.ToString();
-                    this.ItemsElementName[gg++] = ItemsChoiceType1.PeriodStartYear;
+                    this.Items[index] = this.PeriodStartYear.ToString();
+                    this.ItemsElementName[index++] = ItemsChoiceType1.PeriodStartYear;
                 }
                 if (this.PeriodEnd > 0)
                 {
-                    this.Items[gg] = this.PeriodEnd.ToString();
-                    this.ItemsElementName[gg++] = ItemsChoiceType1.PeriodEnd;
+                    this.Items[index] = this.PeriodEnd.ToString();
+                    this.ItemsElementName[index++] = ItemsChoiceType1.PeriodEnd;
                 }
                 if (this.PeriodEndYear > 0)
                 {
-                    this.Items[gg] = this.PeriodEndYear.ToString();
-                    this.ItemsElementName[gg] = ItemsChoiceType1.PeriodEndYear;
+                    this.Items[index] = this.PeriodEndYear.ToString();
+                    this.ItemsElementName[index] = ItemsChoiceType1.PeriodEndYear;
                 }
             }
         }
