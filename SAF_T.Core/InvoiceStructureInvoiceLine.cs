@@ -370,14 +370,14 @@ namespace SAF_T.Core
         {
             set
             {
-                DateTime orderDate;
+                DateTime fromDate;
                 if (DateTime.TryParse(
                     value,
                     CultureInfo.GetCultureInfo("ro-RO"),
                     DateTimeStyles.None, 
-                    out orderDate))
+                    out fromDate))
                 {
-                    this.FromDate = orderDate;
+                    this.FromDate = fromDate;
                 }
                 else if (!string.IsNullOrWhiteSpace(value))
                 {
@@ -396,14 +396,14 @@ namespace SAF_T.Core
         {
             set
             {
-                DateTime orderDate;
+                DateTime toDate;
                 if (DateTime.TryParse(
                     value,
                     CultureInfo.GetCultureInfo("ro-RO"),
                     DateTimeStyles.None, 
-                    out orderDate))
+                    out toDate))
                 {
-                    this.ToDate = orderDate;
+                    this.ToDate = toDate;
                 }
                 else if (!string.IsNullOrWhiteSpace(value))
                 {
