@@ -268,9 +268,9 @@ namespace SAF_T.Core {
         {
             set
             {
-                if (DateTime.TryParse(value, System.Globalization.CultureInfo.GetCultureInfo("ro-RO"), System.Globalization.DateTimeStyles.None, out var vDate))
+                if (DateTime.TryParse(value, System.Globalization.CultureInfo.GetCultureInfo("ro-RO"), System.Globalization.DateTimeStyles.None, out var accountCreationDate))
                 {
-                    this.AccountCreationDate = vDate;
+                    this.AccountCreationDate = accountCreationDate;
                     AccountCreationDateSpecified = true;
                 }
                 else
@@ -295,9 +295,9 @@ namespace SAF_T.Core {
         {
             set
             {
-                if(Enum.TryParse(value, out AuditFileMasterFilesAccountAccountType res) && Enum.IsDefined(typeof(AuditFileMasterFilesAccountAccountType), res))
+                if(Enum.TryParse(value, out AuditFileMasterFilesAccountAccountType accountType) && Enum.IsDefined(typeof(AuditFileMasterFilesAccountAccountType), accountType))
                 {
-                    AccountType = res;
+                    AccountType = accountType;
                     AccountTypeSpecified = true;
                 }
                 else

@@ -227,9 +227,9 @@ namespace SAF_T.Core
             {
                 this._debitCreditIndicatorProxy = value;
 
-                if (Enum.TryParse(value, out AuditFileSourceDocumentsPaymentsPaymentPaymentLineDebitCreditIndicator flag) && Enum.IsDefined(typeof(AuditFileSourceDocumentsPaymentsPaymentPaymentLineDebitCreditIndicator), flag))
+                if (Enum.TryParse(value, out AuditFileSourceDocumentsPaymentsPaymentPaymentLineDebitCreditIndicator indicator) && Enum.IsDefined(typeof(AuditFileSourceDocumentsPaymentsPaymentPaymentLineDebitCreditIndicator), indicator))
                 {
-                    this.DebitCreditIndicator = flag;
+                    this.DebitCreditIndicator = indicator;
                     this.DebitCreditIndicatorSpecified = true;
                 }
                 else if (!string.IsNullOrEmpty(value)) InvalidEnumValues.InvalidPaymentDebitCreditIndicatorValues.Enqueue(value);

@@ -107,9 +107,9 @@ namespace SAF_T.Core
         public string TaxAccountingBasisProxy {
             set
             {
-                if (Enum.TryParse(value, out AuditFileHeaderTaxAccountingBasis test) && Enum.IsDefined(typeof(AuditFileHeaderTaxAccountingBasis), test))
+                if (Enum.TryParse(value, out AuditFileHeaderTaxAccountingBasis taxAccountingBasis) && Enum.IsDefined(typeof(AuditFileHeaderTaxAccountingBasis), taxAccountingBasis))
                 {
-                    TaxAccountingBasis = test;
+                    TaxAccountingBasis = taxAccountingBasis;
                     TaxAccountingBasisSpecified = true;
                 }
                 else if (!string.IsNullOrEmpty(value))
@@ -708,9 +708,9 @@ namespace SAF_T.Core
         {
             set
             {
-                if (DateTime.TryParse(value, CultureInfo.GetCultureInfo("ro-RO"), DateTimeStyles.None, out var res))
+                if (DateTime.TryParse(value, CultureInfo.GetCultureInfo("ro-RO"), DateTimeStyles.None, out var deliveryDate))
                 {
-                    DeliveryDate = res;
+                    DeliveryDate = deliveryDate;
                     DeliveryDateSpecified = true;
                 }
                 else if (!string.IsNullOrWhiteSpace(value))
