@@ -380,7 +380,7 @@ namespace SAF_T.Core
             Address = addresses.Where(a => a.HasData()).ToArray();
             Contact = contacts.Where(c => c.HasData()).ToArray();
             TaxRegistration = taxRegistrations.Where(tr => tr.HasData()).ToArray();
-            BankAccount = bankAccounts.Where(b => b.HasData()).ToArray().ToArray();
+            BankAccount = bankAccounts.Where(b => b.HasData()).ToArray();
         }
 
         public bool HasSameKey(CompanyHeaderStructure element)
@@ -541,7 +541,7 @@ namespace SAF_T.Core
 
             if (bankAccounts != null)
             {
-                BankAccount = bankAccounts.Where(b => b.HasData()).ToArray().ToArray();
+                BankAccount = bankAccounts.Where(b => b.HasData()).ToArray();
             }
         }
     }
