@@ -80,7 +80,7 @@ namespace SAF_T.Core
                 ItemsSpecified = true;
                 ItemsElementName[0] = ItemsChoiceType.IBANNumber;
             }
-            else if (!string.IsNullOrWhiteSpace(this?.BankAccountNumber))
+            else if (!string.IsNullOrWhiteSpace(this.BankAccountNumber))
             {
                 int itemCount = 1;
                 ItemsSpecified = true;
