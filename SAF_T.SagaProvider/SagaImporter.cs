@@ -26,11 +26,11 @@ namespace SAF_T.SagaProvider
                 // registration. The writers run in name order, so A_CustomConverter comes first
                 // and each line writer (PaymentLine, ...InvoiceLine) before the header that reads
                 // its totals, and TaxTable after every writer that adds to it.
-                var myType = Assembly.GetExecutingAssembly().GetTypes().Where(mytype => mytype.GetInterfaces().Contains(typeof(IWriter))).OrderBy(mytype => mytype.Name, StringComparer.Ordinal);
+                var writerTypes = Assembly.GetExecutingAssembly().GetTypes().Where(mytype => mytype.GetInterfaces().Contains(typeof(IWriter))).OrderBy(mytype => mytype.Name, StringComparer.Ordinal);
                 // Integer division spreads 90 points across the writers: with 7 writers each step
                 // is 12, so progress stops at 84 and not 90.
-                int steps = 90 / myType.Count();
-                foreach (var type in myType)
+                int steps = 90 / writerTypes.Count();
+                foreach (var type in writerTypes)
                 {
                     try
                     {
@@ -41,9 +41,9 @@ namespace SAF_T.SagaProvider
                         dynamic objWriter = Activator.CreateInstance(type);
                         if (!Helper.ShouldSkipNode(type.Name, HeaderInfo.HeaderComment, HeaderInfo.RegistrationNumber)) { UpdateProgress($"Procesare {type.Name}...", currProgress); }
                         dynamic dataSet = objWriter.LoadData(HeaderInfo);
-                        dynamic stuff = objWriter.MapData(HeaderInfo, dataSet);
-                        stuff = objWriter.FixData(HeaderInfo, stuff);
-                        objWriter.WriteDataToExcel(HeaderInfo, stuff);
+                        dynamic models = objWriter.MapData(HeaderInfo, dataSet);
+                        models = objWriter.FixData(HeaderInfo, models);
+                        objWriter.WriteDataToExcel(HeaderInfo, models);
                         currProgress += steps;
                         if (!Helper.ShouldSkipNode(type.Name, HeaderInfo.HeaderComment, "")) { UpdateProgress($"Procesare {type.Name}...", currProgress); }
                     }
