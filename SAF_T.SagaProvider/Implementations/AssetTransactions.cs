@@ -36,13 +36,13 @@ namespace SAF_T.SagaProvider.Implementations
                 {
                     var workbook = application.Workbooks.Open(file);
                     var sheet = workbook.Worksheets[0];
-                    var dataCoupling = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+                    var supplyData = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
                     workbook.Close();
                     using (var file1 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"RegistruJurnal{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         var workbook1 = application.Workbooks.Open(file1);
                         sheet = workbook1.Worksheets[0];
-                        var dataSituatieAp = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+                        var journalData = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
                         workbook1.Close();
                         using (var file2 = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"RegistruImobilizariFinal{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
@@ -67,26 +67,26 @@ namespace SAF_T.SagaProvider.Implementations
                                 {
                                     row["VAL"] = 0;
                                     var query = $"NR = '{row["NR"].ToString()}' AND DATA = '{row["DATA"]}'";
-                                    DataRow[] selectCoupling = dataCoupling.Select(query);
+                                    DataRow[] supplyRows = supplyData.Select(query);
                                     // Adds up the supply lines with the same document number and
                                     // date. That sum must equal SUMA exactly to find the journal
                                     // row.
                                     decimal sumValues = 0;
-                                    foreach (DataRow rowCoupling in selectCoupling)
+                                    foreach (DataRow supplyRow in supplyRows)
                                     {
-                                        sumValues += Convert.ToDecimal(rowCoupling["VALOARE"]);
+                                        sumValues += Convert.ToDecimal(supplyRow["VALOARE"]);
                                     }
                                     // sumValues is written with a decimal point whatever the
                                     // culture, as the filter expression needs.
-                                    var queryAprov = $"NDP = '{row["NR"].ToString()}' AND SUMA = {sumValues.ToString(CultureInfo.InvariantCulture)} AND DATA = '{row["DATA"]}'";
-                                    var selectSityAprov = dataSituatieAp.Select(queryAprov);
-                                    if (selectSityAprov.Any())
+                                    var journalQuery = $"NDP = '{row["NR"].ToString()}' AND SUMA = {sumValues.ToString(CultureInfo.InvariantCulture)} AND DATA = '{row["DATA"]}'";
+                                    var journalRows = journalData.Select(journalQuery);
+                                    if (journalRows.Any())
                                     {
                                         // When several journal rows match, the first one supplies
                                         // the transaction ID. When none match, TransactionID stays
                                         // empty.
-                                        var rowSityAprov = selectSityAprov.First();
-                                        row["transactionID"] = ComputeTransactionID(rowSityAprov["ID_NOTA"]?.ToString(), rowSityAprov["NDP"]?.ToString(), rowSityAprov["CONT_D"]?.ToString(), rowSityAprov["CONT_C"]?.ToString(), rowSityAprov["CATEGORIE"]?.ToString());
+                                        var journalRow = journalRows.First();
+                                        row["transactionID"] = ComputeTransactionID(journalRow["ID_NOTA"]?.ToString(), journalRow["NDP"]?.ToString(), journalRow["CONT_D"]?.ToString(), journalRow["CONT_C"]?.ToString(), journalRow["CATEGORIE"]?.ToString());
                                     }
 
                                 }
