@@ -942,8 +942,7 @@ namespace SAF_T.SagaProvider.Implementations
 				amount = Convert.ToDecimal(amount) * (-1);
 			}
 
-			var detailsObject = transactionDetailLine["DENUMIRE"];
-			var details = detailsObject.ToString();
+			var details = transactionDetailLine["DENUMIRE"].ToString();
 
 			DataRow newRow = generalLedgerEntriesTransactionLinesTable.Rows.Add(transactionId,
 				 lineId,
@@ -1127,45 +1126,45 @@ namespace SAF_T.SagaProvider.Implementations
 			taxcode = null;
 			// The book journal row is matched by GetMatchingJurnalRow. Sales codes and purchase
 			// codes are computed differently.
-			var sellsRow = GetMatchingJurnalRow(transactionDetailRow, journalTable, journalType);
-			if (sellsRow != null)
+			var journalRow = GetMatchingJurnalRow(transactionDetailRow, journalTable, journalType);
+			if (journalRow != null)
 			{
-				taxcode = journalType == JournalType.Iesiri ? ComputeSalesTaxCode(sellsRow["COD"].ToString()) : ComputePurchaseTaxCode(sellsRow["COD"].ToString(), appliesCashAccountingVAT);
+				taxcode = journalType == JournalType.Iesiri ? ComputeSalesTaxCode(journalRow["COD"].ToString()) : ComputePurchaseTaxCode(journalRow["COD"].ToString(), appliesCashAccountingVAT);
 			}
 
 			// A warning is logged only when a journal row was found but gave no code. When no row
 			// matches, it returns false without a message.
 			if (string.IsNullOrEmpty(taxcode))
 			{
-				if (sellsRow != null)
-					_headerInfo.AddStatusMessage($"GeneralLedgerEntries: Nu se poate determina TaxCode-ul pentru inregistrarea din registru jurnal: COD: {sellsRow["COD"]} DATA: {sellsRow["DATA"]} NR: {sellsRow["NR"]} DENUMIRE: {sellsRow["DENUMIRE"]}", ErrorType.Warning);
+				if (journalRow != null)
+					_headerInfo.AddStatusMessage($"GeneralLedgerEntries: Nu se poate determina TaxCode-ul pentru inregistrarea din registru jurnal: COD: {journalRow["COD"]} DATA: {journalRow["DATA"]} NR: {journalRow["NR"]} DENUMIRE: {journalRow["DENUMIRE"]}", ErrorType.Warning);
 			}
 			return !string.IsNullOrEmpty(taxcode);
 		}
 
 		private bool TryGetDataFromJournal(DataTable journalTable, DataRow genLedgerTransactionRow, string column, out object value)
 		{
-			var sellsRow = journalTable.Select($"NR = '{genLedgerTransactionRow["NDP"]}'").FirstOrDefault();
-			value = sellsRow?[column];
-			return sellsRow != null;
+			var journalRow = journalTable.Select($"NR = '{genLedgerTransactionRow["NDP"]}'").FirstOrDefault();
+			value = journalRow?[column];
+			return journalRow != null;
 		}
 
 
-		private object GetDividendTax(DataTable generalLedgerEntriesTransactionLinesTable, string account)
+		private object GetDividendTax(DataTable generalLedgerEntriesTransactionsTable, string account)
 		{
-			var divident = generalLedgerEntriesTransactionLinesTable
+			var dividend = generalLedgerEntriesTransactionsTable
 				.Select($"CONT_D = '{account}' AND CONT_C = '446.4'")
 				.FirstOrDefault();
 
-			return divident == null ? 0 : divident["SUMA"];
+			return dividend == null ? 0 : dividend["SUMA"];
 		}
 
-		private object GetArendaTax(DataTable generalLedgerEntriesTransactionLinesTable, string nrDoc, string account)
+		private object GetArendaTax(DataTable generalLedgerEntriesTransactionsTable, string nrDoc, string account)
 		{
 			// The unique IDs contain the document number and both accounts between dashes. This
 			// finds the rent header already rewritten at the end of its own iteration, so it has
 			// to come earlier in the journal than the 612 row.
-			var arenda = generalLedgerEntriesTransactionLinesTable
+			var arenda = generalLedgerEntriesTransactionsTable
 				.Select($"CONT_D = '{account}' AND CONT_C = '446.ARENDA'")
 				.Where(line => line["NDP"].ToString().Contains($"-{nrDoc}-{account}-446.ARENDA-"))
 				.FirstOrDefault();
@@ -1195,8 +1194,8 @@ namespace SAF_T.SagaProvider.Implementations
 			// The country of the partner behind the side's account is used, falling back to "RO"
 			// when the account is not a known partner or has no country.
 			tradingPartnerData?.TryGetValue(genLedgerTransactionRow[accountColumn].ToString(), out tradingPartner);
-			var copuntryValue = tradingPartner?.Tara?.ToString();
-			var countryCode = !string.IsNullOrWhiteSpace(copuntryValue) ? copuntryValue : "RO";
+			var countryValue = tradingPartner?.Tara?.ToString();
+			var countryCode = !string.IsNullOrWhiteSpace(countryValue) ? countryValue : "RO";
 			// Every type/code/country combination used on a line is recorded in the shared tax
 			// table.
 			TaxTable.AddTaxTableEntry(taxType, taxCode, countryCode);
