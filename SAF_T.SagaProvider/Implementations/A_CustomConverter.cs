@@ -42,17 +42,17 @@ namespace SAF_T.SagaProvider.Implementations
                     var codFiscalCol = sheet.Columns.FirstOrDefault(a => a.DisplayText == "COD_FISCAL");
 
                     if (codeCol is null || codFiscalCol is null) { return result; }
-                    var column = codeCol.Column;
-                    var column2 = codFiscalCol.Column;
+                    var codColumn = codeCol.Column;
+                    var codFiscalColumn = codFiscalCol.Column;
                     var columnFiscalFilled = false;
                     // The loop starts at row 1, the header row, which COD_FISCAL normally fills
                     // already.
                     for (int row = 1; row <= sheet.UsedRange.Rows.Count(); row++)
                     {
-                        if (sheet[row, column2].Value == null || sheet[row, column2].Value?.ToString() == string.Empty)
+                        if (sheet[row, codFiscalColumn].Value == null || sheet[row, codFiscalColumn].Value?.ToString() == string.Empty)
                         {
                             // An empty tax code becomes "Online:" followed by the client COD.
-                            sheet[row, column2].Value = "Online:" + sheet[row, column].Value;
+                            sheet[row, codFiscalColumn].Value = "Online:" + sheet[row, codColumn].Value;
                             columnFiscalFilled = true;
                         }
                     }

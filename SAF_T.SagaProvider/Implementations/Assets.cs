@@ -64,7 +64,7 @@ namespace SAF_T.SagaProvider.Implementations
                         {
                             // The NRINV value is pasted into the filter text, so a quote inside an
                             // inventory number breaks the Select expression.
-                            var selectInc = dataTableInceput.Select($"NRINV = '{row["NRINV"]}'").FirstOrDefault();
+                            var startRegisterRow = dataTableInceput.Select($"NRINV = '{row["NRINV"]}'").FirstOrDefault();
                             row["CONT_AM"] = Helper.EncodeAccountID(row["CONT_AM"].ToString());
                             // LineID numbers the rows from 0 in the order of the final register.
                             row["LineID"] = (counter++).ToString();
@@ -79,12 +79,12 @@ namespace SAF_T.SagaProvider.Implementations
                                 row["Modernizari"] = Convert.ToDecimal(row["Modernizari"]) + Convert.ToDecimal(row["VAL"]);
                                 row["VAL"] = 0;
                             }
-                            else if (selectInc != null)
+                            else if (startRegisterRow != null)
                             {
                                 // An older asset takes its opening book value from VALRAM in the
                                 // start register. If it is not listed there, the opening value
                                 // stays 0.
-                                row["BookValueBegin"] = selectInc["VALRAM"];
+                                row["BookValueBegin"] = startRegisterRow["VALRAM"];
                             }
                             row["InvestmentSupport"] = 0;
                             row["Transfers"] = 0;
@@ -99,11 +99,11 @@ namespace SAF_T.SagaProvider.Implementations
                                 // Straight-line rate per month of useful life: a DURATA_N of 60
                                 // gives about 1.667.
                                 row["DepreciationPercentage"] = 100 / months;
-                                if (selectInc != null)
+                                if (startRegisterRow != null)
                                 {
                                     // Period depreciation is the drop in remaining value: start
                                     // VALRAM 1000 and end VALRAM 800 give 200.
-                                    row["DepreciationForPeriod"] = Convert.ToDecimal(selectInc["VALRAM"]) - Convert.ToDecimal(row["VALRAM"]);
+                                    row["DepreciationForPeriod"] = Convert.ToDecimal(startRegisterRow["VALRAM"]) - Convert.ToDecimal(row["VALRAM"]);
                                 }
                                 else
                                 {

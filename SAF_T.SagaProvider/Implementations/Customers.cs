@@ -90,8 +90,8 @@ namespace SAF_T.SagaProvider.Implementations
                         // HasTransactions stays DBNull for every customer that no 4111 balance row
                         // matched. Deleting them leaves only customers with balances in the
                         // exported set.
-                        DataRow[] allRows = clienti.Select("HasTransactions is null");
-                        foreach (DataRow row in allRows)
+                        DataRow[] rowsWithoutTransactions = clienti.Select("HasTransactions is null");
+                        foreach (DataRow row in rowsWithoutTransactions)
                         {
                             row.Delete();
                         }

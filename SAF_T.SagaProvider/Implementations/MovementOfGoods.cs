@@ -319,14 +319,14 @@ namespace SAF_T.SagaProvider.Implementations
                 {
                     // The first journal entry of the note whose explanation contains the product
                     // code supplies the credit account.
-                    var explication = dataTableJurnal.Select($"ID_NOTA = {row["ID"]} AND EXPLICATIE LIKE '%{detail["COD"].ToString().Replace("'", "''")}%'").FirstOrDefault();
+                    var journalEntry = dataTableJurnal.Select($"ID_NOTA = {row["ID"]} AND EXPLICATIE LIKE '%{detail["COD"].ToString().Replace("'", "''")}%'").FirstOrDefault();
                     DataRow lines = movementOfGoodsStockMovementLine.NewRow();
                     lines["MovementReference"] = movement["MovementReference"];
                     // All details of one transfer share a single LineID.
                     lines["LineID"] = lineNumber;
                     lines["LineNumber"] = (counterIdNote++).ToString();
                     // With no matching journal entry, the account is encoded from an empty string.
-                    lines["AccountID"] = Helper.EncodeAccountID(explication != null ? explication["CONT_C"].ToString() : "");
+                    lines["AccountID"] = Helper.EncodeAccountID(journalEntry != null ? journalEntry["CONT_C"].ToString() : "");
                     lines["CustomerID"] = Helper.EncodeCompanyID(headerInfo.RegistrationNumber, "RO");
                     lines["SupplierID"] = Helper.EncodeCompanyID(headerInfo.RegistrationNumber, "RO");
                     lines["ProductCode"] = detail["COD"];

@@ -37,19 +37,19 @@ namespace SAF_T.SagaProvider.Implementations
             {
                 IApplication app = excelEngine.Excel;
                 app.DefaultVersion = ExcelVersion.Xlsx;
-                using FileStream clientsStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Actionari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                var workbook = app.Workbooks.Open(clientsStream);
-                IWorksheet RegJ = workbook.Worksheets[0];
-                DataTable clientTable = RegJ.ExportDataTable(1, 1, RegJ.Rows.Length, RegJ.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
-                clientTable.TableName = GetType().Name;
+                using FileStream actionariStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Actionari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                var workbook = app.Workbooks.Open(actionariStream);
+                IWorksheet worksheet = workbook.Worksheets[0];
+                DataTable ownersTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
+                ownersTable.TableName = GetType().Name;
                 workbook.Close();
 
                 // The new column takes the detected type of NUME, so NUME must exist in the sheet
                 // or this throws.
-                clientTable.Columns.Add("NUMESIPRENUME", clientTable.Columns["NUME"].DataType);
+                ownersTable.Columns.Add("NUMESIPRENUME", ownersTable.Columns["NUME"].DataType);
                 DBFReader reader = new DBFReader(this.GetType().Assembly.GetManifestResourceStream("SAF_T.SagaProvider.Templates.dbf.nationalitati.dbf"), System.Text.Encoding.Latin1);
                 DataTable nationalitatiTable = reader.ReadToDataTable();
-                foreach (DataRow row in clientTable.Rows)
+                foreach (DataRow row in ownersTable.Rows)
                 {
                     // Matches by substring of DENUMIRE; the first hit wins, so a short country
                     // name can match a longer entry. Quotes are doubled to keep the filter
@@ -65,10 +65,10 @@ namespace SAF_T.SagaProvider.Implementations
                     // A missing PRENUME still leaves a trailing space after NUME.
                     row["NUMESIPRENUME"] = row["NUME"]?.ToString() + " " + row["PRENUME"]?.ToString();
                 }
-                clientTable.AcceptChanges();
+                ownersTable.AcceptChanges();
                 var ds = new DataSet();
-                ds.Tables.Add(clientTable);
-                clientTable.TableName = GetType().Name;
+                ds.Tables.Add(ownersTable);
+                ownersTable.TableName = GetType().Name;
 
                 return ds;
             }

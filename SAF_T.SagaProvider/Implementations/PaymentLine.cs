@@ -54,19 +54,19 @@ namespace SAF_T.SagaProvider.Implementations
                 app.DefaultVersion = ExcelVersion.Xlsx;
                 using FileStream regJStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "RegistruJurnal" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 var workbook = app.Workbooks.Open(regJStream);
-                IWorksheet RegJ = workbook.Worksheets[0];
-                DataTable regJTable = RegJ.ExportDataTable(1, 1, RegJ.Rows.Length, RegJ.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
+                IWorksheet worksheet = workbook.Worksheets[0];
+                DataTable regJTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
                 workbook.Close();
                 using FileStream clientsStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Clienti" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 workbook = app.Workbooks.Open(clientsStream);
-                RegJ = workbook.Worksheets[0];
-                DataTable clientTable = RegJ.ExportDataTable(1, 1, RegJ.Rows.Length, RegJ.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
+                worksheet = workbook.Worksheets[0];
+                DataTable clientTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
                 workbook.Close();
 
                 using FileStream suppliersStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Furnizori" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 workbook = app.Workbooks.Open(suppliersStream);
-                RegJ = workbook.Worksheets[0];
-                DataTable supplierTable = RegJ.ExportDataTable(1, 1, RegJ.Rows.Length, RegJ.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
+                worksheet = workbook.Worksheets[0];
+                DataTable supplierTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
                 workbook.Close();
 
                 regJTable.Columns.Add("AccountID", typeof(string));
@@ -109,16 +109,16 @@ namespace SAF_T.SagaProvider.Implementations
 
         public override List<FlatPaymentLine> FixData(XMLHeaderVM headerInfo, List<FlatPaymentLine> models)
         {
-            foreach (FlatPaymentLine fop in models)
+            foreach (FlatPaymentLine paymentLine in models)
             {
-                fop.AccountID = Helper.EncodeAccountID(fop.AccountID);
+                paymentLine.AccountID = Helper.EncodeAccountID(paymentLine.AccountID);
 
                 // Only C and D count; lines with no amount add nothing to the totals.
-                if (fop.DebitCreditIndicator == "C" && fop.PaymentLineAmount.HasValue)
-                    TotalCredit += fop.PaymentLineAmount.Value;
+                if (paymentLine.DebitCreditIndicator == "C" && paymentLine.PaymentLineAmount.HasValue)
+                    TotalCredit += paymentLine.PaymentLineAmount.Value;
 
-                if (fop.DebitCreditIndicator == "D" && fop.PaymentLineAmount.HasValue)
-                    TotalDebit += fop.PaymentLineAmount.Value;
+                if (paymentLine.DebitCreditIndicator == "D" && paymentLine.PaymentLineAmount.HasValue)
+                    TotalDebit += paymentLine.PaymentLineAmount.Value;
             }
             return models;
         }

@@ -52,8 +52,8 @@ namespace SAF_T.SagaProvider.Implementations
                 IApplication app = excelEngine.Excel;
                 app.DefaultVersion = ExcelVersion.Xlsx;
 
-                using FileStream phisicalStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieStocuri" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                var workbook = app.Workbooks.Open(phisicalStream);
+                using FileStream physicalStockStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieStocuri" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                var workbook = app.Workbooks.Open(physicalStockStream);
                 IWorksheet sitStocT = workbook.Worksheets[0];
                 DataTable fileTable = sitStocT.ExportDataTable(1, 1, sitStocT.Rows.Length, sitStocT.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
                 workbook.Close();

@@ -33,8 +33,8 @@ namespace SAF_T.SagaProvider.Implementations
             {
                 if (val < 0)
                 {
-                    string tipNota = row?["CONT"]?.ToString();
-                    if (tipNota == "709" || tipNota == "667")
+                    string account = row?["CONT"]?.ToString();
+                    if (account == "709" || account == "667")
                     {
                         return "D";
                     }
