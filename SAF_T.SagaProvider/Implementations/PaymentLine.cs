@@ -102,8 +102,7 @@ namespace SAF_T.SagaProvider.Implementations
                     tableWithComputedData.ImportRow(ComputeRowData(row, clientTable, supplierTable, headerInfo));
                 }
 
-                DataSet ds = new DataSet { Tables = { tableWithComputedData } };
-                return ds;
+                return new DataSet { Tables = { tableWithComputedData } };
             }
         }
 

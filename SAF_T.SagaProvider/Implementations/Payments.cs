@@ -66,8 +66,7 @@ namespace SAF_T.SagaProvider.Implementations
                     tableWithComputedData.ImportRow(row);
                 }
 
-                DataSet ds = new DataSet { Tables = { tableWithComputedData } };
-                return ds;
+                return new DataSet { Tables = { tableWithComputedData } };
             }
         }
 

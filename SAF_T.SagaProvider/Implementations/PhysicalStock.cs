@@ -105,9 +105,7 @@ namespace SAF_T.SagaProvider.Implementations
                     }
                     row["LineID"] = (i++).ToString();
                 }
-                var ds = new DataSet { Tables = { fileTable } };
-
-                return ds;
+                return new DataSet { Tables = { fileTable } };
             }
         }
     }

@@ -217,12 +217,10 @@ namespace SAF_T.SagaProvider.Implementations
                                 ComputeMappings(row, unitOfMeasureMappings);
                             }
 
-                            DataSet dataSet = new DataSet
+                            return new DataSet
                             {
                                 Tables = { dataTable }
                             };
-
-                            return dataSet;
                         }
                     }
                 }

@@ -147,8 +147,7 @@ namespace SAF_T.SagaProvider.Implementations
 
                 // Customers are matched on their analytic account; with no match the fiscal code,
                 // country and locality stay null.
-                var rows = dtClient.Select($"ANALITIC = '{row["CONT_CLI"]}'") as DataRow[];
-                var matchingClientRow = rows.FirstOrDefault();
+                var matchingClientRow = dtClient.Select($"ANALITIC = '{row["CONT_CLI"]}'").FirstOrDefault();
                 if (matchingClientRow != null)
                 {
                     row["COD_FISCAL"] = matchingClientRow["COD_FISCAL"];
@@ -156,8 +155,7 @@ namespace SAF_T.SagaProvider.Implementations
                     row["LOCALITATE"] = matchingClientRow["LOCALITATE"];
                 }
 
-                string invoiceType = ComputeInvoiceType(row);
-                row["TIPFACTURA"] = invoiceType;
+                row["TIPFACTURA"] = ComputeInvoiceType(row);
                 // Self-billing is flagged by repeating 389; every other invoice type gets 0.
                 row["SELFBILLINGINDICATOR"] = row["TIPFACTURA"].ToString() == "389" ? row["TIPFACTURA"] : "0";
             }
