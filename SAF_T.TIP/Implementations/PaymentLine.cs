@@ -8,7 +8,6 @@ using SAF_T.DataModel;
 using SAF_T.FlatModels.FlatModels.TIP;
 using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
-using Syncfusion.Compression;
 using Syncfusion.XlsIO;
 
 namespace SAF_T.TIP.Implementations

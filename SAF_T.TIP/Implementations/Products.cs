@@ -5,7 +5,6 @@ using SAF_T.DataModel;
 using SAF_T.FlatModels;
 using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
-using Syncfusion.Compression;
 using Syncfusion.XlsIO;
 
 namespace SAF_T.TIP.Implementations
