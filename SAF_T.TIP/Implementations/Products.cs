@@ -17,7 +17,7 @@ namespace SAF_T.TIP.Implementations
         /// </summary>
         public override DataSet LoadData(XMLHeaderVM headerInfo)
         {
-            var ddd = Helper.ShouldSkipNode(GetType().Name, headerInfo.HeaderComment, "");
+            Helper.ShouldSkipNode(GetType().Name, headerInfo.HeaderComment, "");
             return null;
         }
     }
