@@ -97,18 +97,18 @@ namespace SAF_T.TIP.Implementations
 
                     if (IsPartnersAccountToBeDetailedInGLA(prefix))
                     {
-                        DataRow dt = resultTable.NewRow();
-                        dt["AccountId"] = $"{Helper.ConvertAccountToRomanianAccountType(prefix)}.{row[1]}";
-                        dt["Account Description"] = "Clienti - " + row[2]?.ToString();
-                        dt["AccountType"] = Helper.GetAccountType(Helper.ConvertAccountToRomanianAccountType(prefix));
+                        DataRow detailRow = resultTable.NewRow();
+                        detailRow["AccountId"] = $"{Helper.ConvertAccountToRomanianAccountType(prefix)}.{row[1]}";
+                        detailRow["Account Description"] = "Clienti - " + row[2]?.ToString();
+                        detailRow["AccountType"] = Helper.GetAccountType(Helper.ConvertAccountToRomanianAccountType(prefix));
                         var openingBalance = row[7].Equals(System.DBNull.Value) ? 0 : Convert.ToDecimal(row[7]);
                         // Same near-zero cutoff as in Customers, applied before the debit or
                         // credit split.
                         openingBalance = openingBalance < 0.001m && openingBalance > -0.001m ? 0 : openingBalance;
                         var closingBalance = row[8].Equals(System.DBNull.Value) ? 0 : Convert.ToDecimal(row[8]);
                         closingBalance = closingBalance < 0.001m && closingBalance > -0.001m ? 0 : closingBalance;
-                        ProcessBalances(openingBalance, closingBalance, dt);
-                        resultTable.Rows.Add(dt);
+                        ProcessBalances(openingBalance, closingBalance, detailRow);
+                        resultTable.Rows.Add(detailRow);
                     }
                 }
 

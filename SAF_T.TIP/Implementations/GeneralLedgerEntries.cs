@@ -749,10 +749,10 @@ namespace SAF_T.TIP.Implementations
                                                               DateTime date = DateTime.Parse(group.First().row["Created Date Time"].ToString()).Date;
                                                               object pp = group.First().row["Posting Period"];
                                                               object py = group.First().row["Posting Year"];
-                                                              DataRow row = group.FirstOrDefault(detailLine => detailLine.row["customer number"] != DBNull.Value)?.row;
-                                                              DataRow row2 = group.FirstOrDefault(detailLine => detailLine.row["vendor number"] != DBNull.Value)?.row;
-                                                              object customer = row?["customer number"];
-                                                              object vendor = row2?["vendor number"];
+                                                              DataRow customerRow = group.FirstOrDefault(detailLine => detailLine.row["customer number"] != DBNull.Value)?.row;
+                                                              DataRow vendorRow = group.FirstOrDefault(detailLine => detailLine.row["vendor number"] != DBNull.Value)?.row;
+                                                              object customer = customerRow?["customer number"];
+                                                              object vendor = vendorRow?["vendor number"];
                                                               object description = group.First().row["GL Account Name"];
                                                               decimal sumOfGroup = group.Sum(detailLine => Convert.ToDecimal(detailLine.row[" Primary Amount "]));
                                                               IEnumerable<DataRow> lines = group.Select(detailLine => detailLine.row);

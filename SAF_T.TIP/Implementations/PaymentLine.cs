@@ -26,14 +26,14 @@ namespace SAF_T.TIP.Implementations
         /// targetData as a credit with its amount negated.
         /// </summary>
         private void GetJournalData(DataTable rawData, DataTable targetData,
-        string JournalType)
+        string journalId)
         {
             List<string> JournalSequenceNr = new List<string>();
 
             // Quotes are doubled so a journal id containing an apostrophe cannot break the filter
             // expression.
             var batchSelectedRows = rawData.Select(
-                $"[Journal Id] IS NOT NULL AND [Created Date Time] IS NOT NULL  AND [Journal Id] = '{JournalType?.Replace("'", "''")}'");
+                $"[Journal Id] IS NOT NULL AND [Created Date Time] IS NOT NULL  AND [Journal Id] = '{journalId?.Replace("'", "''")}'");
 
             foreach (var row in batchSelectedRows)
             {
@@ -351,26 +351,26 @@ namespace SAF_T.TIP.Implementations
         }
         public override List<FlatPaymentLineTIP> FixData(XMLHeaderVM headerInfo, List<FlatPaymentLineTIP> models)
         {
-            foreach (var x in models)
+            foreach (var line in models)
             {
                 // AccountID is encoded again here, on top of the encoding already applied in
                 // LoadData.
-                x.AccountID = Helper.EncodeAccountID(x.AccountID);
+                line.AccountID = Helper.EncodeAccountID(line.AccountID);
 
                 // Indicators other than "C" and "D", and null amounts, add to neither total.
-                if (x.DebitCreditIndicator == "C")
+                if (line.DebitCreditIndicator == "C")
                 {
-                    if (x.PaymentLineAmount != null)
+                    if (line.PaymentLineAmount != null)
                     {
-                        TotalCredit += Convert.ToDouble(x.PaymentLineAmount.Value);
+                        TotalCredit += Convert.ToDouble(line.PaymentLineAmount.Value);
                     }
                 }
 
-                if (x.DebitCreditIndicator == "D")
+                if (line.DebitCreditIndicator == "D")
                 {
-                    if (x.PaymentLineAmount != null)
+                    if (line.PaymentLineAmount != null)
                     {
-                        TotalDebit += Convert.ToDouble(x.PaymentLineAmount.Value);
+                        TotalDebit += Convert.ToDouble(line.PaymentLineAmount.Value);
                     }
                 }
             }

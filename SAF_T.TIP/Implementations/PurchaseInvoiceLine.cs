@@ -171,17 +171,17 @@ namespace SAF_T.TIP.Implementations
                         row["LineID"] = (lineID++).ToString();
 
                     lineID = 0;
-                    foreach (DataRow row2 in dataTableIndexValues.Rows)
-                        row2["LineID"] = (lineID++).ToString();
+                    foreach (DataRow valuesRow in dataTableIndexValues.Rows)
+                        valuesRow["LineID"] = (lineID++).ToString();
 
                     // Refills VAT numbers that came out empty or null in the typed table with the
                     // raw value from the untyped table, whatever type the column was given.
                     foreach (DataRow row in dataTableIndex.Select("ISNULL(Convert([VAT Number], 'System.String'), '') = ''"))
                     {
-                        DataRow dataRow = dataTableIndexValues.Select(string.Format("[LineID] = '{0}'", row["LineID"])).FirstOrDefault();
+                        DataRow valuesRow = dataTableIndexValues.Select(string.Format("[LineID] = '{0}'", row["LineID"])).FirstOrDefault();
 
-                        if (dataRow is not null)
-                            row["VAT Number"] = dataRow["VAT Number"];
+                        if (valuesRow is not null)
+                            row["VAT Number"] = valuesRow["VAT Number"];
                     }
 
                     foreach (DataRow row in dataTableIndex.Rows)

@@ -45,15 +45,15 @@ namespace SAF_T.TIP.Implementations
                         var application = excel.Excel;
                         application.DefaultVersion = ExcelVersion.Xlsx;
                         
-                        var book1 = application.Workbooks.Open(taxTypeStream);
-                        var sheet = book1.Worksheets[0];
+                        var taxTypeBook = application.Workbooks.Open(taxTypeStream);
+                        var sheet = taxTypeBook.Worksheets[0];
                         _taxTypeData = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-                        book1.Close();
+                        taxTypeBook.Close();
 
-                        var book2 = application.Workbooks.Open(taxCodeStream);
-                        sheet = book2.Worksheets[0];
+                        var taxCodeBook = application.Workbooks.Open(taxCodeStream);
+                        sheet = taxCodeBook.Worksheets[0];
                         _taxCodeData = sheet.ExportDataTable(1, 1, sheet.Rows.Length, sheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-                        book2.Close();
+                        taxCodeBook.Close();
                     }
                 }
 

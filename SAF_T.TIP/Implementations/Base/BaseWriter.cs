@@ -139,26 +139,26 @@ namespace SAF_T.TIP.Implementations.Base
             List<U> returnValue = new List<U>();
             foreach (DataRow row in table.Rows)
             {
-                U worker = new U();
-                PropertyInfo[] fields = worker.GetType().GetProperties();
+                U model = new U();
+                PropertyInfo[] fields = model.GetType().GetProperties();
                 List<Mapper> mappings = GetMappings(mappingFilename);
                 foreach (Mapper mapping in mappings)
                 {
                     PropertyInfo field = fields.First((PropertyInfo prop) => prop.Name.ToLower() == mapping.ColoanaIesire.ToLower());
-                    object myRes = row[mapping.ColoanaIntrare];
+                    object inputValue = row[mapping.ColoanaIntrare];
                     // A text property takes any other value as text, e.g. an invoice number read
                     // as a number. A DBNull input falls back to the mapping's default, if set;
                     // otherwise the property keeps its initial value.
-                    if (myRes != DBNull.Value)
+                    if (inputValue != DBNull.Value)
                     {
-                        field.SetValue(worker, field.PropertyType == typeof(string) ? myRes.ToString() : myRes);
+                        field.SetValue(model, field.PropertyType == typeof(string) ? inputValue.ToString() : inputValue);
                     }
                     else if (mapping.Valoare != null)
                     {
-                        field.SetValue(worker, mapping.Valoare);
+                        field.SetValue(model, mapping.Valoare);
                     }
                 }
-                returnValue.Add(worker);
+                returnValue.Add(model);
             }
             return returnValue;
         }
