@@ -22,7 +22,7 @@ namespace SAF_T.TIP.Implementations
 
         public override DataSet LoadData(XMLHeaderVM headerInfo)
         {
-            List<string> accountList = new List<string>() { "Suppliers" };
+            List<string> fileNames = new List<string>() { "Suppliers" };
             // A skip decided from the class name and header comment yields a null DataSet, not an
             // empty one.
             if (Core.Helper.ShouldSkipNode(GetType().Name, headerInfo.HeaderComment, ""))
@@ -30,7 +30,7 @@ namespace SAF_T.TIP.Implementations
                 return null;
             }
 
-            string msg = Helper.CheckMandatoryFileExists(headerInfo.PathToTipClientDirectory, accountList, headerInfo.ExcelType, this);
+            string msg = Helper.CheckMandatoryFileExists(headerInfo.PathToTipClientDirectory, fileNames, headerInfo.ExcelType, this);
 
             if (!string.IsNullOrEmpty(msg))
             {
@@ -100,8 +100,8 @@ namespace SAF_T.TIP.Implementations
                 if(opening == 0 && closing == 0)
                 {
                     var openingDebTurn = row[6].Equals(DBNull.Value) ? 0 : Convert.ToDouble(row[6]);
-                    var closingingDebTurn = row[9].Equals(DBNull.Value) ? 0 : Convert.ToDouble(row[9]);
-                    if (openingDebTurn != 0 || closingingDebTurn != 0)
+                    var closingDebTurn = row[9].Equals(DBNull.Value) ? 0 : Convert.ToDouble(row[9]);
+                    if (openingDebTurn != 0 || closingDebTurn != 0)
                     {
                         //set everything to null
                         newRow["OpeningDebitBalance"] = DBNull.Value;
