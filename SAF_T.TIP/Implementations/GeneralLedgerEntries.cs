@@ -1014,7 +1014,7 @@ namespace SAF_T.TIP.Implementations
                         generalLedgerTransaction["Posting Year"] = transaction.py;
                         generalLedgerTransaction["Description"] = transaction.description;
                         ComputeTradingPartnerIds(generalLedgerTransaction, clientsVatInfo, suppliersVatInfo);
-                        generalLedgerTransaction["TransactionID"] = ComputeTransactionId2(generalLedgerTransaction);
+                        generalLedgerTransaction["TransactionID"] = ComputeTransactionIdFromCreatedTime(generalLedgerTransaction);
                         generalLedgerTransactionsProcessedTable.Rows.Add(generalLedgerTransaction);
                         ProcessTransactionDetailLines(transaction.lines, generalLedgerTransactionDetailLinesProcessedTable,
                                                                    generalLedgerTransaction,
@@ -1055,7 +1055,7 @@ namespace SAF_T.TIP.Implementations
                         ComputeTradingPartnerIds(generalLedgerTransaction, clientsVatInfo, suppliersVatInfo);
                         // Day-level groups get an id without the time part, so ids from the
                         // earlier, time-based steps cannot collide with these.
-                        string transactionId = ComputeTransactionId3(generalLedgerTransaction);
+                        string transactionId = ComputeTransactionIdFromCreatedDay(generalLedgerTransaction);
                         generalLedgerTransaction["TransactionID"] = transactionId;
                         generalLedgerTransactionsProcessedTable.Rows.Add(generalLedgerTransaction);
                         ProcessTransactionDetailLines(transaction.lines, generalLedgerTransactionDetailLinesProcessedTable,
@@ -1096,7 +1096,7 @@ namespace SAF_T.TIP.Implementations
                         generalLedgerTransaction["Posting Year"] = transaction.py;
                         generalLedgerTransaction["Description"] = transaction.description;
                         ComputeTradingPartnerIds(generalLedgerTransaction, clientsVatInfo, suppliersVatInfo);
-                        string transactionId = ComputeTransactionId3(generalLedgerTransaction);
+                        string transactionId = ComputeTransactionIdFromCreatedDay(generalLedgerTransaction);
                         generalLedgerTransaction["TransactionID"] = transactionId;
                         generalLedgerTransactionsProcessedTable.Rows.Add(generalLedgerTransaction);
                         ProcessTransactionDetailLines(transaction.lines, generalLedgerTransactionDetailLinesProcessedTable,
@@ -1701,11 +1701,11 @@ namespace SAF_T.TIP.Implementations
             // The casts rely on the transaction table typing both date columns as DateTime.
             return $"{crtRow["Journal Id"]}-{ComputeTransactionIdDateTimePart((DateTime)crtRow["Created Date Time"])}-{ComputeTransactionIdDateTimePart((DateTime)crtRow["Posted Date Time"])}";
         }
-        public static string ComputeTransactionId2(DataRow crtRow)
+        public static string ComputeTransactionIdFromCreatedTime(DataRow crtRow)
         {
             return $"{crtRow["Journal Id"]}-{ComputeTransactionIdDateTimePart((DateTime)crtRow["Created Date Time"])}";
         }
-        private static string ComputeTransactionId3(DataRow crtRow)
+        private static string ComputeTransactionIdFromCreatedDay(DataRow crtRow)
         {
             return $"{crtRow["Journal Id"]}-{ComputeTransactionIdDateTimePart((DateTime)crtRow["Created Date Time"], false)}";
         }

@@ -197,7 +197,7 @@ namespace SAF_T.TIP.Implementations
                     // equals its header's reference. The two formulas must change together.
                     rowFiltered["PaymentID"] =
                         Helper.ComputeHash(
-                            GeneralLedgerEntries.ComputeTransactionId2(rowFiltered).ToString() +
+                            GeneralLedgerEntries.ComputeTransactionIdFromCreatedTime(rowFiltered) +
                             rowFiltered[" Primary Amount "].ToString() +
                             rowFiltered["Journal Line Description"].ToString(), 35);
 

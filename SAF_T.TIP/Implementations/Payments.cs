@@ -62,7 +62,7 @@ namespace SAF_T.TIP.Implementations
                         // through this value.
                         dataRow["PaymentRefNo"] =
                             Helper.ComputeHash(
-                                GeneralLedgerEntries.ComputeTransactionId2(dataRow).ToString() +
+                                GeneralLedgerEntries.ComputeTransactionIdFromCreatedTime(dataRow) +
                                 dataRow[" Primary Amount "].ToString() +
                                 dataRow["Journal Line Description"].ToString(), 35);
                     }
