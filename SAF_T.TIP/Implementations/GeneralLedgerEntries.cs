@@ -108,7 +108,7 @@ namespace SAF_T.TIP.Implementations
             journalsTable.Columns.Add("Journal Id", typeof(string));
             journalsTable.Columns.Add("Journal Type", typeof(string));
             journalsTable.Columns.Add("Journal Origin Description", typeof(string));
-            DataTable generalLedgerJournalsProcessedTable = generalLedgerTransactionDetailLines.AsEnumerable()
+            return generalLedgerTransactionDetailLines.AsEnumerable()
                                                             .GroupBy(row => row["Journal Id"]) //just a group by to get disrinct rows based on Journal Id column
                                                             .Select(group =>
                                                             {
@@ -125,7 +125,6 @@ namespace SAF_T.TIP.Implementations
                                                                 return newRow;
                                                             })
                                                             .CopyToDataTable();
-            return generalLedgerJournalsProcessedTable;
         }
 
         private (DataTable generalLedgerTransactionProcessed, DataTable generalLedgerTransactionDetailLinesProcessed) ProcesTransactionsAndDetailLines(XMLHeaderVM headerInfo, IApplication application, DataTable generalLedgerTransactionDetailLines,
@@ -1490,9 +1489,9 @@ namespace SAF_T.TIP.Implementations
             int index = 0;
             // Rows are walked in table order, so the index only advances when the journal id
             // changes from the previous row.
-            foreach (var detailLine in generalLedgerTransactionDetailLines.Rows)
+            foreach (DataRow detailLine in generalLedgerTransactionDetailLines.Rows)
             {
-                string detailLineJournalId = ((DataRow)detailLine)["Journal Id"].ToString();
+                string detailLineJournalId = detailLine["Journal Id"].ToString();
                 if (previousJournalId != detailLineJournalId)
                 {
                     index++;

@@ -50,7 +50,7 @@ namespace SAF_T.TIP.Implementations
 
                 foreach (var sequenceNumber in JournalSequenceNr)
                 {
-                    rejectedByBusinessRulesBatchNumbers += $" [Journal Sequence Nr] = '{sequenceNumber.ToString().Replace("'", "''")}'  OR";
+                    rejectedByBusinessRulesBatchNumbers += $" [Journal Sequence Nr] = '{sequenceNumber.Replace("'", "''")}'  OR";
                 }
 
                 // Cuts the trailing "OR" and its space. For example "... = '7'  OR" becomes "... =

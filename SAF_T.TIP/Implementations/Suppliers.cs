@@ -129,11 +129,10 @@ namespace SAF_T.TIP.Implementations
                 agregatTable.Rows.Add(newRow);
             }
 
-            DataSet ds = new DataSet
+            return new DataSet
             {
                 Tables = { agregatTable }
             };
-            return ds;
         }
 
         public override List<FlatSupplier> FixData(XMLHeaderVM headerInfo, List<FlatSupplier> models)
