@@ -10,7 +10,6 @@ using SAF_T.DataModel.ViewModels;
 using SAF_T.FlatModels;
 using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
-using SAF_T.TIP.TaxCodes;
 using Syncfusion.XlsIO;
 
 namespace SAF_T.TIP.Implementations
