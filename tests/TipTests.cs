@@ -302,8 +302,12 @@ namespace SAF_T.Tests
         public void ImportData_InvoiceNumbersAndVatNumbersAsPlainNumbers_AreRead()
         {
             ExportMonth();
+            Export("Customers", ("Customers", new[] {
+                CustomerColumns,
+                R("130007001010", "C001", "Client Romania SRL", 18547290, "Bucuresti", "Romania", "RON", 0, 0),
+                R("", "C002", "Client Mic", 7, "Iasi", "Romania", "RON", 0, 0) }));
             ExportDocuments(R("RO14399840", "V001", "FP001", 595), R("V001", "FP001", 14399840, "RO_STD", "628", "RON", 500, 95),
-                R(1001, "RO18547290", "RENTAL", "704", "", 100, 19, "RON"), R(1001, "RO18547290", "C001", "Invoice"), R(1002, "RO99999999", "C009", "Invoice"));
+                R(1001, "RO18547290", "RENTAL", "704", "", 100, 19, "RON"), R(1001, 18547290, "C001", "Invoice"), R(1002, "RO99999999", "C009", "Invoice"));
 
             XDocument xml = ImportAndGenerate();
 

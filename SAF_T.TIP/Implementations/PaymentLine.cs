@@ -225,7 +225,7 @@ namespace SAF_T.TIP.Implementations
 
                             // When no customer matches, AccountID stays empty and an error is only
                             // reported; processing continues.
-                            var customerRow = customers.Select("[VatNr] = '" +
+                            var customerRow = customers.Select("Convert([VatNr], 'System.String') = '" +
                                                               $"{rowFiltered["VAT registration number"].ToString().Trim().Replace("'", "''")}'")
                                 .FirstOrDefault();
 
@@ -249,7 +249,7 @@ namespace SAF_T.TIP.Implementations
                                     country);
                             rowFiltered["CustomerID"] = "0";
 
-                            var supplierRow = suppliers.Select("[VatNr] = '" +
+                            var supplierRow = suppliers.Select("Convert([VatNr], 'System.String') = '" +
                                                               $"{rowFiltered["VAT registration number"].ToString().Trim().Replace("'", "''")}'")
                                 .FirstOrDefault();
 

@@ -72,7 +72,7 @@ namespace SAF_T.TIP.Implementations
 
                             // The first customer with the same VAT number wins. Quotes are doubled
                             // so the filter stays valid.
-                            var customer = dataTableCustomers.Select(string.Format("VAT = '{0}'", row["VAT_NUMBER"].ToString().Replace("'", "''"))).FirstOrDefault();
+                            var customer = dataTableCustomers.Select(string.Format("Convert(VAT, 'System.String') = '{0}'", row["VAT_NUMBER"].ToString().Replace("'", "''"))).FirstOrDefault();
                             if (customer != null)
                             {
                                 row["City"] = customer[4];
