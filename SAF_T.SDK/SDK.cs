@@ -301,7 +301,6 @@ namespace SAF_T.SDK
 				// follows the output file, so "decl.xml" gives "decl-validation-messages.txt".
 				UpdateProgress(string.Format("In urma procesului de validare au rezultat {0} mesaje!", errorMessages.Count), 100);
 
-				var validationFile = Path.GetTempFileName();
 				StreamWriter validationFileWriter = new StreamWriter(File.Create(outputFile.Replace(".xml", "-validation-messages.txt")));
 
 				foreach (var errorMessage in errorMessages)
@@ -313,7 +312,6 @@ namespace SAF_T.SDK
 				}
 
 				validationFileWriter.Dispose();
-				File.Delete(validationFile);
 
 				// The "VALIDATION:" prefix followed by the output path is how the progress
 				// callback learns where the messages were written.
