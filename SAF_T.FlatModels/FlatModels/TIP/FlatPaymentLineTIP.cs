@@ -75,8 +75,8 @@ namespace SAF_T.FlatModels.FlatModels.TIP
         public string TaxDeclarationPeriod { get; set; }
 
         /// <summary>
-        /// Text, matching the text ID on FlatPaymentTIP; unlike the invoice models, both keys here
-        /// are strings.
+        /// Text, matching the text ID on FlatPaymentTIP; unlike FlatSalesInvoice and
+        /// FlatPurchaseInvoice, both keys here are strings.
         /// </summary>
         public string PaymentID { get; set; }
 

@@ -80,8 +80,8 @@ namespace SAF_T.FlatModels.FlatModels.TIP
         public string GrossTotal { get; set; }
 
         /// <summary>
-        /// Text, whereas the invoice models use a numeric ID; FlatPaymentLineTIP.PaymentID refers
-        /// back to it.
+        /// Text, whereas FlatSalesInvoice and FlatPurchaseInvoice use a numeric ID;
+        /// FlatPaymentLineTIP.PaymentID refers back to it.
         /// </summary>
         public string ID { get; set; }
     }
