@@ -43,8 +43,7 @@ namespace SAF_T.Core
         {
             set
             {
-                var parsed = Enum.TryParse(value, out AddressStructureAddressType addressType);
-                if (parsed && Enum.IsDefined(typeof(AddressStructureAddressType), addressType))
+                if (Enum.TryParse(value, out AddressStructureAddressType addressType) && Enum.IsDefined(typeof(AddressStructureAddressType), addressType))
                 {
                     AddressType = addressType;
                     AddressTypeSpecified = true;

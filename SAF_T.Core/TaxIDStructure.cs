@@ -129,8 +129,7 @@ namespace SAF_T.Core
         {
             set
             {
-                var parsed = Enum.TryParse(value, out TaxIDStructureTaxAuthority authority);
-                if (parsed && Enum.IsDefined(typeof(TaxIDStructureTaxAuthority), authority))
+                if (Enum.TryParse(value, out TaxIDStructureTaxAuthority authority) && Enum.IsDefined(typeof(TaxIDStructureTaxAuthority), authority))
                 {
                     TaxAuthority = authority;
                     TaxAuthoritySpecified = true;
@@ -147,8 +146,7 @@ namespace SAF_T.Core
         {
             set
             {
-                var parsed = DateTime.TryParse(value, CultureInfo.GetCultureInfo("ro-RO"), DateTimeStyles.None, out DateTime date);
-                if (parsed)
+                if (DateTime.TryParse(value, CultureInfo.GetCultureInfo("ro-RO"), DateTimeStyles.None, out DateTime date))
                 {
                     TaxVerificationDate = date;
                     TaxVerificationDateSpecified = true;
