@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static SAF_T.Core.Mapping.Base.ConstantsSAFTBase;
 
 namespace SAF_T.Core
 {

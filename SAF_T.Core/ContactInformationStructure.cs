@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using static SAF_T.Core.Mapping.Base.ConstantsSAFTBase;
 
 namespace SAF_T.Core
 {

@@ -2,7 +2,6 @@ using SAF_T.Core.Mapping.Base;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static SAF_T.Core.Mapping.Base.ConstantsSAFTBase;
 
 namespace SAF_T.Core
 {

@@ -2,7 +2,6 @@ using SAF_T.Core.Validations;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using static SAF_T.Core.Mapping.Base.ConstantsSAFTBase;
 
 namespace SAF_T.Core
 {

@@ -1,6 +1,0 @@
-namespace SAF_T.Core.Mapping.Base
-{
-    public static class ConstantsSAFTBase
-    {
-    }
-}
