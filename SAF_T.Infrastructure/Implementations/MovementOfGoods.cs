@@ -129,7 +129,7 @@ namespace SAF_T.Infrastructure.Implementations
 
         static List<AuditFileSourceDocumentsMovementOfGoodsStockMovementStockMovementLine> ReadMovementLines(IWorkbook workbook, string filePath)
         {
-            var movementRefKVP = new KeyValuePair<string, string>("LineID", "ParentID");
+            var primaryKeyMapping = new KeyValuePair<string, string>("LineID", "ParentID");
             var worksheet = workbook.Worksheets["StockMovementLines"];
 
             string location = filePath + ", sheet-ul StockMovementLines";
@@ -143,9 +143,9 @@ namespace SAF_T.Infrastructure.Implementations
                 var movementLines = worksheet.ExportData<AuditFileSourceDocumentsMovementOfGoodsStockMovementStockMovementLine>(1, 1, lastRow, lastColumn, AuditFileSourceDocumentsMovementOfGoodsStockMovementStockMovementLine.Mappings);
                 // ShipTo and ShipFrom are read from fixed column ranges starting at column 2, with
                 // LineID mapped onto ParentID so they can be joined back to their line.
-                var shipTos = worksheet.ExportData<ShippingPointStructure>(1, 2, lastRow, 21, InvoiceStructure.ShipToMappings.Concat(movementRefKVP));
-                var shipFroms = worksheet.ExportData<ShippingPointStructure>(1, 2, lastRow, 35, InvoiceStructure.ShipFromMappings.Concat(movementRefKVP));
-                var taxInfos = worksheet.ExportData<TaxInformationStructure>(1, 1, lastRow, lastColumn, TaxInformationStructure.Mappings.Concat(movementRefKVP));
+                var shipTos = worksheet.ExportData<ShippingPointStructure>(1, 2, lastRow, 21, InvoiceStructure.ShipToMappings.Concat(primaryKeyMapping));
+                var shipFroms = worksheet.ExportData<ShippingPointStructure>(1, 2, lastRow, 35, InvoiceStructure.ShipFromMappings.Concat(primaryKeyMapping));
+                var taxInfos = worksheet.ExportData<TaxInformationStructure>(1, 1, lastRow, lastColumn, TaxInformationStructure.Mappings.Concat(primaryKeyMapping));
 
                 // Duplicates are removed from lines and shipping points, but not from tax infos,
                 // so repeated tax rows on one line are kept as separate TaxInformation entries.
