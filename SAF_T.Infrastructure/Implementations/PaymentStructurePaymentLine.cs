@@ -65,7 +65,7 @@ namespace SAF_T.Infrastructure.Implementations
             // With one row or fewer, nothing is exported and an empty list is returned.
             if (lastRowIndex > 1)
             {
-                var paymentLine = worksheet.ExportData<AuditFileSourceDocumentsPaymentsPaymentPaymentLine>(firstRowIndex,
+                var paymentLinesList = worksheet.ExportData<AuditFileSourceDocumentsPaymentsPaymentPaymentLine>(firstRowIndex,
                     firstColumnIndex, lastRowIndex, lastColumnIndex, AuditFileSourceDocumentsPaymentsPaymentPaymentLine.Mappings);
 
                 var analysis = worksheet.ExportData<AnalysisStructure>(firstRowIndex,
@@ -74,12 +74,12 @@ namespace SAF_T.Infrastructure.Implementations
                 var taxInformation = worksheet.ExportData<TaxInformationStructure>(firstRowIndex,
                     firstColumnIndex, lastRowIndex, lastColumnIndex, TaxInformationStructure.InvoiceLineMappings.Concat(primaryKeyMapping));
 
-                paymentLine.RemoveDuplicates();
+                paymentLinesList.RemoveDuplicates();
 
                 // The grouped joins with DefaultIfEmpty act as left joins. A line with no matching
                 // analysis or tax rows is still emitted, and its arrays stay unassigned.
                 var paymentLinesReadyToBeAdded = 
-                    from line in paymentLine
+                    from line in paymentLinesList
                     join analys in analysis.GroupByParentID() on line.LineID equals analys.Key into groupedAnalysis
                     from ganalysis in groupedAnalysis.DefaultIfEmpty()
                     join tax in taxInformation.GroupByParentID() on line.LineID equals tax.Key into groupedTax
@@ -91,8 +91,8 @@ namespace SAF_T.Infrastructure.Implementations
                 // Keep this after the ToList above: Analysis and TaxInformation are only assigned
                 // when the query is enumerated there, so running it earlier would flag every row
                 // that has data as unlinked.
-                _analysisWithNoPaymentLines = analysis.Where(a => a.HasData()).Except(paymentLine.Where(l => l.Analysis != null).SelectMany(l => l.Analysis)).Any();
-                _taxInfosWithNoPaymentLines = taxInformation.Where(t => t.HasData()).Except(paymentLine.Where(l => l.TaxInformation != null).SelectMany(l => l.TaxInformation)).Any();
+                _analysisWithNoPaymentLines = analysis.Where(a => a.HasData()).Except(paymentLinesList.Where(l => l.Analysis != null).SelectMany(l => l.Analysis)).Any();
+                _taxInfosWithNoPaymentLines = taxInformation.Where(t => t.HasData()).Except(paymentLinesList.Where(l => l.TaxInformation != null).SelectMany(l => l.TaxInformation)).Any();
             }
 
             return paymentLines;
