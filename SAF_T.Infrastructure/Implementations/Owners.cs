@@ -159,25 +159,25 @@ namespace SAF_T.Infrastructure.Implementations
             if (_addressesWOOwners == true)
             {
                 HeaderInfo.AddStatusMessage("Exista intrari de tip Address care nu sunt legate de un Owner prin coloana de legatura OwnerID! Aceste intrari nu vor fi prezente in XML-ul generat!",
-                                           ErrorType.warning, GetType());
+                                           ErrorType.Warning, GetType());
             }
 
             if (_contactsWOOwners == true)
             {
                 HeaderInfo.AddStatusMessage("Exista intrari de tip Contact care nu sunt legate de un Owner prin coloana de legatura OwnerID! Aceste intrari nu vor fi prezente in XML-ul generat!",
-                                           ErrorType.warning, GetType());
+                                           ErrorType.Warning, GetType());
             }
 
             if (_taxRegsWOOwners == true)
             {
                 HeaderInfo.AddStatusMessage("Exista intrari de tip TaxRegistration care nu sunt legate de un Owner prin coloana de legatura OwnerID! Aceste intrari nu vor fi prezente in XML-ul generat!",
-                                           ErrorType.warning, GetType());
+                                           ErrorType.Warning, GetType());
             }
 
             if (_bankAccountsWOOwners == true)
             {
                 HeaderInfo.AddStatusMessage("Exista intrari de tip BankAccount care nu sunt legate de un Owner prin coloana de legatura OwnerID! Aceste intrari nu vor fi prezente in XML-ul generat!",
-                                           ErrorType.warning, GetType());
+                                           ErrorType.Warning, GetType());
             }
         }
 

@@ -113,12 +113,12 @@ namespace SAF_T.Infrastructure.Implementations
             if (_analysisWithNoPaymentLines)
             {
                 HeaderInfo.AddStatusMessage("Exista intrari de tip Analysis care nu sunt legate de un PaymentLine prin coloana de legatura LineID! Aceste intrari nu vor fi prezente in XML-ul generat!",
-                    DataModel.ViewModels.ErrorType.INFO, "PaymentLine");
+                    DataModel.ViewModels.ErrorType.Information, "PaymentLine");
             }
             if (_taxInfosWithNoPaymentLines)
             {
                 HeaderInfo.AddStatusMessage("Exista intrari de tip TaxInformation care nu sunt legate de un PaymentLine prin coloana de legatura LineID! Aceste intrari nu vor fi prezente in XML-ul generat!",
-                    DataModel.ViewModels.ErrorType.INFO, "PaymentLine");
+                    DataModel.ViewModels.ErrorType.Information, "PaymentLine");
             }
         }
     }
