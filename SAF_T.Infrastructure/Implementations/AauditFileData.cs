@@ -33,21 +33,21 @@ namespace SAF_T.Infrastructure.Implementations
                     // Tags enum-parse problems from this read with "Header" so they point at the
                     // right input file.
                     InvalidEnumValues.CurrentFileProcessed = "Header";
-                    var Excelfile = ComplexTypeReader
+                    var headerRow = ComplexTypeReader
                         .Read<AuditFileHeader>(
                             Path.Combine(HeaderInfo.PathToInputFiles, $"Header{HeaderInfo.ExcelType}")).FirstOrDefault();
-                    TaxAccountingBasisSpecified = Excelfile?.TaxAccountingBasisSpecified ?? false;
-                    HeaderInfo.TaxEntity = Excelfile?.TaxEntity;
+                    TaxAccountingBasisSpecified = headerRow?.TaxAccountingBasisSpecified ?? false;
+                    HeaderInfo.TaxEntity = headerRow?.TaxEntity;
                     // With no header row this falls back to basis A, so the parse below still gets
                     // a valid name.
-                    HeaderInfo.TaxAccountingBasis = Excelfile?.TaxAccountingBasis.ToString() ?? AuditFileHeaderTaxAccountingBasis.A.ToString();
-                    HeaderInfo.AuditFileVersion = Excelfile?.AuditFileVersion;
-                    HeaderInfo.DefaultCurrencyCode = Excelfile?.DefaultCurrencyCode;
-                    HeaderInfo.HeaderComment = Excelfile?.HeaderComment;
-                    HeaderInfo.AuditFileCountry = Excelfile?.AuditFileCountry;
-                    HeaderInfo.AuditFileRegion = Excelfile?.AuditFileRegion;
-                    HeaderInfo.SegmentIndex = Excelfile?.SegmentIndex;
-                    HeaderInfo.TotalSegmentsInSequence = Excelfile?.TotalSegmentsInsequence;
+                    HeaderInfo.TaxAccountingBasis = headerRow?.TaxAccountingBasis.ToString() ?? AuditFileHeaderTaxAccountingBasis.A.ToString();
+                    HeaderInfo.AuditFileVersion = headerRow?.AuditFileVersion;
+                    HeaderInfo.DefaultCurrencyCode = headerRow?.DefaultCurrencyCode;
+                    HeaderInfo.HeaderComment = headerRow?.HeaderComment;
+                    HeaderInfo.AuditFileCountry = headerRow?.AuditFileCountry;
+                    HeaderInfo.AuditFileRegion = headerRow?.AuditFileRegion;
+                    HeaderInfo.SegmentIndex = headerRow?.SegmentIndex;
+                    HeaderInfo.TotalSegmentsInSequence = headerRow?.TotalSegmentsInsequence;
                 }
 
                 File.Header.TaxEntity = HeaderInfo.TaxEntity;
