@@ -144,11 +144,11 @@ namespace SAF_T.Infrastructure.Implementations
                         toRemove.Add(items[ix]);
                     }
                 }
-                toRemove.ForEach(item =>
+                toRemove.ForEach(duplicate =>
                 {
                     // List.Remove drops the first equal element, which for a later duplicate is
                     // found after index i.
-                    items.Remove(item);
+                    items.Remove(duplicate);
                 });
             }
         }
