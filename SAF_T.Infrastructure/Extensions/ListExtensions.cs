@@ -8,9 +8,9 @@ namespace SAF_T.Infrastructure.Extensions
     public static class ListExtensions
     {
         public static IEnumerable<IGrouping<string, T>> GroupByParentID<T>(this IEnumerable<T> list) where T : BaseStructure
-            => list.GroupBy(range => range.ParentID);
+            => list.GroupBy(item => item.ParentID);
         public static IEnumerable<IGrouping<string, T>> GroupByParentIDAndAccountId<T>(this IEnumerable<T> list) where T : BaseStructureWithAccountID
-            => list.GroupBy(range => range.ParentID + range.AccountID);
+            => list.GroupBy(item => item.ParentID + item.AccountID);
 
         /// <summary>
         /// Above the threshold, a sort followed by one pass replaces the quadratic scan. The list
