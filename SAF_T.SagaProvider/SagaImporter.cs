@@ -12,7 +12,7 @@ namespace SAF_T.SagaProvider
 {
     /// <summary>
     /// Runs every IWriter in this assembly over the Saga exports, one after another, and reports
-    /// progress from 0 to about 90 through the callback.
+    /// progress from 0 towards 90 through the callback.
     /// </summary>
     public class SagaImporter
     {
@@ -27,8 +27,8 @@ namespace SAF_T.SagaProvider
                 // and each line writer (PaymentLine, ...InvoiceLine) before the header that reads
                 // its totals, and TaxTable after every writer that adds to it.
                 var writerTypes = Assembly.GetExecutingAssembly().GetTypes().Where(mytype => mytype.GetInterfaces().Contains(typeof(IWriter))).OrderBy(mytype => mytype.Name, StringComparer.Ordinal);
-                // Integer division spreads 90 points across the writers: with 7 writers each step
-                // is 12, so progress stops at 84 and not 90.
+                // Integer division spreads 90 points across the writers, Header included though it
+                // is skipped, so progress stops short of 90.
                 int steps = 90 / writerTypes.Count();
                 foreach (var type in writerTypes)
                 {
