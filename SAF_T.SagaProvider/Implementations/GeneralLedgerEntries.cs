@@ -503,29 +503,29 @@ namespace SAF_T.SagaProvider.Implementations
 		private void PopulateTradingPartnerIDs(Dictionary<object, TradingPartner> tradingPartnerData, DataRow genLedgerTransactionRow,
 			XMLHeaderVM headerInfo, string debitAccount, string creditAccount, JournalType journalType)
 		{
-			TradingPartner tradingPartnerFromDebit = null, tradingPartnerFromCredit = null;
+			TradingPartner supplier = null, customer = null;
 			if (debitAccount.StartsWith("401.") || debitAccount.StartsWith("404."))
 			{
-				tradingPartnerData.TryGetValue(debitAccount, out tradingPartnerFromDebit);
+				tradingPartnerData.TryGetValue(debitAccount, out supplier);
 			}
 			else if (debitAccount.StartsWith("4111."))
 			{
-				tradingPartnerData.TryGetValue(debitAccount, out tradingPartnerFromCredit);
+				tradingPartnerData.TryGetValue(debitAccount, out customer);
 			}
 
 			if (creditAccount.StartsWith("401.") || creditAccount.StartsWith("404."))
 			{
-				tradingPartnerData.TryGetValue(creditAccount, out tradingPartnerFromDebit);
+				tradingPartnerData.TryGetValue(creditAccount, out supplier);
 			}
 			else if (creditAccount.StartsWith("4111."))
 			{
-				tradingPartnerData.TryGetValue(creditAccount, out tradingPartnerFromCredit);
+				tradingPartnerData.TryGetValue(creditAccount, out customer);
 			}
 
-			var supplierCodFiscal = tradingPartnerFromDebit?.CodFiscal?.ToString();
-			var supplierTara = tradingPartnerFromDebit?.Tara?.ToString();
-			var customerCodFiscal = tradingPartnerFromCredit?.CodFiscal?.ToString();
-			var customerTara = tradingPartnerFromCredit?.Tara?.ToString();
+			var supplierCodFiscal = supplier?.CodFiscal?.ToString();
+			var supplierTara = supplier?.Tara?.ToString();
+			var customerCodFiscal = customer?.CodFiscal?.ToString();
+			var customerTara = customer?.Tara?.ToString();
 
 			// When neither partner is known, sales put the own company as supplier and every other
 			// journal type puts it as customer.
@@ -646,15 +646,15 @@ namespace SAF_T.SagaProvider.Implementations
 					{
 						var taxCodes = new Dictionary<string, decimal>();
 						var paymentTaxCodes = new Dictionary<string, decimal>();
-						decimal taxLessAmount = 0;
-						string accountId = genLedgerTransactionRow["CONT_C"].ToString();
+						decimal unclassifiedTaxAmount = 0;
+						string creditAccountCompleteId = genLedgerTransactionRow["CONT_C"].ToString();
 						for (int i = 0; i < transactionDetailLines.Length; i++)
 						{
 							var transactionDetailLine = transactionDetailLines[i];
 							// When 4428.TP is credited, every collected amount is 0. Only the
 							// codes are reported.
 							var vatDeductible =
-							accountId == "4428.TP"
+							creditAccountCompleteId == "4428.TP"
 							? 0 : Convert.ToDecimal(transactionDetailLine["TVA"]);
 
 							string taxCode;
@@ -671,7 +671,7 @@ namespace SAF_T.SagaProvider.Implementations
 							}
 							else if (TryGetTaxCodeFromJournal(journalTable, transactionDetailLine, journalType, false, out taxCode))
 							{
-								if (accountId == "4428.TP")
+								if (creditAccountCompleteId == "4428.TP")
 								{
 									// Only the three listed codes have payment equivalents. Any
 									// other code becomes an empty string and is grouped under that
@@ -692,7 +692,7 @@ namespace SAF_T.SagaProvider.Implementations
 							{
 								// The unclassified amount always uses the real TVA, even for
 								// 4428.TP. The zeroing is done where the entry is added.
-								taxLessAmount += Convert.ToDecimal(transactionDetailLine["TVA"]);
+								unclassifiedTaxAmount += Convert.ToDecimal(transactionDetailLine["TVA"]);
 							}
 						}
 
@@ -711,11 +711,11 @@ namespace SAF_T.SagaProvider.Implementations
 						}
 
 						// A zero or negative unclassified total adds no 380101 entry.
-						if (taxLessAmount > 0)
+						if (unclassifiedTaxAmount > 0)
 						{
 							taxInfo.Add((taxType: "300",
 											taxCode: "380101",
-											taxAmount: accountId == "4428.TP" ? 0 : taxLessAmount));
+											taxAmount: creditAccountCompleteId == "4428.TP" ? 0 : unclassifiedTaxAmount));
 						}
 					}
 					else if (debitOrCredit == DebitOrCredit.Credit && journalType == JournalType.Intrari)
