@@ -58,7 +58,7 @@ namespace SAF_T.SagaProvider.Implementations
 				var purchasesJournal = GetData(headerInfo, application, "SituatieAprovizionari");
 				var prevPurchasesJournal = GetData(headerInfo, application, "SituatieAprovizionariPrecedenta");
 				var purchasesBookJournal = GetData(headerInfo, application, "JurnalDeCumparari");
-				var sellsBookJournal = GetData(headerInfo, application, "JurnalDeVanzari");
+				var salesBookJournal = GetData(headerInfo, application, "JurnalDeVanzari");
 
 				// Clients and suppliers are merged into one lookup keyed by the ANALITIC account.
 				// ToDictionary throws if the same ANALITIC appears twice, whether in one sheet or
@@ -192,11 +192,11 @@ namespace SAF_T.SagaProvider.Implementations
 								var filteredTransactionDetailLines = transactionDetailLines.Where(line => line["Cont"].ToString() == creditAccount && line["CATEGORIE"].ToString() == categorie).ToList();
 								for (int i = 0; i < filteredTransactionDetailLines.Count; i++)
 								{
-									GenerateDetailLine(generalLedgerTransactionLines, sellsBookJournal, genLedgerTransactionRow,
+									GenerateDetailLine(generalLedgerTransactionLines, salesBookJournal, genLedgerTransactionRow,
 										filteredTransactionDetailLines[i], tradingPartners, uniqueTransactionID, ++recordID, ++lineID,
 										JournalType.Iesiri, DebitOrCredit.Debit, hasTaxAmount: false, appliesCashAccountingVAT: false);
 
-									GenerateDetailLine(generalLedgerTransactionLines, sellsBookJournal, genLedgerTransactionRow,
+									GenerateDetailLine(generalLedgerTransactionLines, salesBookJournal, genLedgerTransactionRow,
 										filteredTransactionDetailLines[i], tradingPartners, uniqueTransactionID, ++recordID, ++lineID,
 										JournalType.Iesiri, DebitOrCredit.Credit, hasTaxAmount: true, appliesCashAccountingVAT: false);
 								}
@@ -204,10 +204,10 @@ namespace SAF_T.SagaProvider.Implementations
 							else
 							{
 								var interimTransactionDetailLines = transactionDetailLines.Where(line => line["ID_IESIRE"].ToString() == genLedgerTransactionRow["ID_NOTA"].ToString()).ToArray();
-								GenerateDetailLine(genLedgerTransactionRow, interimTransactionDetailLines, generalLedgerTransactionLines, sellsBookJournal,
+								GenerateDetailLine(genLedgerTransactionRow, interimTransactionDetailLines, generalLedgerTransactionLines, salesBookJournal,
 									tradingPartners, uniqueTransactionID, 1, ++lineID, JournalType.Iesiri, DebitOrCredit.Debit);
 
-								GenerateDetailLine(genLedgerTransactionRow, transactionDetailLines, generalLedgerTransactionLines, sellsBookJournal,
+								GenerateDetailLine(genLedgerTransactionRow, transactionDetailLines, generalLedgerTransactionLines, salesBookJournal,
 									tradingPartners, uniqueTransactionID, 2, ++lineID, JournalType.Iesiri, DebitOrCredit.Credit);
 							}
 
@@ -426,15 +426,15 @@ namespace SAF_T.SagaProvider.Implementations
 		{
 			// Opening with FileShare.ReadWrite lets the export be read while another program still
 			// holds it open.
-			using (FileStream fileStreamGeneralLedgerTransactions = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"{filename}{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+			using (FileStream fileStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, $"{filename}{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 			{
-				IWorkbook workbookGeneralLedgerTransactions = application.Workbooks.Open(fileStreamGeneralLedgerTransactions);
-				IWorksheet worksheetGeneralLedgerTransactions = workbookGeneralLedgerTransactions.Worksheets[0];
+				IWorkbook workbook = application.Workbooks.Open(fileStream);
+				IWorksheet worksheet = workbook.Worksheets[0];
 				// Row 1 holds the column names. Column types are detected from the data, so a
 				// column such as COD_FISCAL may come out numeric or text depending on its
 				// contents.
-				var dataTable = worksheetGeneralLedgerTransactions.ExportDataTable(1, 1, worksheetGeneralLedgerTransactions.Rows.Length, worksheetGeneralLedgerTransactions.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-				workbookGeneralLedgerTransactions.Close();
+				var dataTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+				workbook.Close();
 				return dataTable;
 			}
 		}
@@ -445,7 +445,7 @@ namespace SAF_T.SagaProvider.Implementations
 		private void AddRowNumber(DataTable generalLedgerTransactionsTable)
 		{
 			// Add and auto increment RowNumber
-			DataColumn dataColumn = generalLedgerTransactionsTable.Columns.Add("RowNumber", typeof(Int32));
+			generalLedgerTransactionsTable.Columns.Add("RowNumber", typeof(Int32));
 			generalLedgerTransactionsTable.Columns["RowNumber"].AutoIncrement = true;
 			generalLedgerTransactionsTable.Columns["RowNumber"].AutoIncrementSeed = 1;
 			generalLedgerTransactionsTable.Columns["RowNumber"].AutoIncrementStep = 1;
