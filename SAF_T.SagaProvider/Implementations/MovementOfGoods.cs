@@ -54,50 +54,50 @@ namespace SAF_T.SagaProvider.Implementations
             excel.DefaultVersion = ExcelVersion.Xlsx;
 
             using FileStream fileStreamIntrari = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieAprovizionari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            var workbookdIntrari = excel.Workbooks.Open(fileStreamIntrari);
-            IWorksheet worksheetIntrari = workbookdIntrari.Worksheets[0];
+            var workbookIntrari = excel.Workbooks.Open(fileStreamIntrari);
+            IWorksheet worksheet = workbookIntrari.Worksheets[0];
             // The first row supplies column names. Type detection matters: MovementDate is a
             // DateTime column, and the later Select filters compare DATA and ID as typed values.
-            DataTable dataTableIntrari = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-            workbookdIntrari.Close();
+            DataTable dataTableIntrari = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+            workbookIntrari.Close();
 
             using FileStream fileStreamIesiri = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieVanzari" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            var workbookdIesiri = excel.Workbooks.Open(fileStreamIesiri);
+            var workbookIesiri = excel.Workbooks.Open(fileStreamIesiri);
             // The same worksheet variable is reused for every file. After this point it refers to
             // the first sheet of the workbook just opened.
-            worksheetIntrari = workbookdIesiri.Worksheets[0];
-            DataTable dataTableIesiri = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-            workbookdIesiri.Close();
+            worksheet = workbookIesiri.Worksheets[0];
+            DataTable dataTableIesiri = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+            workbookIesiri.Close();
 
             using FileStream fileStreamConsum = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieConsumuri" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            var workbookdConsumuri = excel.Workbooks.Open(fileStreamConsum);
-            worksheetIntrari = workbookdConsumuri.Worksheets[0];
-            DataTable dataTableConsumuri = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-            workbookdConsumuri.Close();
+            var workbookConsumuri = excel.Workbooks.Open(fileStreamConsum);
+            worksheet = workbookConsumuri.Worksheets[0];
+            DataTable dataTableConsumuri = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+            workbookConsumuri.Close();
 
             using FileStream fileStreamProductie = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieProductie" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            var workbookdProductie = excel.Workbooks.Open(fileStreamProductie);
-            worksheetIntrari = workbookdProductie.Worksheets[0];
-            DataTable dataTableProductie = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-            workbookdProductie.Close();
+            var workbookProductie = excel.Workbooks.Open(fileStreamProductie);
+            worksheet = workbookProductie.Worksheets[0];
+            DataTable dataTableProductie = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+            workbookProductie.Close();
 
             using FileStream fileStreamTransferuri = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Transferuri" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            var workbookdTransferuri = excel.Workbooks.Open(fileStreamTransferuri);
-            worksheetIntrari = workbookdTransferuri.Worksheets[0];
-            DataTable dataTableTransferuri = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-            workbookdTransferuri.Close();
+            var workbookTransferuri = excel.Workbooks.Open(fileStreamTransferuri);
+            worksheet = workbookTransferuri.Worksheets[0];
+            DataTable dataTableTransferuri = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+            workbookTransferuri.Close();
 
             using FileStream fileStreamTransferuriDetalii = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "TransferuriDetalii" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            var workbookdTransferuriDetalii = excel.Workbooks.Open(fileStreamTransferuriDetalii);
-            worksheetIntrari = workbookdTransferuriDetalii.Worksheets[0];
-            DataTable dataTableTransferuriDetalii = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-            workbookdTransferuriDetalii.Close();
+            var workbookTransferuriDetalii = excel.Workbooks.Open(fileStreamTransferuriDetalii);
+            worksheet = workbookTransferuriDetalii.Worksheets[0];
+            DataTable dataTableTransferuriDetalii = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+            workbookTransferuriDetalii.Close();
 
             using FileStream fileStreamJurnal = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "RegistruJurnal" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            var workbookdJurnal= excel.Workbooks.Open(fileStreamJurnal);
-            worksheetIntrari = workbookdJurnal.Worksheets[0];
-            DataTable dataTableJurnal = worksheetIntrari.ExportDataTable(1, 1, worksheetIntrari.Rows.Length, worksheetIntrari.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-            workbookdJurnal.Close();
+            var workbookJurnal= excel.Workbooks.Open(fileStreamJurnal);
+            worksheet = workbookJurnal.Worksheets[0];
+            DataTable dataTableJurnal = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+            workbookJurnal.Close();
 
             // Neither table has a key, so two rows with the same article and date give two
             // movements with the same reference.
@@ -262,14 +262,14 @@ namespace SAF_T.SagaProvider.Implementations
                     // no matching journal entry gives nothing, and several matches give several
                     // movements with the same reference. Apostrophes are doubled so they do not
                     // end the quoted literal in the filter expression.
-                    var selectedData = dataTableJurnal.Select($"DATA = #{Convert.ToDateTime(row["DATA"]).ToString(System.Globalization.DateTimeFormatInfo.InvariantInfo)}# AND NDP = '{row["NR"].ToString().Replace("'", "''")}'");
-                    foreach (DataRow inner in selectedData)
+                    var journalRows = dataTableJurnal.Select($"DATA = #{Convert.ToDateTime(row["DATA"]).ToString(System.Globalization.DateTimeFormatInfo.InvariantInfo)}# AND NDP = '{row["NR"].ToString().Replace("'", "''")}'");
+                    foreach (DataRow journalRow in journalRows)
                     {
                         // A debit account starting with "3" marks the movement as type 20 and uses
                         // the debit account. Any other entry is type 70 and uses the credit
                         // account.
-                        var type = inner["CONT_D"].ToString().StartsWith("3") ? "20" : "70";
-                        var acc = type == "20" ? inner["CONT_D"].ToString() : inner["CONT_C"].ToString();
+                        var type = journalRow["CONT_D"].ToString().StartsWith("3") ? "20" : "70";
+                        var acc = type == "20" ? journalRow["CONT_D"].ToString() : journalRow["CONT_C"].ToString();
                         DataRow movement = movementOfGoodsStockMovement.NewRow();
                         movement["MovementReference"] = $"P-{row["COD_ART"]}-{row["DATA"]}";
                         movement["MovementDate"] = row["DATA"];
