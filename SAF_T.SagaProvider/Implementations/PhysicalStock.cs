@@ -54,14 +54,14 @@ namespace SAF_T.SagaProvider.Implementations
 
                 using FileStream physicalStockStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "SituatieStocuri" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 var workbook = app.Workbooks.Open(physicalStockStream);
-                IWorksheet sitStocT = workbook.Worksheets[0];
-                DataTable fileTable = sitStocT.ExportDataTable(1, 1, sitStocT.Rows.Length, sitStocT.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
+                IWorksheet worksheet = workbook.Worksheets[0];
+                DataTable fileTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
                 workbook.Close();
 
                 using FileStream articlesStream = new FileStream(Path.Combine(headerInfo.PathToSagaClientDirectory, "Articole" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 workbook = app.Workbooks.Open(articlesStream);
-                sitStocT = workbook.Worksheets[0];
-                DataTable articlesTable = sitStocT.ExportDataTable(1, 1, sitStocT.Rows.Length, sitStocT.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
+                worksheet = workbook.Worksheets[0];
+                DataTable articlesTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, Syncfusion.XlsIO.ExcelExportDataTableOptions.ColumnNames | Syncfusion.XlsIO.ExcelExportDataTableOptions.DetectColumnTypes);
                 workbook.Close();
 
                 fileTable.Columns.Add("WarehouseID", typeof(string));
