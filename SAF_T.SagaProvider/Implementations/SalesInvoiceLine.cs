@@ -53,8 +53,8 @@ namespace SAF_T.SagaProvider.Implementations
             string taxType = "300";
 
             row["TAX_TYPE"] = taxType;
-            string salesTaxCode = row["COD_SAGA"].ToString();
-            string taxCode = ComputeSalesTaxCode(salesTaxCode);
+            string sagaCode = row["COD_SAGA"].ToString();
+            string taxCode = ComputeSalesTaxCode(sagaCode);
             TaxTable.AddTaxTableEntry(taxType, taxCode, row["TARA"].ToString());
             if (string.IsNullOrEmpty(taxCode))
             {

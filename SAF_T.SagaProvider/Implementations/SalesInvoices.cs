@@ -115,9 +115,9 @@ namespace SAF_T.SagaProvider.Implementations
                 foreach (DataRow iesireValutaRow in dtIesiriValuta.Rows)
                 {
                     DataRow newRow = dtFlat.NewRow();
-                    foreach (var column in dtIesiriValuta.Columns)
+                    foreach (DataColumn column in dtIesiriValuta.Columns)
                     {
-                        string columnName = ((DataColumn)column).ColumnName;
+                        string columnName = column.ColumnName;
                         if (newRow.Table.Columns.Contains(columnName))
                         {
                             newRow[columnName] = iesireValutaRow[columnName];
@@ -175,14 +175,14 @@ namespace SAF_T.SagaProvider.Implementations
         public override List<FlatSalesInvoice> FixData(XMLHeaderVM headerInfo, List<FlatSalesInvoice> models)
         {
             // Header totals are carried on the first model only; an empty list produces no totals.
-            FlatSalesInvoice? sum = models.FirstOrDefault();
-            if (sum != null)
+            FlatSalesInvoice? header = models.FirstOrDefault();
+            if (header != null)
             {
-                sum.NumberOfEntries = models.Count.ToString();
+                header.NumberOfEntries = models.Count.ToString();
                 // Rounded to two decimals here, not per line, so the totals are sums of unrounded
                 // line amounts.
-                sum.TotalDebit = Math.Round(SalesInvoiceLine.TotalDebit, 2);
-                sum.TotalCredit = Math.Round(SalesInvoiceLine.TotalCredit, 2);
+                header.TotalDebit = Math.Round(SalesInvoiceLine.TotalDebit, 2);
+                header.TotalCredit = Math.Round(SalesInvoiceLine.TotalCredit, 2);
             }
 
             foreach (FlatSalesInvoice model in models)
