@@ -151,8 +151,8 @@ namespace SAF_T.SagaProvider.Implementations
             if (data == null || data.Tables.Count == 0) { return new(); }
             var assets = MapData<FlatAssetsAsset>(data.Tables[0], "Assets");
             var assetSuppliers = MapData<FlatAssetsAssetSupplier>(data.Tables[0], "AssetSuppliers");
-            var assetEvaluations = MapData<FlatAssetsAssetValuation>(data.Tables[0], "AssetValuations");
-            return new() { new() { FlatAssetsAsset = assets, FlatAssetsAssetSupplier = assetSuppliers, FlatAssetsAssetValuation = assetEvaluations } };
+            var assetValuations = MapData<FlatAssetsAssetValuation>(data.Tables[0], "AssetValuations");
+            return new() { new() { FlatAssetsAsset = assets, FlatAssetsAssetSupplier = assetSuppliers, FlatAssetsAssetValuation = assetValuations } };
         }
     }
 }
