@@ -53,7 +53,6 @@ namespace SAF_T.SagaProvider.Implementations
                             dataTableFinal.Columns.Add("TransactionID", typeof(string));
                             dataTableFinal.Columns.Add("AssetTransactionAmount", dataTableFinal.Columns["VAL"].DataType);
                             dataTableFinal.Columns.Add("AssetTransactionID", typeof(double));
-                            var dataSet = new DataSet();
                             var dataTableFinalNew = dataTableFinal.Clone();
                             var counter = 0;
                             // Filters on 1 January to 31 December of EndDate's year, taken from
@@ -104,8 +103,7 @@ namespace SAF_T.SagaProvider.Implementations
                                 // original shape.
                                 dataTableFinalNew.Rows.Add(row.ItemArray);
                             }
-                            dataSet.Tables.Add(dataTableFinalNew);
-                            return dataSet;
+                            return new DataSet { Tables = { dataTableFinalNew } };
                         }
                     }
                 }

@@ -58,9 +58,8 @@ namespace SAF_T.SagaProvider.Implementations
                     var nationalitateRows = nationalitatiTable.Select($"DENUMIRE LIKE '%{row["TARA_DOM"].ToString().Replace("'", "''")}%'");
                     if (nationalitateRows.Length > 0 && row["TARA_DOM"].ToString() != string.Empty)
                     {
-                        var tara = nationalitateRows[0]["ABREVIERE"];
                         // When no match is found, TARA_DOM keeps the original text from the sheet.
-                        row["TARA_DOM"] = tara;
+                        row["TARA_DOM"] = nationalitateRows[0]["ABREVIERE"];
                     }
                     // A missing PRENUME still leaves a trailing space after NUME.
                     row["NUMESIPRENUME"] = row["NUME"]?.ToString() + " " + row["PRENUME"]?.ToString();
