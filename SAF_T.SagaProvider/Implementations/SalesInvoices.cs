@@ -40,9 +40,9 @@ namespace SAF_T.SagaProvider.Implementations
                 }
                 else
                 {
-                    // CONTJURNALDEVANARI is filled from the sales journal in LoadData and must be
+                    // CONTJURNALDEVANZARI is filled from the sales journal in LoadData and must be
                     // set before this is called.
-                    if (row["CONTJURNALDEVANARI"].ToString().StartsWith("419"))
+                    if (row["CONTJURNALDEVANZARI"].ToString().StartsWith("419"))
                     {
                         return "386";
                     }
@@ -101,7 +101,7 @@ namespace SAF_T.SagaProvider.Implementations
             dtFlat.Columns.Add("SELFBILLINGINDICATOR", typeof(string));
             // Column types are copied from the source exports so values can be assigned without
             // conversion.
-            dtFlat.Columns.Add("CONTJURNALDEVANARI", dtJurnalDeVanzari.Columns["CONT"].DataType);
+            dtFlat.Columns.Add("CONTJURNALDEVANZARI", dtJurnalDeVanzari.Columns["CONT"].DataType);
             if (File.Exists(Path.Combine(headerInfo.PathToSagaClientDirectory, $"IesiriValuta{headerInfo.ExcelType}")))
             {
                 using FileStream iesiriValutaStream = new(Path.Combine(headerInfo.PathToSagaClientDirectory, $"IesiriValuta{headerInfo.ExcelType}"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
@@ -142,7 +142,7 @@ namespace SAF_T.SagaProvider.Implementations
                 var matchingJurnalDeVanzariRow = dtJurnalDeVanzari.Select($"NR = '{row["NR_IESIRE"]}'").FirstOrDefault();
                 if (matchingJurnalDeVanzariRow != null)
                 {
-                    row["CONTJURNALDEVANARI"] = matchingJurnalDeVanzariRow["CONT"];
+                    row["CONTJURNALDEVANZARI"] = matchingJurnalDeVanzariRow["CONT"];
                 }
 
                 // Customers are matched on their analytic account; with no match the fiscal code,
