@@ -1,13 +1,9 @@
 using System;
 using System.Linq;
-using SAF_T.Core;
-using System.Dynamic;
 using System.Reflection;
 using SAF_T.DataModel;
 using SAF_T.TIP.Interfaces;
-using System.Runtime.CompilerServices;
 using SAF_T.TIP.Implementations;
-using SAF_T.DataModel.ViewModels;
 
 namespace SAF_T.TIP
 {

@@ -4,10 +4,6 @@ using SAF_T.DataModel;
 
 using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
-using Syncfusion.XlsIO;
-using Newtonsoft.Json;
-using System.Net.Mail;
-using System.Security.Cryptography;
 
 namespace SAF_T.TIP.Implementations
 {

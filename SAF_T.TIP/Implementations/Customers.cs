@@ -5,7 +5,6 @@ using System.Data;
 
 using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
-using System.Linq;
 using SAF_T.DataModel.ViewModels;
 using System;
 using Syncfusion.XlsIO;

@@ -9,9 +9,6 @@ using System.Linq;
 using System;
 using Syncfusion.XlsIO;
 using System.IO;
-using Newtonsoft.Json;
-using System.Net.Mail;
-using System.Security.Cryptography;
 using SAF_T.DataModel.ViewModels;
 
 namespace SAF_T.TIP.Implementations

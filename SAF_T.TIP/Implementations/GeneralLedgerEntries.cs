@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using SAF_T.Core;
 using SAF_T.DataModel;
 using SAF_T.DataModel.ViewModels;
 using SAF_T.FlatModels;

@@ -1,5 +1,4 @@
 using System.Data;
-using SAF_T.Core;
 using SAF_T.DataModel;
 using SAF_T.FlatModels;
 using SAF_T.TIP.Implementations.Base;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Newtonsoft.Json.Linq;
-using SAF_T.Core;
 using SAF_T.DataModel;
 using SAF_T.FlatModels.FlatModels.TIP;
 using SAF_T.TIP.Implementations.Base;

@@ -1,11 +1,8 @@
 using System.Data;
-using Newtonsoft.Json.Linq;
-using SAF_T.Core;
 using SAF_T.DataModel;
 using SAF_T.FlatModels;
 using SAF_T.TIP.Implementations.Base;
 using SAF_T.TIP.Interfaces;
-using Syncfusion.XlsIO;
 
 namespace SAF_T.TIP.Implementations
 {

@@ -1,4 +1,3 @@
-using SAF_T.Core;
 using SAF_T.DataModel;
 using SAF_T.FlatModels.FlatModels.TIP;
 using SAF_T.TIP.Implementations.Base;
