@@ -334,40 +334,40 @@ namespace SAF_T.TIP.Implementations.Base
         /// </summary>
         private DataRow GetMatchingSalesJurnalRow(DataRow situatieVanzariRow, DataTable jurnalVanzariDataTable)
         {
-            DataRow jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
+            DataRow jurnalVanzariRow = TryFindJurnalRow(situatieVanzariRow, jurnalVanzariDataTable,
                 $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND COD_FISC = '{Escape(situatieVanzariRow["COD_FISCAL"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])} AND CONT = '{Escape(situatieVanzariRow["CONT"])}'");
 
-            if (jurnalCumparariRow == null)
+            if (jurnalVanzariRow == null)
             {
-                jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
+                jurnalVanzariRow = TryFindJurnalRow(situatieVanzariRow, jurnalVanzariDataTable,
                     $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND COD_FISC = '{Escape(situatieVanzariRow["COD_FISCAL"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])}");
             }
 
-            if (jurnalCumparariRow == null)
+            if (jurnalVanzariRow == null)
             {
-                jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
+                jurnalVanzariRow = TryFindJurnalRow(situatieVanzariRow, jurnalVanzariDataTable,
                     $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND COD_FISC = '{Escape(situatieVanzariRow["COD_FISCAL"])}'");
             }
 
-            if (jurnalCumparariRow == null)
+            if (jurnalVanzariRow == null)
             {
-                jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
+                jurnalVanzariRow = TryFindJurnalRow(situatieVanzariRow, jurnalVanzariDataTable,
                     $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])} AND CONT = '{Escape(situatieVanzariRow["CONT"])}'");
             }
 
-            if (jurnalCumparariRow == null)
+            if (jurnalVanzariRow == null)
             {
-                jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
+                jurnalVanzariRow = TryFindJurnalRow(situatieVanzariRow, jurnalVanzariDataTable,
                     $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])}");
             }
 
-            if (jurnalCumparariRow == null)
+            if (jurnalVanzariRow == null)
             {
-                jurnalCumparariRow = TryFindJurnalCumparariRow(situatieVanzariRow, jurnalVanzariDataTable,
+                jurnalVanzariRow = TryFindJurnalRow(situatieVanzariRow, jurnalVanzariDataTable,
                     $"NR = '{Escape(situatieVanzariRow["NR_IESIRE"])}' AND TVA_ART = {Rate(situatieVanzariRow["TVA_ART"])}");
             }
 
-            return jurnalCumparariRow;
+            return jurnalVanzariRow;
         }
 
         /// <summary>
@@ -380,18 +380,18 @@ namespace SAF_T.TIP.Implementations.Base
 
         private DataRow GetMatchingPurchaseJurnalRow(DataRow situatieAprovizionariRow, DataTable jurnalCumparariDataTable)
         {
-            DataRow jurnalCumparariRow = TryFindJurnalCumparariRow(situatieAprovizionariRow, jurnalCumparariDataTable,
+            DataRow jurnalCumparariRow = TryFindJurnalRow(situatieAprovizionariRow, jurnalCumparariDataTable,
                 $"NR = '{Escape(situatieAprovizionariRow["NR"])}' AND COD_FISC = '{Escape(situatieAprovizionariRow["COD_FISCAL"])}' AND TVA_ART = {Rate(situatieAprovizionariRow["TVA_ART"])} AND CONT = '{Escape(situatieAprovizionariRow["CONT"])}'");
 
             if (jurnalCumparariRow == null)
             {
-                jurnalCumparariRow = TryFindJurnalCumparariRow(situatieAprovizionariRow, jurnalCumparariDataTable,
+                jurnalCumparariRow = TryFindJurnalRow(situatieAprovizionariRow, jurnalCumparariDataTable,
                     $"NR = '{Escape(situatieAprovizionariRow["NR"])}' AND COD_FISC = '{Escape(situatieAprovizionariRow["COD_FISCAL"])}' AND TVA_ART = {Rate(situatieAprovizionariRow["TVA_ART"])}");
             }
 
             if (jurnalCumparariRow == null)
             {
-                jurnalCumparariRow = TryFindJurnalCumparariRow(situatieAprovizionariRow, jurnalCumparariDataTable,
+                jurnalCumparariRow = TryFindJurnalRow(situatieAprovizionariRow, jurnalCumparariDataTable,
                     $"NR = '{Escape(situatieAprovizionariRow["NR"])}' AND COD_FISC = '{Escape(situatieAprovizionariRow["COD_FISCAL"])}'");
             }
 
@@ -401,18 +401,18 @@ namespace SAF_T.TIP.Implementations.Base
         /// <summary>
         /// A single match is returned directly; several go through DetectRowCode; none gives null.
         /// </summary>
-        private DataRow TryFindJurnalCumparariRow(DataRow situatieAprovizionariRow, DataTable jurnalCumparariTable, string filter)
+        private DataRow TryFindJurnalRow(DataRow situatieRow, DataTable jurnalTable, string filter)
         {
-            DataRow jurnalCumparariRow = null;
-            var foundRows = jurnalCumparariTable.Select(filter);
+            DataRow jurnalRow = null;
+            var foundRows = jurnalTable.Select(filter);
             if (foundRows.Length > 1)
             {
-                jurnalCumparariRow = DetectRowCode(foundRows);
+                jurnalRow = DetectRowCode(foundRows);
             }
             else if (foundRows.Length != 0)
-                jurnalCumparariRow = foundRows.FirstOrDefault();
+                jurnalRow = foundRows.FirstOrDefault();
 
-            return jurnalCumparariRow;
+            return jurnalRow;
         }
 
         /// <summary>
