@@ -353,7 +353,7 @@ namespace SAF_T.TIP.Implementations
                         // unbalanced group's sum is moved into that group. For example, a group
                         // summing to 100 takes a blank line of -100. Each blank line is used at
                         // most once.
-                        var splittedBasedOnCustomerNoRows = transactionDetailLines.Where(detailLine => string.IsNullOrEmpty(detailLine["VAT registration number"].ToString())).ToList();
+                        var linesWithoutVatRegistrationNumber = transactionDetailLines.Where(detailLine => string.IsNullOrEmpty(detailLine["VAT registration number"].ToString())).ToList();
                         foreach (var transaction in splittedBasedOnVatRegistrationNumber)
                         {
                             if(transaction.sum == 0)
@@ -362,10 +362,10 @@ namespace SAF_T.TIP.Implementations
                                 continue;
                             }
                             //this transaction will have multiple lines with the same TransactionID
-                            var detailLine = splittedBasedOnCustomerNoRows.FirstOrDefault(line => Convert.ToDecimal(line[" Primary Amount "]) + transaction.sum == 0);
+                            var detailLine = linesWithoutVatRegistrationNumber.FirstOrDefault(line => Convert.ToDecimal(line[" Primary Amount "]) + transaction.sum == 0);
                             if(detailLine != null)
                             {
-                                splittedBasedOnCustomerNoRows.Remove(detailLine);
+                                linesWithoutVatRegistrationNumber.Remove(detailLine);
                                 // This writes to the source row, so the regrouping below sees the
                                 // new key.
                                 detailLine["VAT registration number"] = transaction.Key;
@@ -413,7 +413,7 @@ namespace SAF_T.TIP.Implementations
 
                 // Same balancing step on customer number: a blank-customer line whose amount
                 // offsets an unbalanced group is given that group's customer.
-                var splittedBasedOnCustomerNoRowsNoVat = transactionDetailLines.Where(detailLine => string.IsNullOrEmpty(detailLine["customer number"].ToString())).ToList();
+                var linesWithoutCustomerNumber = transactionDetailLines.Where(detailLine => string.IsNullOrEmpty(detailLine["customer number"].ToString())).ToList();
                 foreach (var transaction in splittedBasedOnCustomerNo)
                 {
                     if(transaction.sum == 0)
@@ -423,10 +423,10 @@ namespace SAF_T.TIP.Implementations
                     }
 
                     //this transaction will have multiple lines with the same TransactionID
-                    var detailLine = splittedBasedOnCustomerNoRowsNoVat.FirstOrDefault(line => Convert.ToDecimal(line[" Primary Amount "]) + transaction.sum == 0);
+                    var detailLine = linesWithoutCustomerNumber.FirstOrDefault(line => Convert.ToDecimal(line[" Primary Amount "]) + transaction.sum == 0);
                     if (detailLine != null)
                     {
-                        splittedBasedOnCustomerNoRowsNoVat.Remove(detailLine);
+                        linesWithoutCustomerNumber.Remove(detailLine);
                         detailLine["customer number"] = transaction.Key;
                     }
                 }
