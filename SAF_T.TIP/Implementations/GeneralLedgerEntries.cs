@@ -725,13 +725,13 @@ namespace SAF_T.TIP.Implementations
             List<(string, GroupingType)> transactionsInvalid = new List<(string, GroupingType)>();
             foreach (var journal in generalLedgerTransactionDetailLines.Select(detailLine => detailLine["Journal Id"].ToString()).Distinct())
             {
-                var generalLedgerTransactionDetailLinesBasedOnIco = generalLedgerTransactionDetailLines.Where(detailLine => detailLine["Journal Id"].ToString() == journal);
+                var transactionDetailLines = generalLedgerTransactionDetailLines.Where(detailLine => detailLine["Journal Id"].ToString() == journal);
 
                 DataTable normalizedDetailTransactionLines = generalLedgerTransactionDetailLines.First().Table.Clone();
                 // "Journal Line Nr" is made an int on the empty clone so the sort is numeric. As
                 // text, "10" would sort before "9" and break the pairing.
                 normalizedDetailTransactionLines.Columns["Journal Line Nr"].DataType = typeof(int);
-                generalLedgerTransactionDetailLinesBasedOnIco.CopyToDataTable(normalizedDetailTransactionLines, LoadOption.OverwriteChanges);
+                transactionDetailLines.CopyToDataTable(normalizedDetailTransactionLines, LoadOption.OverwriteChanges);
                 var view = normalizedDetailTransactionLines.AsDataView();
                 // The order must be sequence first, then line number, so that each debit sits next
                 // to the credit it balances.
@@ -771,21 +771,21 @@ namespace SAF_T.TIP.Implementations
                 {
                     foreach (var transaction in splittedBasedOnGLAccountPair)
                     {
-                        DataRow generalLedgerTransactionBasedOnIco = generalLedgerTransactionsProcessedTable.NewRow();
-                        generalLedgerTransactionBasedOnIco["Journal Id"] = journalIDsMap[journal];
-                        generalLedgerTransactionBasedOnIco["Created Date Time"] = transaction.date;
-                        generalLedgerTransactionBasedOnIco["Posted Date Time"] = transaction.date;
-                        generalLedgerTransactionBasedOnIco["Posting Period"] = transaction.pp;
-                        generalLedgerTransactionBasedOnIco["Posting Year"] = transaction.py;
-                        generalLedgerTransactionBasedOnIco["customer number"] = transaction.customer;
-                        generalLedgerTransactionBasedOnIco["vendor number"] = transaction.vendor;
-                        generalLedgerTransactionBasedOnIco["Description"] = transaction.description;
-                        ComputeTradingPartnerIds(generalLedgerTransactionBasedOnIco, clientsVatInfo, suppliersVatInfo);
-                        string transactionId = ComputeTransactionIdBasedOnKeys(generalLedgerTransactionBasedOnIco, transaction.Key.ToString());
-                        generalLedgerTransactionBasedOnIco["TransactionID"] = transactionId;
-                        generalLedgerTransactionsProcessedTable.Rows.Add(generalLedgerTransactionBasedOnIco);
+                        DataRow generalLedgerTransactionBasedOnGLAccountPair = generalLedgerTransactionsProcessedTable.NewRow();
+                        generalLedgerTransactionBasedOnGLAccountPair["Journal Id"] = journalIDsMap[journal];
+                        generalLedgerTransactionBasedOnGLAccountPair["Created Date Time"] = transaction.date;
+                        generalLedgerTransactionBasedOnGLAccountPair["Posted Date Time"] = transaction.date;
+                        generalLedgerTransactionBasedOnGLAccountPair["Posting Period"] = transaction.pp;
+                        generalLedgerTransactionBasedOnGLAccountPair["Posting Year"] = transaction.py;
+                        generalLedgerTransactionBasedOnGLAccountPair["customer number"] = transaction.customer;
+                        generalLedgerTransactionBasedOnGLAccountPair["vendor number"] = transaction.vendor;
+                        generalLedgerTransactionBasedOnGLAccountPair["Description"] = transaction.description;
+                        ComputeTradingPartnerIds(generalLedgerTransactionBasedOnGLAccountPair, clientsVatInfo, suppliersVatInfo);
+                        string transactionId = ComputeTransactionIdBasedOnKeys(generalLedgerTransactionBasedOnGLAccountPair, transaction.Key.ToString());
+                        generalLedgerTransactionBasedOnGLAccountPair["TransactionID"] = transactionId;
+                        generalLedgerTransactionsProcessedTable.Rows.Add(generalLedgerTransactionBasedOnGLAccountPair);
                         ProcessTransactionDetailLines(transaction.lines, generalLedgerTransactionDetailLinesProcessedTable,
-                                                                   generalLedgerTransactionBasedOnIco,
+                                                                   generalLedgerTransactionBasedOnGLAccountPair,
                                                                    journal, ref lineId,
                                                                    purchaseInvoiceLines);
                     }
@@ -941,12 +941,12 @@ namespace SAF_T.TIP.Implementations
                 // Fallbacks run from the most specific to the least specific key: created and
                 // posted time, then created time, then created day, then posted day. The first
                 // split where every group balances is used.
-                var splittedBasedOnCreatedAndPostedDate = transactionDetailLines.GroupBy(detailLines => new
+                var splittedBasedOnCreatedAndPostedDate = transactionDetailLines.GroupBy(detailLine => new
                                                                                 {
-                                                                                    crtdt = detailLines["Created Date Time"],
-                                                                                    pdt = detailLines["Posted Date Time"],
-                                                                                    pp = detailLines["Posting Period"],
-                                                                                    py = detailLines["Posting Year"]
+                                                                                    crtdt = detailLine["Created Date Time"],
+                                                                                    pdt = detailLine["Posted Date Time"],
+                                                                                    pp = detailLine["Posting Period"],
+                                                                                    py = detailLine["Posting Year"]
                                                                                 })
                                                                         .Select(group => new
                                                                         {
@@ -982,11 +982,11 @@ namespace SAF_T.TIP.Implementations
                     continue;
                 }
 
-                var splittedBasedOnCreatedDate = transactionDetailLines.GroupBy(detailLines => new
+                var splittedBasedOnCreatedDate = transactionDetailLines.GroupBy(detailLine => new
                                                                                 {
-                                                                                    crtdt = detailLines["Created Date Time"],
-                                                                                    pp = detailLines["Posting Period"],
-                                                                                    py = detailLines["Posting Year"]
+                                                                                    crtdt = detailLine["Created Date Time"],
+                                                                                    pp = detailLine["Posting Period"],
+                                                                                    py = detailLine["Posting Year"]
                                                                                 })
                                                                         .Select(group => new
                                                                         {
@@ -1021,11 +1021,11 @@ namespace SAF_T.TIP.Implementations
                 }
 
                 //first we need to summ first on created day, then update on posted day
-                var splittedBasedOnCreatedDateLinesAdded = transactionDetailLines.GroupBy(detailLines => new
+                var splittedBasedOnCreatedDateLinesAdded = transactionDetailLines.GroupBy(detailLine => new
                                                                                         {
-                                                                                            crtdt = DateTime.Parse(detailLines["Created Date Time"].ToString()).Date,
-                                                                                            pp = detailLines["Posting Period"],
-                                                                                            py = detailLines["Posting Year"]
+                                                                                            crtdt = DateTime.Parse(detailLine["Created Date Time"].ToString()).Date,
+                                                                                            pp = detailLine["Posting Period"],
+                                                                                            py = detailLine["Posting Year"]
                                                                                         })
                                                                                    .Select(group => new
                                                                                    {
@@ -1064,11 +1064,11 @@ namespace SAF_T.TIP.Implementations
 
 
                 // Last resort: lines are grouped by the day they were posted.
-                var splittedBasedOnPostedDate = transactionDetailLines.GroupBy(detailLines => new
+                var splittedBasedOnPostedDate = transactionDetailLines.GroupBy(detailLine => new
                                                                                         {
-                                                                                            pdt = DateTime.Parse(detailLines["Posted Date Time"].ToString()).Date,
-                                                                                            pp = detailLines["Posting Period"],
-                                                                                            py = detailLines["Posting Year"]
+                                                                                            pdt = DateTime.Parse(detailLine["Posted Date Time"].ToString()).Date,
+                                                                                            pp = detailLine["Posting Period"],
+                                                                                            py = detailLine["Posting Year"]
                                                                                         })
                                                                                    .Select(group => new
                                                                                    {
@@ -1119,12 +1119,12 @@ namespace SAF_T.TIP.Implementations
             innerGLEsToReadFrom.Add("REBILL_JOURNAL");
             // Sales and rebill transactions are built from the separate SalesAndRebillJournals
             // file, not from the GL lines.
-            var salesRebillTemplate = GetData(headerInfo, application, "SalesAndRebillJournals", detectColumns: true).AsEnumerable();
+            var salesAndRebillLines = GetData(headerInfo, application, "SalesAndRebillJournals", detectColumns: true).AsEnumerable();
             foreach (var journal in innerGLEsToReadFrom)
             {
                 // One transaction per receivable document id, and every document must balance on
                 // prim_amt.
-                var splittedBasedOnInvoiceNo = salesRebillTemplate.Where(detailLine => detailLine["jrnl_id"].ToString() == journal).ToList()
+                var splittedBasedOnInvoiceNo = salesAndRebillLines.Where(detailLine => detailLine["jrnl_id"].ToString() == journal).ToList()
                                                                       .GroupBy(detailLine => detailLine["recv_doc_id"])
                                                                       .Select(group => new
                                                                                       {
@@ -1547,25 +1547,25 @@ namespace SAF_T.TIP.Implementations
                 // spellings: as is, with "00" or "0" in front, or with a trailing ".". Only the
                 // first match is used. Apostrophes were doubled above so the filter expression
                 // stays valid.
-                var orginalDataRow = purchaseInvoiceLines.Select($"([ap_invoice_number] = '{invoiceNumber}'" +
+                var matchingPurchaseLine = purchaseInvoiceLines.Select($"([ap_invoice_number] = '{invoiceNumber}'" +
                                                                  $" OR [ap_invoice_number] = '00{invoiceNumber}'" +
                                                                  $" OR [ap_invoice_number] = '0{invoiceNumber}' " +
                                                                  $" OR [ap_invoice_number] = '{invoiceNumber}.') " +
                                                                  $"AND [BASEAMOUNT] = {processedRow[" Primary Amount "]}")
                                                                  .FirstOrDefault();
-                if(orginalDataRow != null)
+                if(matchingPurchaseLine != null)
                 {
                     // The line's tax amount is rounded to 2 places, but the unrounded amount is
                     // summed and only rounded on return.
-                    decimal vatAmountDecimal = Math.Round(Convert.ToDecimal(orginalDataRow["VAT amount"]), 2, MidpointRounding.AwayFromZero);
+                    decimal vatAmountDecimal = Math.Round(Convert.ToDecimal(matchingPurchaseLine["VAT amount"]), 2, MidpointRounding.AwayFromZero);
 
                     processedRow["TaxAmount"] = vatAmountDecimal;
                     processedRow["TaxCurrencyAmount"] = vatAmountDecimal;
-                    vatSum += Convert.ToDecimal(orginalDataRow["VAT amount"]);
+                    vatSum += Convert.ToDecimal(matchingPurchaseLine["VAT amount"]);
 
                     // DataRow column lookup falls back to a case-insensitive match, so this writes
                     // into the "TaxCode" column added to the processed table.
-                    processedRow["TAXCODE"] = orginalDataRow["TAXCODE"];
+                    processedRow["TAXCODE"] = matchingPurchaseLine["TAXCODE"];
                     PurchaseInvoiceLine.ComputeTaxTypeAndTaxCode(processedRow, _headerInfo);
                 }
             }
