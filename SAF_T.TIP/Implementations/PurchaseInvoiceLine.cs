@@ -136,54 +136,54 @@ namespace SAF_T.TIP.Implementations
                 IApplication application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
-                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "PurchaseLines" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (System.IO.FileStream fileStream = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "PurchaseLines" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     //Open the workbook
-                    IWorkbook workbookIndex = application.Workbooks.Open(fileStreamIndex);
+                    IWorkbook workbook = application.Workbooks.Open(fileStream);
 
                     //Getting the first worksheet of the workbook
-                    IWorksheet worksheetIndex = workbookIndex.Worksheets[0];
+                    IWorksheet worksheet = workbook.Worksheets[0];
 
                     // The first export detects column types for the amounts. The second keeps the
                     // cells as written, so VAT numbers that type detection empties can be
                     // recovered from it.
-                    DataTable dataTableIndex = worksheetIndex.ExportDataTable(1, 1, worksheetIndex.Rows.Length, worksheetIndex.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-                    DataTable dataTableIndexValues = worksheetIndex.ExportDataTable(1, 1, worksheetIndex.Rows.Length, worksheetIndex.Columns.Length, ExcelExportDataTableOptions.ColumnNames);
-                    workbookIndex.Close();
+                    DataTable purchaseLinesTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+                    DataTable purchaseLinesValuesTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames);
+                    workbook.Close();
 
-                    dataTableIndex.Columns.Add("LineID", typeof(string));
-                    dataTableIndex.Columns.Add("Quantity", typeof(double));
-                    dataTableIndex.Columns.Add("TaxType", typeof(string));
-                    dataTableIndex.Columns.Add("InvoiceID", typeof(string));
-                    dataTableIndex.Columns.Add("VAT", typeof(double));
-                    dataTableIndex.Columns.Add("TaxAmount", typeof(double));
-                    dataTableIndex.Columns.Add("InvoiceLineAmount", typeof(double));
-                    dataTableIndex.Columns.Add("DEBIT_CREDIT", typeof(string));
-                    dataTableIndex.Columns.Add("AccountID", typeof(string));
+                    purchaseLinesTable.Columns.Add("LineID", typeof(string));
+                    purchaseLinesTable.Columns.Add("Quantity", typeof(double));
+                    purchaseLinesTable.Columns.Add("TaxType", typeof(string));
+                    purchaseLinesTable.Columns.Add("InvoiceID", typeof(string));
+                    purchaseLinesTable.Columns.Add("VAT", typeof(double));
+                    purchaseLinesTable.Columns.Add("TaxAmount", typeof(double));
+                    purchaseLinesTable.Columns.Add("InvoiceLineAmount", typeof(double));
+                    purchaseLinesTable.Columns.Add("DEBIT_CREDIT", typeof(string));
+                    purchaseLinesTable.Columns.Add("AccountID", typeof(string));
 
-                    dataTableIndexValues.Columns.Add("LineID", typeof(string));
+                    purchaseLinesValuesTable.Columns.Add("LineID", typeof(string));
 
                     // Both tables are numbered from 0 in the same row order, so a LineID matches
                     // the same sheet row in each table.
                     int lineID = 0;
-                    foreach (DataRow row in dataTableIndex.Rows)
+                    foreach (DataRow row in purchaseLinesTable.Rows)
                         row["LineID"] = (lineID++).ToString();
 
                     lineID = 0;
-                    foreach (DataRow valuesRow in dataTableIndexValues.Rows)
+                    foreach (DataRow valuesRow in purchaseLinesValuesTable.Rows)
                         valuesRow["LineID"] = (lineID++).ToString();
 
                     // Refills VAT numbers that came out empty or null in the typed table with the
                     // raw value from the untyped table, whatever type the column was given.
-                    foreach (DataRow row in dataTableIndex.Select("ISNULL(Convert([VAT Number], 'System.String'), '') = ''"))
+                    foreach (DataRow row in purchaseLinesTable.Select("ISNULL(Convert([VAT Number], 'System.String'), '') = ''"))
                     {
-                        DataRow valuesRow = dataTableIndexValues.Select(string.Format("[LineID] = '{0}'", row["LineID"])).FirstOrDefault();
+                        DataRow valuesRow = purchaseLinesValuesTable.Select(string.Format("[LineID] = '{0}'", row["LineID"])).FirstOrDefault();
 
                         if (valuesRow is not null)
                             row["VAT Number"] = valuesRow["VAT Number"];
                     }
 
-                    foreach (DataRow row in dataTableIndex.Rows)
+                    foreach (DataRow row in purchaseLinesTable.Rows)
                     {
                         row["AccountID"] = Helper.ConvertAccountToRomanianAccountType(row["tip_account"].ToString());
                         // Each line counts as one unit, and its amount stands for the whole line.
@@ -212,7 +212,7 @@ namespace SAF_T.TIP.Implementations
                     }
 
                     DataSet dataset = new DataSet();
-                    dataset.Tables.Add(dataTableIndex);
+                    dataset.Tables.Add(purchaseLinesTable);
                     return dataset;
                 }
             }

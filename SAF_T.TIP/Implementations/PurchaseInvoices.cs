@@ -43,26 +43,26 @@ namespace SAF_T.TIP.Implementations
                 IApplication application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
-                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Purchases" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (System.IO.FileStream fileStream = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Purchases" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     //Open the workbook
-                    IWorkbook workbookIndex = application.Workbooks.Open(fileStreamIndex);
+                    IWorkbook workbook = application.Workbooks.Open(fileStream);
 
                     //Getting the first worksheet of the workbook
-                    IWorksheet worksheetIndex = workbookIndex.Worksheets[0];
+                    IWorksheet worksheet = workbook.Worksheets[0];
 
-                    DataTable dataTableIndex = worksheetIndex.ExportDataTable(1, 1, worksheetIndex.Rows.Length, worksheetIndex.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-                    workbookIndex.Close();
+                    DataTable purchasesTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length, worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+                    workbook.Close();
 
-                    dataTableIndex.Columns.Add("Country", typeof(string));
-                    dataTableIndex.Columns.Add("AccountID", typeof(string));
-                    dataTableIndex.Columns.Add("InvoiceType", typeof(string));
-                    dataTableIndex.Columns.Add("SelfBillingIndicator", typeof(string));
-                    dataTableIndex.Columns.Add("ID", typeof(string));
+                    purchasesTable.Columns.Add("Country", typeof(string));
+                    purchasesTable.Columns.Add("AccountID", typeof(string));
+                    purchasesTable.Columns.Add("InvoiceType", typeof(string));
+                    purchasesTable.Columns.Add("SelfBillingIndicator", typeof(string));
+                    purchasesTable.Columns.Add("ID", typeof(string));
 
                     var IDdict = new Dictionary<string, int> { };
 
-                    foreach (DataRow row in dataTableIndex.Rows)
+                    foreach (DataRow row in purchasesTable.Rows)
                     {
                         // The country is taken from the first two characters of the VAT journal
                         // number, or the whole of a shorter one.
@@ -84,11 +84,11 @@ namespace SAF_T.TIP.Implementations
                         // removes the next match, and one row per ID is kept. For example, with 3
                         // matches, 2 are deleted.
                         for (int j = kvp.Value; j > 1; j--)
-                            dataTableIndex.Select("ID = '" + kvp.Key.Replace("'", "''") + "'").FirstOrDefault()?.Delete();
+                            purchasesTable.Select("ID = '" + kvp.Key.Replace("'", "''") + "'").FirstOrDefault()?.Delete();
                     }
 
                     DataSet dataset = new DataSet();
-                    dataset.Tables.Add(dataTableIndex);
+                    dataset.Tables.Add(purchasesTable);
                     return dataset;
                 }
             }

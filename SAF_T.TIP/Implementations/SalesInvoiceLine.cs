@@ -113,30 +113,30 @@ namespace SAF_T.TIP.Implementations
                 IApplication application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
-                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Sales" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (System.IO.FileStream fileStream = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Sales" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     //Open the workbook
-                    IWorkbook workbookIndex = application.Workbooks.Open(fileStreamIndex);
+                    IWorkbook workbook = application.Workbooks.Open(fileStream);
 
                     //Getting the second worksheet of the workbook
-                    IWorksheet worksheetIndex = workbookIndex.Worksheets[1];
+                    IWorksheet worksheet = workbook.Worksheets[1];
 
-                    DataTable dataTableIndex = worksheetIndex.ExportDataTable(1, 1, worksheetIndex.Rows.Length,
-                        worksheetIndex.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-                    workbookIndex.Close();
+                    DataTable salesLinesTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length,
+                        worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+                    workbook.Close();
 
-                    dataTableIndex.Columns.Add("AccountID", typeof(string));
-                    dataTableIndex.Columns.Add("Quantity", typeof(double));
-                    dataTableIndex.Columns.Add("RONamount", typeof(double));
-                    dataTableIndex.Columns.Add("DebitCreditIndicator", typeof(string));
-                    dataTableIndex.Columns.Add("TAX_CODE", typeof(string));
-                    dataTableIndex.Columns.Add("TAX_TYPE", typeof(string));
-                    dataTableIndex.Columns.Add("RONtaxAmount", typeof(double));
-                    dataTableIndex.Columns.Add("LineID", typeof(string));
+                    salesLinesTable.Columns.Add("AccountID", typeof(string));
+                    salesLinesTable.Columns.Add("Quantity", typeof(double));
+                    salesLinesTable.Columns.Add("RONamount", typeof(double));
+                    salesLinesTable.Columns.Add("DebitCreditIndicator", typeof(string));
+                    salesLinesTable.Columns.Add("TAX_CODE", typeof(string));
+                    salesLinesTable.Columns.Add("TAX_TYPE", typeof(string));
+                    salesLinesTable.Columns.Add("RONtaxAmount", typeof(double));
+                    salesLinesTable.Columns.Add("LineID", typeof(string));
 
                     int lineID = 0;
 
-                    foreach (DataRow row in dataTableIndex.Rows)
+                    foreach (DataRow row in salesLinesTable.Rows)
                     {
                         // Numbered from 0, in row order, so the warnings can point to a row.
                         row["LineID"] = (lineID++).ToString();
@@ -164,7 +164,7 @@ namespace SAF_T.TIP.Implementations
                     }
                     
                     DataSet dataset = new DataSet();
-                    dataset.Tables.Add(dataTableIndex);
+                    dataset.Tables.Add(salesLinesTable);
                     return dataset;
                 }
             }

@@ -34,38 +34,38 @@ namespace SAF_T.TIP.Implementations
                 IApplication application = excelEngine.Excel;
                 application.DefaultVersion = ExcelVersion.Xlsx;
 
-                using (System.IO.FileStream fileStreamIndex = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Sales" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (System.IO.FileStream fileStream = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Sales" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     //Open the workbook
-                    IWorkbook workbookIndex = application.Workbooks.Open(fileStreamIndex);
+                    IWorkbook workbook = application.Workbooks.Open(fileStream);
 
                     //Getting the first worksheet of the workbook
-                    IWorksheet worksheetIndex = workbookIndex.Worksheets[0];
+                    IWorksheet worksheet = workbook.Worksheets[0];
 
-                    DataTable dataTableIndex = worksheetIndex.ExportDataTable(1, 1, worksheetIndex.Rows.Length,
-                        worksheetIndex.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-                    workbookIndex.Close();
+                    DataTable salesTable = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length,
+                        worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+                    workbook.Close();
 
                     using (System.IO.FileStream fileStreamCustomers = new System.IO.FileStream(Path.Combine(headerInfo.PathToTipClientDirectory, "Customers" + headerInfo.ExcelType), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
-                        workbookIndex = application.Workbooks.Open(fileStreamCustomers);
-                        worksheetIndex = workbookIndex.Worksheets[0];
-                        DataTable dataTableCustomers = worksheetIndex.ExportDataTable(1, 1, worksheetIndex.Rows.Length,
-                            worksheetIndex.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
-                        workbookIndex.Close();
+                        workbook = application.Workbooks.Open(fileStreamCustomers);
+                        worksheet = workbook.Worksheets[0];
+                        DataTable dataTableCustomers = worksheet.ExportDataTable(1, 1, worksheet.Rows.Length,
+                            worksheet.Columns.Length, ExcelExportDataTableOptions.ColumnNames | ExcelExportDataTableOptions.DetectColumnTypes);
+                        workbook.Close();
 
                         // Renames the fourth customer column so it can be matched by name against
                         // VAT_NUMBER below. Columns 4 and 5 are read as city and country.
                         dataTableCustomers.Columns[3].ColumnName = "VAT";
 
-                        dataTableIndex.Columns.Add("City", typeof(string));
-                        dataTableIndex.Columns.Add("Country", typeof(string));
-                        dataTableIndex.Columns.Add("AccountID", typeof(string));
-                        dataTableIndex.Columns.Add("InvoiceType", typeof(string));
-                        dataTableIndex.Columns.Add("SelfBillingIndicator", typeof(string));
-                        dataTableIndex.Columns.Add("ID", typeof(string));
+                        salesTable.Columns.Add("City", typeof(string));
+                        salesTable.Columns.Add("Country", typeof(string));
+                        salesTable.Columns.Add("AccountID", typeof(string));
+                        salesTable.Columns.Add("InvoiceType", typeof(string));
+                        salesTable.Columns.Add("SelfBillingIndicator", typeof(string));
+                        salesTable.Columns.Add("ID", typeof(string));
 
-                        foreach (DataRow row in dataTableIndex.Rows)
+                        foreach (DataRow row in salesTable.Rows)
                         {
                             row["ID"] = row["INVOICE_NR"].ToString();
 
@@ -98,7 +98,7 @@ namespace SAF_T.TIP.Implementations
                         }
 
                         DataSet dataset = new DataSet();
-                        dataset.Tables.Add(dataTableIndex);
+                        dataset.Tables.Add(salesTable);
                         return dataset;
                     }
                 }
