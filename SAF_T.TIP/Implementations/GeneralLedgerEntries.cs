@@ -1242,7 +1242,7 @@ namespace SAF_T.TIP.Implementations
                             // cleared and a warning is raised.
                             if (difference != 0 && difference > 1)
                             {
-                                _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT allocation for lines with TransactionID: {processedDebitRows[0]["TransactionId"].ToString()}. Please allocate VAT manually in the TaxAmount and TaxCurrencyAmount columns and set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
+                                _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT allocation for lines with TransactionID: {processedDebitRows[0]["TransactionId"]}. Please allocate VAT manually in the TaxAmount and TaxCurrencyAmount columns and set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
                                                                         ErrorType.Warning);
                                 ResetVatAllocation(processedDebitRows);
                             }
@@ -1302,7 +1302,7 @@ namespace SAF_T.TIP.Implementations
                         // VAT by hand.
                         if (Math.Abs(Math.Abs(sumVat) - Math.Abs(sumCreditVat)) > 1)
                         {
-                            _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT allocation for lines with TransactionID: {processedCreditRows[0]["TransactionId"].ToString()}. Please allocate VAT manually in the TaxAmount and TaxCurrencyAmount columns and set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
+                            _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT allocation for lines with TransactionID: {processedCreditRows[0]["TransactionId"]}. Please allocate VAT manually in the TaxAmount and TaxCurrencyAmount columns and set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
                                                             ErrorType.Warning);
                             ResetVatAllocation(processedCreditRows);
                             return;
@@ -1329,7 +1329,7 @@ namespace SAF_T.TIP.Implementations
             var processedRows = GetCreditLinesThatAreNotVAT(processedTransactionDetailLines);
             if (processedRows.Any())
             {
-                _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT detection for lines with TransactionID: {processedTransactionDetailLines[0]["TransactionId"].ToString()}. Please set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
+                _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT detection for lines with TransactionID: {processedTransactionDetailLines[0]["TransactionId"]}. Please set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
                                                             ErrorType.Warning);
                 ResetVatAllocation(processedRows);
                 return;
@@ -1414,7 +1414,7 @@ namespace SAF_T.TIP.Implementations
                         // discarded.
                         if (Math.Abs(Math.Abs(sumVat) - Math.Abs(sumCreditVat)) > 1)
                         {
-                            _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT allocation for lines with TransactionID: {processedCreditRows[0]["TransactionId"].ToString()}. Please allocate VAT manually in the TaxAmount and TaxCurrencyAmount columns and set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
+                            _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT allocation for lines with TransactionID: {processedCreditRows[0]["TransactionId"]}. Please allocate VAT manually in the TaxAmount and TaxCurrencyAmount columns and set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
                                                             ErrorType.Warning);
                             ResetVatAllocation(processedCreditRows);
                             return;
@@ -1441,7 +1441,7 @@ namespace SAF_T.TIP.Implementations
                 var processedRows = GetCreditLinesThatAreNotVAT(processedTransactionDetailLines);
                 if (processedRows.Any())
                 {
-                    _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT detection for lines with TransactionID: {processedTransactionDetailLines[0]["TransactionId"].ToString()}. Please set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
+                    _headerInfo.AddStatusMessage($"GLE - TransactionLines: Unable to perform a proper VAT detection for lines with TransactionID: {processedTransactionDetailLines[0]["TransactionId"]}. Please set proper Tax Types and Tax Codes in the TaxType and TaxCode columns!",
                                                                 ErrorType.Warning);
                     ResetVatAllocation(processedRows);
                     return;

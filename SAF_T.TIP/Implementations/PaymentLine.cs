@@ -65,7 +65,7 @@ namespace SAF_T.TIP.Implementations
                     // The source row itself is changed, so rawData also sees the new sign and
                     // direction. A second call over the same rows would negate them again.
                     row["Debit Credit"] = "Credit";
-                    row[" Primary Amount "] = $"-{row[" Primary Amount "].ToString()}";
+                    row[" Primary Amount "] = $"-{row[" Primary Amount "]}";
 
                     targetData.Rows.Add(row.ItemArray);
                 }
