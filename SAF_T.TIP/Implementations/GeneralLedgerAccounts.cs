@@ -66,11 +66,11 @@ namespace SAF_T.TIP.Implementations
                     .Select(group =>
                     {
                         DataRow processedRow = generalLedgerAccountsTable.NewRow();
-                        var tempRowAccount = group.Key.ToString();
-                        var convertedAccount = Helper.ConvertAccountToRomanianAccountType(tempRowAccount);
+                        var tipAccount = group.Key.ToString();
+                        var convertedAccount = Helper.ConvertAccountToRomanianAccountType(tipAccount);
                         // AccountId uses the format "converted.original", for example "4111.411".
                         // This differs from the customer IDs in Customers, which have no dot.
-                        processedRow["AccountId"] = convertedAccount + "." + tempRowAccount;
+                        processedRow["AccountId"] = convertedAccount + "." + tipAccount;
                         processedRow["Account Description"] = group.First()["Account Description"];
                         processedRow["AccountType"] = Helper.GetAccountType(convertedAccount);
 

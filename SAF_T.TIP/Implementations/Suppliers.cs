@@ -40,14 +40,14 @@ namespace SAF_T.TIP.Implementations
 
             // An export with no valid supplier lines gives an empty sheet.
             using ExcelEngine engine = new();
-            DataTable jurnalAchiziriAgregat = Helper.Filter(GeneralLedgerEntries.GetData(headerInfo, engine.Excel, "Suppliers", true, 0, null), IsLegitSupplierRow);
+            DataTable suppliersTable = Helper.Filter(GeneralLedgerEntries.GetData(headerInfo, engine.Excel, "Suppliers", true, 0, null), IsLegitSupplierRow);
             DataTable agregatTable = new DataTable();
 
-            agregatTable.Columns.Add("RegistrationNumber", jurnalAchiziriAgregat.Columns[3].DataType);
-            agregatTable.Columns.Add("Name", jurnalAchiziriAgregat.Columns[2].DataType);
-            agregatTable.Columns.Add("City", jurnalAchiziriAgregat.Columns[4].DataType);
-            agregatTable.Columns.Add("Country", jurnalAchiziriAgregat.Columns[5].DataType);
-            agregatTable.Columns.Add("AccountID", jurnalAchiziriAgregat.Columns[1].DataType);
+            agregatTable.Columns.Add("RegistrationNumber", suppliersTable.Columns[3].DataType);
+            agregatTable.Columns.Add("Name", suppliersTable.Columns[2].DataType);
+            agregatTable.Columns.Add("City", suppliersTable.Columns[4].DataType);
+            agregatTable.Columns.Add("Country", suppliersTable.Columns[5].DataType);
+            agregatTable.Columns.Add("AccountID", suppliersTable.Columns[1].DataType);
 
             agregatTable.Columns.Add("OpeningDebitBalance", typeof(double));
             agregatTable.Columns.Add("OpeningCreditBalance", typeof(double));
@@ -57,7 +57,7 @@ namespace SAF_T.TIP.Implementations
             // non-empty one, and rows before any such value use "401".
             string contSystemRollOver = "401";
 
-            foreach (DataRow row in jurnalAchiziriAgregat.Rows)
+            foreach (DataRow row in suppliersTable.Rows)
             {
                 if (!string.IsNullOrEmpty(row[0].ToString()))
                 {

@@ -101,24 +101,24 @@ namespace SAF_T.TIP.Implementations
                 return returnValue;
             }
             _flatTaxTables = _flatTaxTables.OrderBy(a => a.TaxType).ToList();
-            string prevCode = null;
+            string previousTaxType = null;
             foreach (var flatrow in _flatTaxTables)
             {
-                if (prevCode == null)
+                if (previousTaxType == null)
                 {
-                    prevCode = flatrow.TaxType;
+                    previousTaxType = flatrow.TaxType;
                 }
-                else if (prevCode == flatrow.TaxType)
+                else if (previousTaxType == flatrow.TaxType)
                 {
                     flatrow.TaxType = "";
                     flatrow.Description = "";
                 }
                 else
                 {
-                    prevCode = flatrow.TaxType;
+                    previousTaxType = flatrow.TaxType;
                 }
                 returnValue.Add(flatrow);
-                flatrow.LineID = "tax" + prevCode;
+                flatrow.LineID = "tax" + previousTaxType;
             }
             return returnValue;
         }
