@@ -59,9 +59,9 @@ namespace SAF_T.TIP.Implementations
 
             foreach (DataRow row in suppliersTable.Rows)
             {
-                if (!string.IsNullOrEmpty(row[0].ToString()))
+                if (!string.IsNullOrEmpty(row[baseColumnIndex].ToString()))
                 {
-                    contSystemRollOver = row[0].ToString();
+                    contSystemRollOver = row[baseColumnIndex].ToString();
                     // Strips the "Intercompany" marker, including its misspelled form, so only the
                     // account number remains.
                     contSystemRollOver = contSystemRollOver.Replace("Intercompany", "").Replace("Interompnay", "").Trim();
