@@ -7,7 +7,6 @@ using SAF_T.Models.MapModels;
 using Syncfusion.XlsIO;
 
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
@@ -212,7 +211,7 @@ namespace SAF_T.TIP.Implementations.Base
             if (models.Count() > 0)
             {
                 worksheet["A2"].Clear();
-                worksheet.ImportData((IEnumerable)models, 2, 1, false);
+                worksheet.ImportData(models, 2, 1, false);
                 var toClear = $"A{models.Count()+2}";
                 worksheet[toClear].Clear();
                 worksheet.Range[toClear].Text = "EOL-EOF";
