@@ -28,9 +28,9 @@ namespace SAF_T.TIP
                                  orderby mytype.Name ascending
                                  select mytype;
 
-                // Integer share of 90 per section. With 7 sections each step is 12, so the counter
-                // ends at 84. With no sections this divides by zero and the outer catch handles
-                // it.
+                // Integer share of 90 per section, Header included though it is skipped, so the
+                // counter stops short of 90. With no sections this divides by zero and the outer
+                // catch handles it.
                 var counterOfProcesses = 90 / tableTypes.Count();
 
                 foreach (Type tableType in tableTypes)
